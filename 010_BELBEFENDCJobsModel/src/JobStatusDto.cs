@@ -37,7 +37,7 @@ namespace BELBEFEN.DC.Jobs.Model
                 if (JobParameters?.TryGetValue("ILR.JobStatusSendFailureToDas", out outValue) ?? false)
                 {
                     // Compares string forms, so an int 1 and a string "1" both count as true.
-                    return outValue.ToString() == 1.ToString();
+                    return outValue?.ToString() == 1.ToString();
                 }
 
                 return false;

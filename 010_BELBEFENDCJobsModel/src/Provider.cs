@@ -1,0 +1,6 @@
+namespace BELBEFEN.DC.Jobs.Model
+{
+    public class Provider
+    {
+    }
+}

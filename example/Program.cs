@@ -1,0 +1,24 @@
+using System;
+using System.Threading.Tasks;
+
+namespace Example
+{
+    /// <summary>
+    /// The short example of each part: the first argument names the part, the rest are input files.
+    /// </summary>
+    public static partial class Program
+    {
+        public static async Task<int> Main(string[] args)
+        {
+            switch (args.Length > 0 ? args[0] : string.Empty)
+            {
+                case "csv" when args.Length == 4:
+                    await Csv(args[1], args[2], args[3]);
+                    return 0;
+                default:
+                    Console.Error.WriteLine("usage: see README.md");
+                    return 1;
+            }
+        }
+    }
+}
