@@ -15,6 +15,12 @@ namespace Example
                 case "csv" when args.Length == 4:
                     await Csv(args[1], args[2], args[3]);
                     return 0;
+                case "migrate" when args.Length == 2:
+                    Migrate(args[1]);
+                    return 0;
+                case "loose" when args.Length == 2:
+                    Loose(args[1]);
+                    return 0;
                 default:
                     Console.Error.WriteLine("usage: see README.md");
                     return 1;

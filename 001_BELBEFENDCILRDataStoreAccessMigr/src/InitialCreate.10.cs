@@ -4,14 +4,12 @@ using Microsoft.EntityFrameworkCore.Migrations;
 
 namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
 {
-    [DbContext(typeof(RulebaseMdbContext))]
-    [Migration("20191105160138_InitialCreate")]
     public partial class InitialCreate : Migration
     {
         /// <summary>
-        /// The migration defines only Up, so it has no steps to reverse these tables.
+        /// This step only creates the tables; the migration's Down drops them.
         /// </summary>
-        protected override void Up(MigrationBuilder migrationBuilder)
+        private void Up_10(MigrationBuilder migrationBuilder)
         {
             // Nullable columns hold values a delivery may lack. The Has* flags are stored as
             // non-null booleans beside the matching nullable fields.

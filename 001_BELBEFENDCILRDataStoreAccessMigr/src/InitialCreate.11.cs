@@ -7,7 +7,7 @@ namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
 {
     public partial class InitialCreate : Migration
     {
-        protected override void Up(MigrationBuilder migrationBuilder)
+        private void Up_11(MigrationBuilder migrationBuilder)
         {
             // Each row is one attribute of one deliverable, so the key is the deliverable's
             // four-part key plus AttributeName; inserting the same attribute twice for a

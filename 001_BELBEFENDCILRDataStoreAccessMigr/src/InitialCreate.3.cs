@@ -4,15 +4,13 @@ using Microsoft.EntityFrameworkCore.Migrations;
 
 namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
 {
-    [DbContext(typeof(RulebaseMdbContext))]
-    [Migration("20191105160138_InitialCreate")]
     public partial class InitialCreate : Migration
     {
         /// <summary>
         /// Tables are created in dependency order: the four standalone tables come first, then the
         /// one table that holds a foreign key.
         /// </summary>
-        protected override void Up(MigrationBuilder migrationBuilder)
+        private void Up_3(MigrationBuilder migrationBuilder)
         {
             // All text columns are created non-Unicode with fixed maximum lengths, so values
             // longer than the limit, for example a learner reference over 12 characters, are

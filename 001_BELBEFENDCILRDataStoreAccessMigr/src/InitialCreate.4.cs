@@ -4,11 +4,9 @@ using System;
 
 namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
 {
-    [DbContext(typeof(RulebaseMdbContext))]
-    [Migration("20191105160138_InitialCreate")]
     public partial class InitialCreate : Migration
     {
-        protected override void Up(MigrationBuilder migrationBuilder)
+        private void Up_4(MigrationBuilder migrationBuilder)
         {
             // Only creates the table, with no Down override here.
             migrationBuilder.CreateTable(

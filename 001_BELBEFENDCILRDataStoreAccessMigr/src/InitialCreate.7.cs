@@ -4,11 +4,9 @@ using Microsoft.EntityFrameworkCore.Migrations;
 
 namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
 {
-    [DbContext(typeof(RulebaseMdbContext))]
-    [Migration("20191105160138_InitialCreate")]
     public partial class InitialCreate : Migration
     {
-        protected override void Up(MigrationBuilder migrationBuilder)
+        private void Up_7(MigrationBuilder migrationBuilder)
         {
             // Cross-border learners are kept apart from the rule-engine learner table. Nothing
             // here links the two, so a learner may appear in either table, both, or neither.
@@ -128,10 +126,10 @@ namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
         }
 
         /// <summary>
-        /// Down removes only the five tables created in Up. Their constraints and the index go with
+        /// This step removes only the five tables Up_7 creates. Their constraints and the index go with
         /// them.
         /// </summary>
-        protected override void Down(MigrationBuilder migrationBuilder)
+        private void Down_7(MigrationBuilder migrationBuilder)
         {
             // The cross-border table has no foreign keys, so its drop can come anywhere in this
             // sequence.

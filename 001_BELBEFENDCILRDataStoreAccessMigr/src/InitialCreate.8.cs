@@ -6,15 +6,13 @@ using Microsoft.EntityFrameworkCore.Metadata;
 
 namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
 {
-    [DbContext(typeof(RulebaseMdbContext))]
-    [Migration("20191105160138_InitialCreate")]
     public partial class InitialCreate : Migration
     {
         /// <summary>
         /// Up creates both tables and the link between them. It seeds no rows, so both tables start
         /// out empty.
         /// </summary>
-        protected override void Up(MigrationBuilder migrationBuilder)
+        private void Up_8(MigrationBuilder migrationBuilder)
         {
             migrationBuilder.CreateTable(
                 name: "Rulebase_AEC_ApprenticeshipPriceEpisode",
@@ -81,7 +79,7 @@ namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
                     // also cannot be inserted before its episode exists.
                     table.ForeignKey(
                         name: "FK_AECApprenticeshipPriceEpisodePeriod_AECApprenticeshipPriceEpisode",
-                        column: x => new { x.UKPRN, x.LearnRefNumber, x.PriceEpisodeIdentifier },
+                        columns: x => new { x.UKPRN, x.LearnRefNumber, x.PriceEpisodeIdentifier },
                         principalSchema: "Rulebase",
                         principalTable: "Rulebase_AEC_ApprenticeshipPriceEpisode",
                         principalColumns: new[] { "UKPRN", "LearnRefNumber", "PriceEpisodeIdentifier" },

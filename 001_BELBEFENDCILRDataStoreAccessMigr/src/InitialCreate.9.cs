@@ -5,14 +5,12 @@ using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 
 namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
 {
-    [DbContext(typeof(RulebaseMdbContext))]
-    [Migration("20191105160138_InitialCreate")]
     public partial class InitialCreate : Migration
     {
         /// <summary>
         /// Up only creates the two tables, parent first.
         /// </summary>
-        protected override void Up(MigrationBuilder migrationBuilder)
+        private void Up_9(MigrationBuilder migrationBuilder)
         {
             // Period_1 to Period_12 here are nullable integers, unlike the decimal periods in the
             // second table. NumberValue uses decimal(9,5), which stores at most 9999.99999.

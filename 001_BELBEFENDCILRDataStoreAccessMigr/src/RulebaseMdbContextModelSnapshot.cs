@@ -1,6 +1,4 @@
 using System;
-using BELBEFEN.DC.ILR1920.DataStore.EF;
-using BELBEFEN.DC.ILR1920.DataStore.EF.Invalid;
 using EntityFrameworkCore.Jet.Metadata;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;

@@ -2,9 +2,9 @@ using BELBEFEN.DC.ILR.Model.Mapper.Abstract;
 
 namespace BELBEFEN.DC.ILR.Model.Mapper
 {
-    public class LearnerPriorAttainMapper : AbstractModelMapper<ILR.Model.Loose.MessageLearnerPriorAttain, MessageLearnerPriorAttain>
+    public class LearnerPriorAttainMapper : AbstractModelMapper<ILR.Model.Loose.ReadWrite.MessageLearnerPriorAttain, MessageLearnerPriorAttain>
     {
-        protected override MessageLearnerPriorAttain MapModel(Model.Loose.MessageLearnerPriorAttain model)
+        protected override MessageLearnerPriorAttain MapModel(Model.Loose.ReadWrite.MessageLearnerPriorAttain model)
         {
             return new MessageLearnerPriorAttain()
             {

@@ -1,6 +1,6 @@
 namespace BELBEFEN.DC.ILR.Model.Loose.ReadWrite
 {
-    [System.Xml.Serialization.XmlTypeAttribute("MessageLearnerPriorAttain", AnonymousType=true, Namespace="BELBEFEN/ILR/2025-26")]
+    [System.Xml.Serialization.XmlTypeAttribute("MessageLearnerPriorAttain", AnonymousType=true, Namespace="BELBEFEN/ILR/2020-21")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("XmlSchemaClassGenerator", "2.0.425.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
