@@ -21,6 +21,9 @@ namespace Example
                 case "loose" when args.Length == 2:
                     Loose(args[1]);
                     return 0;
+                case "report" when args.Length == 5:
+                    await Report(args[1], args[2], args[3], args[4]);
+                    return 0;
                 default:
                     Console.Error.WriteLine("usage: see README.md");
                     return 1;

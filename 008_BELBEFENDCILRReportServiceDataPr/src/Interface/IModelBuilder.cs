@@ -1,0 +1,7 @@
+namespace BELBEFEN.DC.ILR.ReportService.Service.Interface
+{
+    public interface IModelBuilder<T>
+    {
+        T Build(IReportServiceContext reportServiceContext, IReportServiceDependentData reportServiceDependentData);
+    }
+}
