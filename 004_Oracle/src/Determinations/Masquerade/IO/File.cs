@@ -152,7 +152,7 @@ namespace Oracle.Determinations.Masquerade.IO {
             // Returns true as soon as any access rule includes ReadData. This holds for any
             // account, and for deny rules as well as allow rules.
             if (isFile) {
-                FileSecurity fs = System.IO.File.GetAccessControl(filename);
+                FileSecurity fs = new System.IO.FileInfo(filename).GetAccessControl();
                 // Both explicit and inherited rules are included, with identities given as
                 // NTAccount names.
                 var rules = fs.GetAccessRules(true, true, typeof(NTAccount));
@@ -165,7 +165,7 @@ namespace Oracle.Determinations.Masquerade.IO {
                 }
             } else {
                 // If it is a directory, check the read and execute permissions.
-                DirectorySecurity ds = Directory.GetAccessControl(filename);
+                DirectorySecurity ds = new System.IO.DirectoryInfo(filename).GetAccessControl();
                 var rules = ds.GetAccessRules(true, true, typeof(NTAccount));
                 foreach (FileSystemAccessRule rule in rules) {
 
@@ -203,7 +203,7 @@ namespace Oracle.Determinations.Masquerade.IO {
                 return false;
 
             if (isFile) {
-                FileSecurity fs = System.IO.File.GetAccessControl(filename);
+                FileSecurity fs = new System.IO.FileInfo(filename).GetAccessControl();
                 var rules = fs.GetAccessRules(true, true, typeof(NTAccount));
                 foreach (FileSystemAccessRule rule in rules) {
 
@@ -216,7 +216,7 @@ namespace Oracle.Determinations.Masquerade.IO {
                 }
             } else {
                 // If it is a directory, check the write permission.
-                DirectorySecurity ds = Directory.GetAccessControl(filename);
+                DirectorySecurity ds = new System.IO.DirectoryInfo(filename).GetAccessControl();
                 var rules = ds.GetAccessRules(true, true, typeof(NTAccount));
                 foreach (FileSystemAccessRule rule in rules) {
 
@@ -243,12 +243,16 @@ namespace Oracle.Determinations.Masquerade.IO {
 		/// </summary>
 		/// <returns>true if this file is an absolute path.</returns>
 		public bool IsAbsolute() {
+			// Where the separator is '/', a path starting with it is absolute.
+			if (separatorChar == '/') {
+				return filename.StartsWith(separator);
+			}
 			// Accepts UNC paths and any name that starts with a drive letter and a colon. So "C:"
 			// and "C:foo" count as absolute, but "\foo" does not.
 			if (filename.Length < 2) {
 				return false;
 			}
-			return filename.StartsWith("\\\\") || (Char.IsLetter(filename[0]) && filename[1] == ':');
+			return filename.StartsWith(separator + separator) || (Char.IsLetter(filename[0]) && filename[1] == ':');
 		}
 
 		/// <summary>
@@ -361,7 +365,7 @@ namespace Oracle.Determinations.Masquerade.IO {
 		public String GetName() {
 			// Splitting on backslash alone relies on normalised names. A name with no backslash is
 			// returned whole, so "C:x" stays "C:x".
-			int lastSlash = this.filename.LastIndexOf('\\');
+			int lastSlash = this.filename.LastIndexOf(separatorChar);
 			if (lastSlash >= 0) {
 				return this.filename.Substring(lastSlash + 1);
 			}
@@ -377,8 +381,8 @@ namespace Oracle.Determinations.Masquerade.IO {
 		}
 
 		/// <summary>
-		/// Normalise a given abstract path.  Forward slashes are replaced by
-		/// backslashes and a trailing separator is removed.
+		/// Normalise a given abstract path.  Forward slashes are replaced by the
+		/// platform separator (a backslash on Windows) and a trailing separator is removed.
 		/// </summary>
 		private static String NormalisePath(String s) {
 			try {
@@ -388,9 +392,9 @@ namespace Oracle.Determinations.Masquerade.IO {
 				int max = s.Length;
 				// Add in the System.IO version of path seperators.
 				if (i >= 0) {
-					s = s.Replace('/', '\\');
+					s = s.Replace('/', separatorChar);
 				}
-				if (max > 0 && s[max - 1] == '\\') {
+				if (max > 0 && s[max - 1] == separatorChar) {
 					return s.Substring(0, max - 1);
 				}
 				return s;
@@ -413,21 +417,21 @@ namespace Oracle.Determinations.Masquerade.IO {
 					return child;
 				}
 				int lenChild = child.Length;
-				if (lenChild == 0 || child == "\\") {
+				if (lenChild == 0 || child == separator) {
 					return parent;
 				}
 				
 				StringBuilder sb = new StringBuilder(lenParent + lenChild);
 
 				// Take account of the separator.
-				if (child[0] == '\\') {
+				if (child[0] == separatorChar) {
 					sb.Append(parent);
 					sb.Append(child);
 				}
 				else
 				{
 					sb.Append(parent);
-					sb.Append('\\');
+					sb.Append(separatorChar);
 					sb.Append(child);
 				}
 				return sb.ToString();
@@ -444,14 +448,17 @@ namespace Oracle.Determinations.Masquerade.IO {
 				int len = path.Length;
 
 				// If the path is an explicity path then there is nothing to resolve.
-				if (len >= 3 && Char.IsLetter(path[0]) && path[1] == ':' && path[2] == '\\') {
+				if (separatorChar == '/' && path.StartsWith(separator)) {
 					return path;
 				}
-				if (path.StartsWith("\\\\")) {
+				if (len >= 3 && Char.IsLetter(path[0]) && path[1] == ':' && path[2] == separatorChar) {
+					return path;
+				}
+				if (path.StartsWith(separator + separator)) {
 					return path;
 				}
 
-				if (path.StartsWith("\\")) {
+				if (path.StartsWith(separator)) {
 					// Add in the drive of the current path.
 					String userPath = GetUserPath();
 					String drive = GetDrive(userPath);
@@ -484,8 +491,8 @@ namespace Oracle.Determinations.Masquerade.IO {
 		/// <param name="p">The path to verify.</param>
 		/// <returns>The new path.</returns>
 		private static String LeadingSlash(String p) {
-			if (p.Length > 0 && p[0] != '\\') {
-				return '\\' + p;
+			if (p.Length > 0 && p[0] != separatorChar) {
+				return separatorChar + p;
 			} else {
 				return p;
 			}
@@ -546,7 +553,7 @@ namespace Oracle.Determinations.Masquerade.IO {
 			String[] names = new String[allPaths.Length];
 			for (int i = 0; i < allPaths.Length; i++) {
 				String fullname = allPaths[i];
-				int lastSlash = fullname.LastIndexOf('\\');
+				int lastSlash = fullname.LastIndexOf(separatorChar);
 				String jname;
 				if (lastSlash >= 0) {
 					jname = fullname.Substring(lastSlash + 1); // After the slash..
@@ -562,7 +569,7 @@ namespace Oracle.Determinations.Masquerade.IO {
 		/// Gets the parent path (everything before the last file seperator) of this file, or null if there is none.
 		/// </summary>
 		public String GetParent() {
-			int n = this.filename.LastIndexOf('\\');
+			int n = this.filename.LastIndexOf(separatorChar);
 			if (n >= 0) {
 				return this.filename.Substring(0, n);
 			} else {
@@ -593,7 +600,7 @@ namespace Oracle.Determinations.Masquerade.IO {
 			}
 			System.Collections.ArrayList files = new System.Collections.ArrayList(allPaths.Length);
             foreach (string fullpath in allPaths) {
-				int lastSlash = fullpath.LastIndexOf('\\');
+				int lastSlash = fullpath.LastIndexOf(separatorChar);
 				String jname;
 				if (lastSlash >= 0) {
 					jname = fullpath.Substring(lastSlash + 1); // After the slash..
@@ -640,7 +647,7 @@ namespace Oracle.Determinations.Masquerade.IO {
 
             ArrayList files = new ArrayList(allPaths.Length);
             foreach (var fullpath in allPaths) {
-                int lastSlash = fullpath.LastIndexOf('\\');
+                int lastSlash = fullpath.LastIndexOf(separatorChar);
                 String name;
                 if (lastSlash >= 0) {
                     name = fullpath.Substring(lastSlash + 1); // After the slash..

@@ -16,7 +16,7 @@ namespace Oracle.Determinations.Masquerade.IO
         {
             // Creates the file or overwrites an existing one, and writes UTF-8 without a byte
             // order mark.
-            textWriter = File.CreateText(path);
+            textWriter = System.IO.File.CreateText(path);
         }
 
         internal PrintStream(System.IO.TextWriter textWriter)

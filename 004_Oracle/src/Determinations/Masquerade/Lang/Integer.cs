@@ -83,7 +83,7 @@ namespace Oracle.Determinations.Masquerade.Lang
         /// <summary>
         /// DoubleValue
         /// </summary>
-        public override Double DoubleValue()
+        public override double DoubleValue()
         {
             return value;
         }
@@ -232,7 +232,7 @@ namespace Oracle.Determinations.Masquerade.Lang
 		/// </summary>
 		/// <param name="obj"></param>
 		/// <returns></returns>
-		public override Boolean Equals(Object obj)
+		public override bool Equals(Object obj)
 		{
 			if(this == obj)
 			{
@@ -294,7 +294,7 @@ namespace Oracle.Determinations.Masquerade.Lang
 			return Convert.ToSingle(value);
 		}
 
-		public override Boolean ToBoolean(IFormatProvider provider)
+		public override bool ToBoolean(IFormatProvider provider)
 		{
 			// Any non-zero value gives true.
 			return Convert.ToBoolean(value);

@@ -26,7 +26,7 @@ namespace Oracle.Determinations.Masquerade.Lang
         public abstract int CompareTo(Object obj);
         public abstract TypeCode GetTypeCode();
 
-        public abstract Boolean ToBoolean(IFormatProvider provider);
+        public abstract bool ToBoolean(IFormatProvider provider);
         public abstract Char ToChar(IFormatProvider provider);
         /// <summary>
         /// SByte and the unsigned types are not CLS-compliant, so these members are marked to keep
@@ -45,7 +45,7 @@ namespace Oracle.Determinations.Masquerade.Lang
         [CLSCompliant(false)]
         public abstract UInt64 ToUInt64(IFormatProvider provider);
         public abstract Single ToSingle(IFormatProvider provider);
-        public abstract Double ToDouble(IFormatProvider provider);
+        public abstract double ToDouble(IFormatProvider provider);
         public abstract Decimal ToDecimal(IFormatProvider provider);
         public abstract DateTime ToDateTime(IFormatProvider provider);
         public abstract String ToString(IFormatProvider provider);

@@ -70,7 +70,7 @@ namespace Oracle.Determinations.Masquerade.Text
 		/// <summary>
 		/// With no arguments, the pattern comes back exactly as given, not converted.
 		/// </summary>
-		public static String Format(String pattern, Object[] args) 
+		public static String Format(String pattern, params Object[] args) 
 		{
 			if (args == null || args.Length < 1) 
 			{

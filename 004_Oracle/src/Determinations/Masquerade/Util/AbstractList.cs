@@ -8,7 +8,7 @@ namespace Oracle.Determinations.Masquerade.Util
     /// <summary> A partial implementation of the List interface.
     /// 
     /// </summary>
-    public abstract class AbstractList : AbstractCollection, List
+    public abstract class AbstractList : AbstractCollection, List, System.Collections.IList
     {
         /// <summary>
         /// When the caller's array is longer than the list, the slot right after the last element

@@ -8,7 +8,7 @@ namespace Oracle.Determinations.Masquerade.Util
     using NullPointerException = Oracle.Determinations.Masquerade.Lang.NullPointerException;
 
     /// <summary> Type safe List wrapper around .NET ArrayList</summary>
-    public class ArrayList:List, System.ICloneable
+    public class ArrayList:List, System.Collections.IList, System.ICloneable
     {
         /// <summary> Default Constructor</summary>
         public ArrayList()

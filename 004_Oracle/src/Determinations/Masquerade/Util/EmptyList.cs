@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace Oracle.Determinations.Masquerade.Util
 {
-    class EmptyList : List
+    class EmptyList : List, System.Collections.IList
     {
         public void Add(int index, object item)
         {

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace Oracle.Determinations.Masquerade.Util
 {
-    class EmptyMap : Map
+    class EmptyMap : Map, System.Collections.IDictionary
     {
         public bool ContainsKey(object key)
         {

@@ -377,7 +377,7 @@ namespace Oracle.Determinations.Masquerade.Util
         }
 
         /// <inheritdoc />
-        public Double ToDouble(IFormatProvider provider) {
+        public double ToDouble(IFormatProvider provider) {
             throw new InvalidCastException();
         }
 
@@ -392,7 +392,7 @@ namespace Oracle.Determinations.Masquerade.Util
         }
 
         /// <inheritdoc />
-        public Boolean ToBoolean(IFormatProvider provider) {
+        public bool ToBoolean(IFormatProvider provider) {
             throw new InvalidCastException();
         }
 

@@ -5,7 +5,7 @@ using Oracle.Determinations.Masquerade.Lang;
 namespace Oracle.Determinations.Masquerade.Util {
     public abstract class AbstractDictionary : System.Collections.IEnumerable {
 
-        internal abstract Hashtable UnderlyingMap { get; set; }
+        internal abstract System.Collections.Hashtable UnderlyingMap { get; set; }
 
         public abstract IEnumerator GetEnumerator();
     }
@@ -15,20 +15,20 @@ namespace Oracle.Determinations.Masquerade.Util {
     /// membership and clear path has to account for it. Elements are stored as key and value.
     /// </summary>
     public class HashSet : AbstractDictionary, Set, ICollection, ICloneable {
-        private Hashtable hashSet;
+        private System.Collections.Hashtable hashSet;
         private bool nullKey;
         public HashSet() {
-            this.hashSet = new Hashtable();
+            this.hashSet = new System.Collections.Hashtable();
         }
         public HashSet(int capacity) {
-            this.hashSet = new Hashtable(capacity);
+            this.hashSet = new System.Collections.Hashtable(capacity);
         }
 
         /// <summary>
         /// Duplicates are skipped, and any null element only sets the flag.
         /// </summary>
         public HashSet(ICollection collection) {
-            hashSet = new Hashtable();
+            hashSet = new System.Collections.Hashtable();
             foreach (Object element in collection) {
                 if (element == null) {
                     nullKey = true;
@@ -228,7 +228,7 @@ namespace Oracle.Determinations.Masquerade.Util {
         /// <summary>
         /// Replacing the table leaves nullKey as it is.
         /// </summary>
-        internal override Hashtable UnderlyingMap {
+        internal override System.Collections.Hashtable UnderlyingMap {
             get {
                 return this.hashSet;
             }
@@ -245,7 +245,7 @@ namespace Oracle.Determinations.Masquerade.Util {
         /// </summary>
         public Object Clone() {
             HashSet s = (HashSet)this.MemberwiseClone();
-            s.hashSet = (Hashtable)this.hashSet.Clone();
+            s.hashSet = (System.Collections.Hashtable)this.hashSet.Clone();
             return s;
         }
 

@@ -9,7 +9,7 @@ namespace Oracle.Determinations.Masquerade.Util
     internal class HashSetIterator : Iterator
     {
         private readonly HashSet map;
-        private Hashtable cloneTable;
+        private System.Collections.Hashtable cloneTable;
         private readonly IEnumerator enumerator;
         private bool hasMoved;
         private bool hasNext;
@@ -61,7 +61,7 @@ namespace Oracle.Determinations.Masquerade.Util
             // the original table, so removals from the copy do not disturb it.
             if (cloneTable == null)
             {
-                cloneTable = new Hashtable(map.UnderlyingMap);
+                cloneTable = new System.Collections.Hashtable(map.UnderlyingMap);
                 map.UnderlyingMap = cloneTable;
             }
             if (currentValue == null)

@@ -9,7 +9,7 @@ namespace Oracle.Determinations.Masquerade.Util
     /// Read-only view over another List. Reads go to the wrapped list, so changes made later
     /// through that list show through here. Every mutator throws.
     /// </summary>
-    class ImmutableList : List
+    class ImmutableList : List, System.Collections.IList
     {
         private readonly List mutableList;
 

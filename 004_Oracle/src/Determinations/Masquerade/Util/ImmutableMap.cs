@@ -10,7 +10,7 @@ namespace Oracle.Determinations.Masquerade.Util
     /// Read-only view over another Map. Reads go to the wrapped map, so its later changes show
     /// through, and every mutator throws.
     /// </summary>
-    class ImmutableMap : Map
+    class ImmutableMap : Map, System.Collections.IDictionary
     {
         private readonly Map mutableMap;
 

@@ -7,7 +7,7 @@ using Oracle.Determinations.Masquerade.Lang;
 /// window, and Set writes straight into the array, so every view over the same array sees the
 /// change.
 /// </summary>
-internal class InternalArrayList : List {
+internal class InternalArrayList : List, System.Collections.IList {
    private readonly Object[] members;
    private readonly int beginIndex;
 

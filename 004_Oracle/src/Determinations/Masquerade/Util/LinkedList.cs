@@ -12,14 +12,14 @@ namespace Oracle.Determinations.Masquerade.Util
     /// </summary>
     public class LinkedList : List, IList, ICloneable, Queue
     {
-        private readonly ArrayList arrayList;
+        private readonly System.Collections.ArrayList arrayList;
 
         /// <summary>
         /// Initializes a new instance of the LinkedList class that is empty.
         /// </summary>
         public LinkedList()
         {
-            arrayList = new ArrayList();
+            arrayList = new System.Collections.ArrayList();
         }
 
         /// <summary>
@@ -28,14 +28,14 @@ namespace Oracle.Determinations.Masquerade.Util
         /// <param name="c">A ICollection with which to initialize the LinkedList.</param>
         public LinkedList(ICollection c)
         {
-            arrayList = new ArrayList(c);
+            arrayList = new System.Collections.ArrayList(c);
         }
 
         /// <summary>
         /// Initializes a new instance of the LinkedList class that uses the ArrayList specified.
         /// </summary>
         /// <param name="list">A ArrayList with which to initialize the LinkedList.</param>
-        internal LinkedList(ArrayList list)
+        internal LinkedList(System.Collections.ArrayList list)
         {
             // The list is adopted without copying, so a change made through either reference is
             // seen by both. Clone and SubList use this to wrap a list they have just obtained.
@@ -502,7 +502,7 @@ namespace Oracle.Determinations.Masquerade.Util
         {
             // This is a shallow copy. The clone gets its own ArrayList but shares the element
             // objects.
-            return new LinkedList((ArrayList) arrayList.Clone());
+            return new LinkedList((System.Collections.ArrayList) arrayList.Clone());
         }
 
         /// <summary>
@@ -614,12 +614,12 @@ namespace Oracle.Determinations.Masquerade.Util
         /// This exposes the backing list itself, so any change made through it is a change to this
         /// list.
         /// </summary>
-        internal ArrayList UnderlyingList
+        internal System.Collections.ArrayList UnderlyingList
         {
             get { return arrayList; }
         }
 
-        private ArrayList GetRange(int index, int count)
+        private System.Collections.ArrayList GetRange(int index, int count)
         {
             return arrayList.GetRange(index, count);
         }

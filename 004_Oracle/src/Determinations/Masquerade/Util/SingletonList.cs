@@ -8,7 +8,7 @@ namespace Oracle.Determinations.Masquerade.Util
     /// <summary>
     /// Singleton list implementation
     /// </summary>
-    class SingletonList : List
+    class SingletonList : List, System.Collections.IList
     {
         private readonly object m_Value;
         

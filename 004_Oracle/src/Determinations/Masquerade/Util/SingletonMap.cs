@@ -8,7 +8,7 @@ namespace Oracle.Determinations.Masquerade.Util
     /// <summary>
     /// Class for a immutable map with one element.
     /// </summary>
-    class SingletonMap : Map
+    class SingletonMap : Map, System.Collections.IDictionary
     {
         private readonly object key;
         private readonly object val;

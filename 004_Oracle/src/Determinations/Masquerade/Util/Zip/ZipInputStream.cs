@@ -168,7 +168,7 @@ namespace Oracle.Determinations.Masquerade.Util.Zip
                         if ((flags & (1 << 11)) != 0)
                             name = Encoding.UTF8.GetString(data, i_off + 46, nameLen);
                         else
-                            name = Encoding.GetEncoding(850 /*MS-DOS Latin-1*/).GetString(data, i_off + 46, nameLen);
+                            name = CodePagesEncodingProvider.Instance.GetEncoding(850 /*MS-DOS Latin-1*/).GetString(data, i_off + 46, nameLen);
 
                         entries.Add(new ZipEntry(name, size, compressedSize, offset));
                         i_off += 46 + nameLen + extraLen;

@@ -5,8 +5,6 @@ using Oracle.Determinations.Masquerade.IO;
 using Oracle.Determinations.Masqueradex.Xml.Stream.Events;
 using Oracle.Determinations.Masqueradex.Xml.Stream.Util;
 using Oracle.Determinations.Masqueradex.Xml.Namespace;
-using Oracle.Determinations.Masqueradex.Xml.Utils;
-using Oracle.Determinations.Masqueradex.Xml.Common;
 using QName = Oracle.Determinations.Masqueradex.Xml.Namespace.QName;
 
 namespace Oracle.Determinations.Masqueradex.Xml.Stream.Impl
@@ -80,45 +78,45 @@ namespace Oracle.Determinations.Masqueradex.Xml.Stream.Impl
             // whose type code disagrees with its class reaches the helper as null.
             switch (eventType)
             {
-                case XMLEvent.START_DOCUMENT:
+                case XMLStreamConstants.START_DOCUMENT:
                     AddStartDocument(Event as StartDocument);
                     break;
 
-                case XMLEvent.START_ELEMENT:
+                case XMLStreamConstants.START_ELEMENT:
                     AddStartElement(Event as StartElement);
                     break;
 
-                case XMLEvent.CHARACTERS:
+                case XMLStreamConstants.CHARACTERS:
                     AddCharacters(Event as Characters);
                     break;
 
                 // This goes through WriteWhitespace, which accepts only white-space characters.
                 // Ordinary text must arrive as CHARACTERS so that it is escaped.
-                case XMLEvent.MASQUERADEX_WHITESPACE:
+                case XMLStreamConstants.SPACE:
                     AddWhitespace(Event as Characters);
                     break;
 
-                case XMLEvent.CDATA:
+                case XMLStreamConstants.CDATA:
                     AddCData(Event as Characters);
                     break;
 
-                case XMLEvent.ATTRIBUTE:
+                case XMLStreamConstants.ATTRIBUTE:
                     AddAttribute(Event as RBAttr);
                     break;
 
-                case XMLEvent.NAMESPACE:
+                case XMLStreamConstants.NAMESPACE:
                     AddNamespace(Event as Oracle.Determinations.Masqueradex.Xml.Stream.Events.Namespace);
                     break;
 
-                case XMLEvent.PROCESSING_INSTRUCTION:
+                case XMLStreamConstants.PROCESSING_INSTRUCTION:
                     AddProcessingInstruction(Event as ProcessingInstruction);
                     break;
 
-                case XMLEvent.END_ELEMENT:
+                case XMLStreamConstants.END_ELEMENT:
                     AddEndElement(Event as EndElement);
                     break;
 
-                case XMLEvent.END_DOCUMENT:
+                case XMLStreamConstants.END_DOCUMENT:
                     AddEndDocument(Event as EndDocument);
                     break;
             }

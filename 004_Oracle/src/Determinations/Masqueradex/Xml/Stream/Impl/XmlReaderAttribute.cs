@@ -140,5 +140,13 @@ namespace Oracle.Determinations.Masqueradex.Xml.Stream.Impl
             // itself as specified.
             return true;
         }
+
+        /// <summary>
+        /// Always raises UnsupportedOperationException, as the other reader events do.
+        /// </summary>
+        public override void WriteAsEncodedUnicode(Oracle.Determinations.Masquerade.IO.Writer writer)
+        {
+            throw new Oracle.Determinations.Masquerade.Lang.UnsupportedOperationException();
+        }
     }
 }

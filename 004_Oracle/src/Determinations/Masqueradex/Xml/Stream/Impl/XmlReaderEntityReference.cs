@@ -96,5 +96,13 @@ namespace Oracle.Determinations.Masqueradex.Xml.Stream.Impl
         {
             return name;
         }
+
+        /// <summary>
+        /// Always raises UnsupportedOperationException, as the other reader events do.
+        /// </summary>
+        public override void WriteAsEncodedUnicode(Oracle.Determinations.Masquerade.IO.Writer writer)
+        {
+            throw new Oracle.Determinations.Masquerade.Lang.UnsupportedOperationException();
+        }
     }
 }

@@ -379,5 +379,13 @@ namespace Oracle.Determinations.Masqueradex.Xml.Stream.Impl
             // "1.0" unless a version was passed in; a passed-in null is returned as is.
             return xmlVersion;
         }
+
+        /// <summary>
+        /// Always raises UnsupportedOperationException, as the other reader events do.
+        /// </summary>
+        public override void WriteAsEncodedUnicode(Oracle.Determinations.Masquerade.IO.Writer writer)
+        {
+            throw new Oracle.Determinations.Masquerade.Lang.UnsupportedOperationException();
+        }
     }
 }

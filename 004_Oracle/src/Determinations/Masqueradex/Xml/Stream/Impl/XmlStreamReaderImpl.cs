@@ -20,6 +20,13 @@ namespace Oracle.Determinations.Masqueradex.Xml.Stream.Impl
         private bool init;
         private XmlNodeType currentNodeType;
 
+        /// <summary>
+        /// Values of the XML declaration, read by ReadDeclaration; null when there is none.
+        /// </summary>
+        private String declaredVersion;
+        private String declaredEncoding;
+        private String declaredStandalone;
+
         internal XmlStreamReaderImpl(TextReader textReader, XmlReaderSettings settings)
         {
             reader = XmlReader.Create(textReader, settings);
@@ -55,6 +62,7 @@ namespace Oracle.Determinations.Masqueradex.Xml.Stream.Impl
             if (init)
             {
                 init = false;
+                ReadDeclaration();
                 // IsStartElement calls MoveToContent, which skips the declaration, comments,
                 // processing instructions, doctype and whitespace. The first Next therefore lands
                 // on the root start tag, and Next never returns a START_DOCUMENT or DTD event.
@@ -279,7 +287,7 @@ namespace Oracle.Determinations.Masqueradex.Xml.Stream.Impl
 
         public bool HasName()
         {
-            return reader.LocalName == null;
+            return currentNodeType == XmlNodeType.Element || currentNodeType == XmlNodeType.EndElement;
         }
 
         public String GetNamespaceURI()
@@ -292,8 +300,260 @@ namespace Oracle.Determinations.Masqueradex.Xml.Stream.Impl
             return reader.Prefix;
         }
 
+        public object GetProperty(String name)
+        {
+            // No implementation-specific properties are supported.
+            return null;
+        }
+
+        public void Require(int type, String namespaceURI, String localName)
+        {
+            if (type != GetEventType())
+            {
+                throw new XMLStreamException("Expected event type " + type + " but the current event is " + GetEventType());
+            }
+            if (namespaceURI != null && namespaceURI != reader.NamespaceURI)
+            {
+                throw new XMLStreamException("Expected namespace " + namespaceURI + " but found " + reader.NamespaceURI);
+            }
+            if (localName != null && localName != reader.LocalName)
+            {
+                throw new XMLStreamException("Expected local name " + localName + " but found " + reader.LocalName);
+            }
+        }
+
+        public String GetAttributeType(int index)
+        {
+            // No DTD types are kept, so every attribute is CDATA.
+            return "CDATA";
+        }
+
         /// <summary>
-        /// Maps XmlNodeType to StAX event codes. Every type not listed, such as Comment,
+        /// Namespace declarations (xmlns attributes) of the current element; an end tag read from
+        /// the document has none, while the end of an empty element still sees its start tag.
+        /// </summary>
+        public int GetNamespaceCount()
+        {
+            int count = 0;
+            for (int i = 0; i < reader.AttributeCount; i++)
+            {
+                if (IsNamespaceDeclaration(i))
+                {
+                    count++;
+                }
+            }
+            return count;
+        }
+
+        /// <summary>
+        /// Null for the default namespace declaration.
+        /// </summary>
+        public String GetNamespacePrefix(int index)
+        {
+            reader.MoveToAttribute(NamespaceDeclarationIndex(index));
+            String prefix = reader.Prefix == "xmlns" ? reader.LocalName : null;
+            reader.MoveToElement();
+            return prefix;
+        }
+
+        public String GetNamespaceURI(int index)
+        {
+            return reader.GetAttribute(NamespaceDeclarationIndex(index));
+        }
+
+        public NamespaceContext GetNamespaceContext()
+        {
+            return new ReaderNamespaceContext(reader);
+        }
+
+        /// <summary>
+        /// Copies up to length characters of the current text, from sourceStart on, and returns
+        /// how many were copied.
+        /// </summary>
+        public int GetTextCharacters(int sourceStart, char[] target, int targetStart, int length)
+        {
+            String text = reader.Value;
+            int count = Math.Max(0, Math.Min(length, text.Length - sourceStart));
+            text.CopyTo(sourceStart, target, targetStart, count);
+            return count;
+        }
+
+        /// <summary>
+        /// GetTextCharacters returns a fresh array holding just the text, so it starts at 0.
+        /// </summary>
+        public int GetTextStart()
+        {
+            return 0;
+        }
+
+        /// <summary>
+        /// The encoding named in the XML declaration, or null.
+        /// </summary>
+        public String GetEncoding()
+        {
+            ReadDeclaration();
+            return declaredEncoding;
+        }
+
+        public Location GetLocation()
+        {
+            return new LineInfoLocation(reader as IXmlLineInfo);
+        }
+
+        public String GetVersion()
+        {
+            ReadDeclaration();
+            return declaredVersion;
+        }
+
+        public bool IsStandalone()
+        {
+            ReadDeclaration();
+            return declaredStandalone == "yes";
+        }
+
+        public bool StandaloneSet()
+        {
+            ReadDeclaration();
+            return declaredStandalone != null;
+        }
+
+        public String GetCharacterEncodingScheme()
+        {
+            ReadDeclaration();
+            return declaredEncoding;
+        }
+
+        public String GetPITarget()
+        {
+            return currentNodeType == XmlNodeType.ProcessingInstruction ? reader.Name : null;
+        }
+
+        public String GetPIData()
+        {
+            return currentNodeType == XmlNodeType.ProcessingInstruction ? reader.Value : null;
+        }
+
+        /// <summary>
+        /// Before anything is read, reads the first node and keeps the XML declaration's values.
+        /// The reader stays on that node, which the first Next then skips.
+        /// </summary>
+        private void ReadDeclaration()
+        {
+            if (reader.ReadState != ReadState.Initial)
+            {
+                return;
+            }
+            reader.Read();
+            if (reader.NodeType == XmlNodeType.XmlDeclaration)
+            {
+                declaredVersion = reader.GetAttribute("version");
+                declaredEncoding = reader.GetAttribute("encoding");
+                declaredStandalone = reader.GetAttribute("standalone");
+            }
+        }
+
+        private bool IsNamespaceDeclaration(int attributeIndex)
+        {
+            reader.MoveToAttribute(attributeIndex);
+            bool isDeclaration = reader.NamespaceURI == "http://www.w3.org/2000/xmlns/";
+            reader.MoveToElement();
+            return isDeclaration;
+        }
+
+        /// <summary>
+        /// Attribute index of the index-th namespace declaration; past the last one it gives an
+        /// out-of-range index, which makes the caller throw ArgumentOutOfRangeException.
+        /// </summary>
+        private int NamespaceDeclarationIndex(int index)
+        {
+            for (int i = 0; i < reader.AttributeCount; i++)
+            {
+                if (IsNamespaceDeclaration(i) && index-- == 0)
+                {
+                    return i;
+                }
+            }
+            return reader.AttributeCount;
+        }
+
+        /// <summary>
+        /// Resolves prefixes against the reader's position at the time of each call.
+        /// </summary>
+        private sealed class ReaderNamespaceContext : NamespaceContext
+        {
+            private readonly XmlReader reader;
+
+            internal ReaderNamespaceContext(XmlReader reader)
+            {
+                this.reader = reader;
+            }
+
+            public String GetNamespaceURI(String prefix)
+            {
+                return reader.LookupNamespace(prefix);
+            }
+
+            public String GetPrefix(String namespaceURI)
+            {
+                IXmlNamespaceResolver resolver = reader as IXmlNamespaceResolver;
+                return resolver == null ? null : resolver.LookupPrefix(namespaceURI);
+            }
+
+            public Oracle.Determinations.Masquerade.Util.Iterator GetPrefixes(String namespaceURI)
+            {
+                String prefix = GetPrefix(namespaceURI);
+                if (prefix == null)
+                {
+                    return Oracle.Determinations.Masquerade.Util.Collections.EMPTY_LIST.Iterator();
+                }
+                return Oracle.Determinations.Masquerade.Util.Arrays.AsList(prefix).Iterator();
+            }
+        }
+
+        /// <summary>
+        /// Snapshot of the reader's line and column; -1 when the reader keeps no line information.
+        /// </summary>
+        private sealed class LineInfoLocation : Location
+        {
+            private readonly int line;
+            private readonly int column;
+
+            internal LineInfoLocation(IXmlLineInfo lineInfo)
+            {
+                bool known = lineInfo != null && lineInfo.HasLineInfo();
+                line = known ? lineInfo.LineNumber : -1;
+                column = known ? lineInfo.LinePosition : -1;
+            }
+
+            public int GetLineNumber()
+            {
+                return line;
+            }
+
+            public int GetColumnNumber()
+            {
+                return column;
+            }
+
+            public int GetCharacterOffset()
+            {
+                return -1;
+            }
+
+            public String GetPublicId()
+            {
+                return null;
+            }
+
+            public String GetSystemId()
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Maps XmlNodeType to StAX event codes. Every type not listed, such as
         /// SignificantWhitespace or XmlDeclaration, gives 0.
         /// </summary>
         private static int GetXMLStreamConstant(XmlNodeType xmlReaderNodeType)
@@ -310,6 +570,8 @@ namespace Oracle.Determinations.Masqueradex.Xml.Stream.Impl
                 xmlStreamReaderConstant = XMLStreamConstants.CHARACTERS;
             else if (xmlReaderNodeType == XmlNodeType.Whitespace)
                 xmlStreamReaderConstant = XMLStreamConstants.SPACE;
+            else if (xmlReaderNodeType == XmlNodeType.Comment)
+                xmlStreamReaderConstant = XMLStreamConstants.COMMENT;
             else if (xmlReaderNodeType == XmlNodeType.Document)
                 xmlStreamReaderConstant = XMLStreamConstants.START_DOCUMENT;
             else if (xmlReaderNodeType == XmlNodeType.EntityReference)

@@ -1,0 +1,148 @@
+using System.IO;
+using System.Text;
+using Oracle.Determinations.Masquerade.IO;
+using Oracle.Determinations.Masquerade.Util.Zip;
+using Oracle.Determinations.Masqueradex.Xml.Namespace;
+using Oracle.Determinations.Masqueradex.Xml.Stream;
+using Oracle.Determinations.Masqueradex.Xml.Stream.Events;
+using Xunit;
+
+namespace Tests
+{
+    public class OracleMasqueradeTests
+    {
+        private const string Doc =
+            "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n" +
+            "<!-- header -->\n" +
+            "<session id=\"s1\">\n" +
+            "  <!-- note -->\n" +
+            "  <entity name=\"global\"><attr>42</attr></entity>\n" +
+            "</session>\n";
+
+        private static InputStream Open(byte[] bytes)
+        {
+            return new ByteArrayInputStream(bytes);
+        }
+
+        private static string ReadEntry(ZipInputStream zip)
+        {
+            var all = new MemoryStream();
+            var buf = new sbyte[64];
+            int n;
+            while ((n = zip.Read(buf, 0, buf.Length)) > 0)
+            {
+                all.Write((byte[])(object)buf, 0, n);
+            }
+            return Encoding.UTF8.GetString(all.ToArray());
+        }
+
+        [Fact]
+        public void ZipInputStreamReadsStoredAndDeflatedEntriesWithoutUtf8Flag()
+        {
+            // plain.zip: "Minimal.xml" stored, "résumé.txt" deflated with a code page 850 name.
+            var zip = new ZipInputStream(Open(System.IO.File.ReadAllBytes(Path.Combine(System.AppContext.BaseDirectory, "data/engine/plain.zip"))));
+
+            ZipEntry stored = zip.GetNextEntry();
+            Assert.Equal("Minimal.xml", stored.GetName());
+            Assert.Equal("<rulebase/>", ReadEntry(zip));
+
+            ZipEntry deflated = zip.GetNextEntry();
+            Assert.Equal("résumé.txt", deflated.GetName());
+            Assert.Equal(string.Concat(System.Linq.Enumerable.Repeat("deflated text ", 20)), ReadEntry(zip));
+
+            Assert.Null(zip.GetNextEntry());
+        }
+
+        [Fact]
+        public void ZipInputStreamDecodesUtf8FlaggedNames()
+        {
+            var zip = new ZipInputStream(Open(System.IO.File.ReadAllBytes(Path.Combine(System.AppContext.BaseDirectory, "data/engine/utf8.zip"))));
+
+            Assert.Equal("règles/Ωmega.xml", zip.GetNextEntry().GetName());
+            Assert.Equal("<a>Ω</a>", ReadEntry(zip));
+        }
+
+        [Fact]
+        public void ZipOutputStreamOutputReadsBack()
+        {
+            var target = new ByteArrayOutputStream();
+            var zipOut = new ZipOutputStream(target);
+            foreach (var (name, text) in new[] { ("Minimal.xml", "<rulebase/>"), ("lib/übersicht.txt", "grüße") })
+            {
+                zipOut.PutNextEntry(new ZipEntry(name));
+                sbyte[] data = (sbyte[])(object)Encoding.UTF8.GetBytes(text);
+                zipOut.Write(data, 0, data.Length);
+            }
+            zipOut.Close();
+
+            var zip = new ZipInputStream(Open((byte[])(object)target.ToByteArray()));
+            Assert.Equal("Minimal.xml", zip.GetNextEntry().GetName());
+            Assert.Equal("<rulebase/>", ReadEntry(zip));
+            Assert.Equal("lib/übersicht.txt", zip.GetNextEntry().GetName());
+            Assert.Equal("grüße", ReadEntry(zip));
+            Assert.Null(zip.GetNextEntry());
+        }
+
+        [Fact]
+        public void FileHandlesPlatformAbsolutePaths()
+        {
+            // Engine.GetRulebase and the module resolver take paths through this class.
+            string zipPath = Path.Combine(System.AppContext.BaseDirectory, "data", "engine", "plain.zip");
+            var file = new Oracle.Determinations.Masquerade.IO.File(zipPath);
+
+            Assert.True(file.IsAbsolute());
+            Assert.True(file.Exists());
+            Assert.Equal(Path.GetDirectoryName(zipPath), file.GetParent());
+        }
+
+        [Fact]
+        public void StreamReaderWalksElementsSkippingCommentsAndWhitespace()
+        {
+            XMLStreamReader reader = XMLInputFactory.NewInstance().CreateXMLStreamReader(Open(Encoding.UTF8.GetBytes(Doc)));
+
+            Assert.Equal(XMLStreamConstants.START_ELEMENT, reader.Next());
+            Assert.Equal("session", reader.GetLocalName());
+            Assert.Equal("s1", reader.GetAttributeValue(null, "id"));
+
+            Assert.Equal(XMLStreamConstants.START_ELEMENT, reader.NextTag());
+            Assert.Equal("entity", reader.GetLocalName());
+            Assert.Equal("name", reader.GetAttributeLocalName(0));
+            Assert.Equal("global", reader.GetAttributeValue(0));
+
+            Assert.Equal(XMLStreamConstants.START_ELEMENT, reader.NextTag());
+            Assert.Equal("42", reader.GetElementText());
+            Assert.Equal(XMLStreamConstants.END_ELEMENT, reader.NextTag());
+            Assert.Equal("entity", reader.GetLocalName());
+            Assert.Equal(XMLStreamConstants.END_ELEMENT, reader.NextTag());
+            Assert.Equal("session", reader.GetLocalName());
+        }
+
+        [Fact]
+        public void EventReaderReportsDocumentElementsTextAndEnd()
+        {
+            XMLEventReader reader = XMLInputFactory.NewInstance().CreateXMLEventReader(Open(Encoding.UTF8.GetBytes(Doc)));
+
+            XMLEvent first = reader.NextEvent();
+            Assert.True(first.IsStartDocument());
+            Assert.Equal("1.0", ((StartDocument)first).GetVersion());
+
+            StartElement session = reader.NextTag().AsStartElement();
+            Assert.Equal("session", session.GetName().GetLocalPart());
+            Assert.Equal("s1", session.GetAttributeByName(new QName("id")).GetValue());
+
+            Assert.Equal("entity", reader.NextTag().AsStartElement().GetName().GetLocalPart());
+            Assert.Equal("attr", reader.NextTag().AsStartElement().GetName().GetLocalPart());
+            Assert.Equal("42", reader.GetElementText());
+            Assert.Equal("entity", reader.NextTag().AsEndElement().GetName().GetLocalPart());
+            Assert.Equal("session", reader.NextTag().AsEndElement().GetName().GetLocalPart());
+
+            XMLEvent last = reader.NextEvent();
+            while (!last.IsEndDocument())
+            {
+                Assert.True(last.IsCharacters() && last.AsCharacters().IsWhiteSpace());
+                last = reader.NextEvent();
+            }
+            Assert.False(reader.HasNext());
+        }
+    }
+}
