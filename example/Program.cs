@@ -24,6 +24,9 @@ namespace Example
                 case "report" when args.Length == 5:
                     await Report(args[1], args[2], args[3], args[4]);
                     return 0;
+                case "rulebase" when args.Length == 3 || args.Length == 4:
+                    Rulebase(args[1], args[2], args.Length == 4 ? args[3] : null);
+                    return 0;
                 default:
                     Console.Error.WriteLine("usage: see README.md");
                     return 1;

@@ -15,7 +15,7 @@ namespace Oracle.Determinations.Engine
 		
 		public virtual bool CanFormatType(sbyte type)
 		{
-			return (type == HaleyType.DOUBLE_VALUE || type == HaleyType.BIGDECIMAL_VALUE);
+			return (type == HaleyType.NUMBER || type == HaleyType.CURRENCY);
 		}
 		
 		public virtual bool CanFormatTemporal()
@@ -36,7 +36,7 @@ namespace Oracle.Determinations.Engine
 			
 			// Only boxed Double values are rounded; other values, such as a big decimal, use their
 			// own ToString.
-			if((type & (HaleyType.DOUBLE_VALUE | HaleyType.BIGDECIMAL_VALUE)) != 0)
+			if((type & HaleyType.NUMBER_OR_CURRENCY) != 0)
 			{
 				if(value is Double)
 				{

@@ -78,7 +78,7 @@ namespace Oracle.Determinations.Engine {
             int result = ((LocalAttribute)attr).GetSlot();
             // Value attributes take slots 0 to valueCount-1, and boolean attributes come after
             // them. For example, with 3 value attributes, boolean slot 1 maps to 4.
-            if (attr.GetValueType() == HaleyType.TYPE_BOOLEAN) result += entity.GetValueCount();
+            if (attr.GetValueType() == HaleyType.BOOLEAN) result += entity.GetValueCount();
             return result;
         }
 

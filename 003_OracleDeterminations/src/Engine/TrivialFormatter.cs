@@ -51,23 +51,23 @@ namespace Oracle.Determinations.Engine {
                 return "uncertain";
             } else if (value is TemporalValue) {
                 return FormatTemporalValue((TemporalValue)value, attr);
-            } else if ((type & HaleyType.TYPE_DATE) != 0) {
+            } else if ((type & HaleyType.DATE) != 0) {
                 if (value is Date) {
                     // The shared format objects are cloned before each use so that calls do not
                     // share a formatter's state.
                     SimpleDateFormat df = (SimpleDateFormat)DATE_FORMAT.Clone();
                     return df.Format((Date)value);
                 }
-            } else if ((type & HaleyType.TYPE_DATETIME) != 0) {
+            } else if ((type & HaleyType.DATETIME) != 0) {
                 if (value is Date) {
                     SimpleDateFormat df = (SimpleDateFormat)dateTimeFormat.Clone();
                     return df.Format((Date)value);
                 }
-            } else if ((type & HaleyType.TYPE_TIMEOFDAY) != 0) {
+            } else if ((type & HaleyType.TIME_OF_DAY) != 0) {
                 if (value is DeterminationsEngineTimeOfDay) {
                     return FormatTimeOfDay((DeterminationsEngineTimeOfDay)value);
                 }
-            } else if ((type & HaleyType.TYPE_NUMERIC_ANY) != 0) {
+            } else if ((type & HaleyType.NUMBER_OR_CURRENCY) != 0) {
                 DecimalFormat df = (DecimalFormat)DEFAULT_DECIMAL_FORMAT.Clone();
                 // The pattern always shows at least one decimal, so 5 is written as "5.0", with up
                 // to 25 fraction digits.
@@ -126,7 +126,7 @@ namespace Oracle.Determinations.Engine {
         /// returns null for any non-numeric type.
         /// </summary>
         public static String GetUnformattedValue(sbyte type, Object value, RBAttr attr) {
-            if ((type & HaleyType.TYPE_NUMERIC_ANY) != 0) {
+            if ((type & HaleyType.NUMBER_OR_CURRENCY) != 0) {
                 DecimalFormat df = (DecimalFormat)UNFORMATTER.Clone();
                 return df.Format(value);
             }

@@ -1,6 +1,5 @@
 using Oracle.Determinations.Engine.Util;
 using Oracle.Determinations.Masquerade.Lang;
-using Oracle.Determinations.Masquerade.Memory;
 using Oracle.Determinations.Masqueradex.Xml.Stream;
 using Oracle.Determinations.Util.Xml;
 

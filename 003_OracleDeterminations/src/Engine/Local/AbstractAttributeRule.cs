@@ -48,9 +48,9 @@ namespace Oracle.Determinations.Engine.Local
 		{
 			sbyte myValueType = m_Attribute.GetValueType();
 			
-			if ((myValueType & NUMERIC) != 0)
+			if ((myValueType & HaleyType.NUMBER_OR_CURRENCY) != 0)
 			{
-				if ((falseValue.GetValueType() & NUMERIC) == 0)
+				if ((falseValue.GetValueType() & HaleyType.NUMBER_OR_CURRENCY) == 0)
 					throw new IllegalArgumentException("Cannot set false value to given expression, type incompatible with the attribute " + m_Attribute.GetName());
 			}
 			else if ((myValueType & falseValue.GetValueType()) == 0)

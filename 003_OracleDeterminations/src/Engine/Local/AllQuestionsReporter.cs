@@ -94,7 +94,7 @@ namespace Oracle.Determinations.Engine.Local
 			LocalEntity ent = attr.GetLocalEntity();
 			// Boolean and non-boolean attributes have separate slot numberings, sized by the
 			// entity's boolean count and value count, so each kind has its own bit set.
-			if (attr.GetValueType() == ValueType_Fields.BOOLEAN)
+			if (attr.GetValueType() == HaleyType.BOOLEAN)
 			{
 				HaleyBitSet lookup = (HaleyBitSet)m_BooleanLookup.Get(instance);
 				if (lookup == null)
@@ -150,7 +150,7 @@ namespace Oracle.Determinations.Engine.Local
 			int index = attr.GetSlot();
 
 			LocalEntity ent = attr.GetLocalEntity();
-			if (attr.GetValueType() == ValueType_Fields.BOOLEAN)
+			if (attr.GetValueType() == HaleyType.BOOLEAN)
 			{
 				HaleyBitSet lookup = (HaleyBitSet)m_BooleanLookup.Get(instance);
 				if (lookup == null)

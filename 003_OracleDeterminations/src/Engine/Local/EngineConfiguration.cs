@@ -8,6 +8,8 @@ using Oracle.Determinations.Engine.Exceptions;
 
 namespace Oracle.Determinations.Engine.Local
 {
+	using RBAttr = Oracle.Determinations.Masqueradex.Xml.Stream.Events.RBAttr;
+
 	
 	/// <summary> This class contains the engine custom configuration information. It provides methods for accessing and
 	/// managing the custom handlers and referenced JARs.
@@ -64,7 +66,7 @@ namespace Oracle.Determinations.Engine.Local
 			XMLEventReader reader = null;
 			BufferedInputStream input = null;
 			
-			System.String curPlatform = ConfigPlatform.ToString(ConfigPlatform.CS);
+			System.String curPlatform = ConfigPlatform.ToString(ConfigPlatform.DOT_NET);
 			
 			try
 			{
@@ -91,7 +93,7 @@ namespace Oracle.Determinations.Engine.Local
 						System.String componentTAG = element.GetName().GetLocalPart();
 						
 						// Check to see if we know this component
-						if (ConfigComponent.ToString(ConfigComponent.HANDLER).Equals(componentTAG) || ConfigComponent.ToString(ConfigComponent.FORMAT).Equals(componentTAG) || ConfigComponent.ToString(ConfigComponent.LISTENER).Equals(componentTAG))
+						if (ConfigComponent.ToString(ConfigComponent.CUSTOM_FUNCTION).Equals(componentTAG) || ConfigComponent.ToString(ConfigComponent.FORMATTER).Equals(componentTAG) || ConfigComponent.ToString(ConfigComponent.INFERENCING_LISTENER).Equals(componentTAG))
 						{
 							
 							System.String platform = null;
@@ -181,7 +183,7 @@ namespace Oracle.Determinations.Engine.Local
 		/// </returns>
 		public virtual CustomFunctionHandler GetCustomFunction()
 		{
-			System.Object handler = GetCustomComponent(ConfigComponent.HANDLER);
+			System.Object handler = GetCustomComponent(ConfigComponent.CUSTOM_FUNCTION);
 			if (handler != null)
 			{
 				if (handler is CustomFunctionHandler)
@@ -208,7 +210,7 @@ namespace Oracle.Determinations.Engine.Local
 		/// </returns>
 		public virtual Formatter GetFormatter()
 		{
-			System.Object formatter = GetCustomComponent(ConfigComponent.FORMAT);
+			System.Object formatter = GetCustomComponent(ConfigComponent.FORMATTER);
 			if (formatter != null)
 			{
 				if (formatter is Formatter)
@@ -235,7 +237,7 @@ namespace Oracle.Determinations.Engine.Local
 		/// </returns>
 		public virtual InferencingListener GetInferencingListener()
 		{
-			System.Object listener = GetCustomComponent(ConfigComponent.LISTENER);
+			System.Object listener = GetCustomComponent(ConfigComponent.INFERENCING_LISTENER);
 			if (listener != null)
 			{
 				if (listener is InferencingListener)

@@ -1,11 +1,5 @@
 namespace Oracle.Determinations.Engine.Local
 {
-	using LocalAttribute = Oracle.Determinations.Engine.Local.LocalAttribute;
-	using LocalEntity = Oracle.Determinations.Engine.Local.LocalEntity;
-	using LocalEntityInstance = Oracle.Determinations.Engine.Local.LocalEntityInstance;
-	using LocalRelationship = Oracle.Determinations.Engine.Local.LocalRelationship;
-	using LocalSession = Oracle.Determinations.Engine.Local.LocalSession;
-	using EngineLogger = Oracle.Determinations.Engine.Local.EngineLogger;
 	using Logger = Org.Apache.Log4j.Logger;
 	using MessageFormat = Oracle.Determinations.Masquerade.Text.MessageFormat;
 	using StringBuffer = Oracle.Determinations.Masquerade.Lang.StringBuffer;

@@ -3,7 +3,6 @@ using Comparator = Oracle.Determinations.Masquerade.Util.Comparator;
 
 namespace Oracle.Determinations.Engine.Local{
 
-   using Clock = Oracle.Determinations.Engine.Local.Temporal.Clock;
    using ExpressionDateConstant = Oracle.Determinations.Engine.Local.Eval.ExpressionDateConstant;
    using ExpressionVisitor = Oracle.Determinations.Engine.Local.Eval.ExpressionVisitor;        
    

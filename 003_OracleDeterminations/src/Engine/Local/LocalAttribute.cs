@@ -34,8 +34,8 @@ namespace Oracle.Determinations.Engine.Local
         /// </summary>
         private List m_InfluencedRules;
         private Map m_Properties;
-        private Engine.Local.Eval.Expression m_SilentExpression;
-        private Engine.Local.Eval.Expression m_InvisibleExpression;
+        private global::Oracle.Determinations.Engine.Local.Eval.Expression m_SilentExpression;
+        private global::Oracle.Determinations.Engine.Local.Eval.Expression m_InvisibleExpression;
         /// <summary>
         /// Rules that are dirtied for every instance in the session whenever this attribute changes
         /// on any instance.
@@ -66,22 +66,22 @@ namespace Oracle.Determinations.Engine.Local
             m_Gender = GenderHandler.GENERIC;
         }
         
-        public Engine.Local.Eval.Expression GetSilentExpression()
+        public global::Oracle.Determinations.Engine.Local.Eval.Expression GetSilentExpression()
         {
             return m_SilentExpression;
         }
         
-        public void SetSilentExpression(Engine.Local.Eval.Expression silentExpression)
+        public void SetSilentExpression(global::Oracle.Determinations.Engine.Local.Eval.Expression silentExpression)
         {
             m_SilentExpression = silentExpression;
         }
         
-        public Engine.Local.Eval.Expression GetInvisibleExpression()
+        public global::Oracle.Determinations.Engine.Local.Eval.Expression GetInvisibleExpression()
         {
             return m_InvisibleExpression;
         }
         
-        public void SetInvisibleExpression(Engine.Local.Eval.Expression invisibleExpression)
+        public void SetInvisibleExpression(global::Oracle.Determinations.Engine.Local.Eval.Expression invisibleExpression)
         {
             m_InvisibleExpression = invisibleExpression;
         }
@@ -255,7 +255,7 @@ namespace Oracle.Determinations.Engine.Local
             AllQuestionsReporter reporter = new AllQuestionsReporter();
             // Relevance.ALWAYS makes question gathering consider the whole timeline rather than a
             // date window.
-            BackwardChain(inst, reporter, Engine.Local.Eval.Relevance.ALWAYS);
+            BackwardChain(inst, reporter, global::Oracle.Determinations.Engine.Local.Eval.Relevance.ALWAYS);
             return reporter.GetAllQuestions();
         }
         
@@ -272,7 +272,7 @@ namespace Oracle.Determinations.Engine.Local
 			EngineLoggingManager.INSTANCE.LogGetNextQuestion(this, inst);
 			
 			NextQuestionReporter reporter = new NextQuestionReporter();
-            BackwardChain(inst, reporter, Engine.Local.Eval.Relevance.ALWAYS);
+            BackwardChain(inst, reporter, global::Oracle.Determinations.Engine.Local.Eval.Relevance.ALWAYS);
             return reporter.GetQuestion();
         }
         
@@ -345,7 +345,7 @@ namespace Oracle.Determinations.Engine.Local
             DecisionReporter reporter = new DecisionReporter(options);
             // The options' start and end dates limit the chaining to that span, unlike question
             // reports, which use ALWAYS.
-            Engine.Local.Eval.Relevance relevanceSpan = new Engine.Local.Eval.Relevance(options.GetStartDate(), options.GetEndDate());
+            global::Oracle.Determinations.Engine.Local.Eval.Relevance relevanceSpan = new global::Oracle.Determinations.Engine.Local.Eval.Relevance(options.GetStartDate(), options.GetEndDate());
 			// The filter wraps the reporter only when silent or invisible items are to be shown.
 			// Otherwise the reporter receives the chain directly and the root node is read from it
 			// either way.
@@ -369,7 +369,7 @@ namespace Oracle.Determinations.Engine.Local
 			LocalEntityInstance inst = (LocalEntityInstance) instance;
         	// The rule chain is walked first, so the containment model marks required data on a
         	// report that already holds the relevance results.
-        	BackwardChain(inst, reporter, Engine.Local.Eval.Relevance.ALWAYS);
+        	BackwardChain(inst, reporter, global::Oracle.Determinations.Engine.Local.Eval.Relevance.ALWAYS);
 
         	LocalSession session = (LocalSession) instance.GetSession();
         	ContainmentModel model = ((LocalRulebase) m_Entity.GetRulebase()).GetContainmentModel();
@@ -389,12 +389,12 @@ namespace Oracle.Determinations.Engine.Local
         {
             QuestionReport report = new QuestionReport(silent);
             LocalEntityInstance inst = (LocalEntityInstance) instance;
-            BackwardChain(inst, report, Engine.Local.Eval.Relevance.ALWAYS);
+            BackwardChain(inst, report, global::Oracle.Determinations.Engine.Local.Eval.Relevance.ALWAYS);
             return report;
         }
         
         // this is here because both decision reports and question lists execute the backward chaining routine
-        public void BackwardChain(LocalEntityInstance instance, BackwardChainReporter reporter, Engine.Local.Eval.Relevance attributeRelevance)
+        public void BackwardChain(LocalEntityInstance instance, BackwardChainReporter reporter, global::Oracle.Determinations.Engine.Local.Eval.Relevance attributeRelevance)
         {
         	// Every reporting path goes through this check, so an instance of another entity is
         	// rejected before the reporter is told to start.
@@ -448,7 +448,7 @@ namespace Oracle.Determinations.Engine.Local
             // null for unknown.
             if (m_Type == HaleyType.BOOLEAN)
             {
-            	return inst.GetBooleanByteValue(m_Slot) == HaleyBooleanValue.UNKNOWN_BYTE_VALUE;
+            	return inst.GetBooleanByteValue(m_Slot) == HaleyBooleanValue.UNKNOWN;
             }
             else
             {
@@ -486,7 +486,7 @@ namespace Oracle.Determinations.Engine.Local
             {
             	// Uncertain is a state of its own, distinct from unknown. Non-boolean values mark
             	// it with the shared Uncertain.INSTANCE, compared by reference.
-            	return inst.GetBooleanByteValue(m_Slot) == HaleyBooleanValue.UNCERTAIN_BYTE_VALUE;
+            	return inst.GetBooleanByteValue(m_Slot) == HaleyBooleanValue.UNCERTAIN;
             }
             else
             {
@@ -558,11 +558,11 @@ namespace Oracle.Determinations.Engine.Local
                     {
                         normValue = DateTimeUtils.NormalizeTemporalDate(temporalValue);
                     }
-                    else if (m_Type == HaleyType.DATE_TIME)
+                    else if (m_Type == HaleyType.DATETIME)
                     {
                         normValue = DateTimeUtils.NormalizeTemporalDateTime(temporalValue);
                     }
-                    else if ((m_Type & (HaleyType.INTEGER | HaleyType.REAL)) != 0)
+                    else if ((m_Type & HaleyType.NUMBER_OR_CURRENCY) != 0)
                     {
                         normValue = NumberUtils.NormalizeTemporalNumber(temporalValue);
                     }
@@ -587,11 +587,11 @@ namespace Oracle.Determinations.Engine.Local
                 {
                     normValue = DateTimeUtils.NormalizeDate(value);
                 }
-                else if (m_Type == HaleyType.DATE_TIME)
+                else if (m_Type == HaleyType.DATETIME)
                 {
                     normValue = DateTimeUtils.NormalizeDateTime(value);
                 }
-                else if ((m_Type & (HaleyType.INTEGER | HaleyType.REAL)) != 0)
+                else if ((m_Type & HaleyType.NUMBER_OR_CURRENCY) != 0)
                 {
                     // The cast throws if a number attribute is given a value of another type.
                     normValue = NumberUtils.NormalizeNumber((Number)value);
@@ -654,7 +654,7 @@ namespace Oracle.Determinations.Engine.Local
         		sbyte bValue = instance.GetBooleanByteValue(m_Slot);
                 // A boolean with a timeline is stored as a marker byte plus a separate temporal
                 // object.
-                if (bValue == HaleyBooleanValue.TEMPORAL_VALUE_BYTE_VALUE)
+                if (bValue == HaleyBooleanValue.TEMPORAL)
                 {
                     return instance.GetBooleanTemporal(m_Slot);
                 }
@@ -693,7 +693,7 @@ namespace Oracle.Determinations.Engine.Local
 			{
 				// An unknown value is never reported as inferred, even though it was not set by
 				// the user.
-				if (inst.GetBooleanByteValue(m_Slot) == HaleyBooleanValue.UNKNOWN_BYTE_VALUE)
+				if (inst.GetBooleanByteValue(m_Slot) == HaleyBooleanValue.UNKNOWN)
 				{
 					return false;
 				}
@@ -1074,12 +1074,12 @@ namespace Oracle.Determinations.Engine.Local
             object minVal = null;
             // For example, a min-value of "0" and a max-value of "100" on a number attribute
             // reject 150 with "greater than 100".
-            if ((m_Type & (HaleyType.INTEGER | HaleyType.REAL)) != 0)
+            if ((m_Type & HaleyType.NUMBER_OR_CURRENCY) != 0)
             {
                 maxVal = maxValStr.Equals("") ? null : (Double)GetValueByType(maxValStr, this.m_Type);
                 minVal = minValStr.Equals("") ? null : (Double)GetValueByType(minValStr, this.m_Type);
             }
-            else if ((m_Type & (HaleyType.DATE | HaleyType.DATE_TIME)) != 0)
+            else if ((m_Type & (HaleyType.DATE | HaleyType.DATETIME)) != 0)
             {
                 maxVal = maxValStr.Equals("") ? null : (Date)GetValueByType(maxValStr, this.m_Type);
                 minVal = minValStr.Equals("") ? null : (Date)GetValueByType(minValStr, this.m_Type);
@@ -1118,7 +1118,7 @@ namespace Oracle.Determinations.Engine.Local
                 return;
             }
 
-            if ((m_Type & (HaleyType.INTEGER | HaleyType.REAL)) != 0)
+            if ((m_Type & HaleyType.NUMBER_OR_CURRENCY) != 0)
             {
                 ApplyMaxMinValidation((Double)value, (Double)maxVal, (Double)minVal);
                 if (regExpStr.Length > 0)
@@ -1136,7 +1136,7 @@ namespace Oracle.Determinations.Engine.Local
                     ApplyRegEx(HaleyDateFormat.Format((Date)value), regExpStr);
                 }
             }
-            else if (m_Type == HaleyType.DATE_TIME)
+            else if (m_Type == HaleyType.DATETIME)
             {
                 ApplyMaxMinValidation((Date)value, (Date)maxVal, (Date)minVal, true);
                 if (regExpStr.Length > 0)
@@ -1222,16 +1222,16 @@ namespace Oracle.Determinations.Engine.Local
             {
                 case HaleyType.BOOLEAN:
                     return Boolean.ValueOf(val);
-                case HaleyType.INTEGER:
+                case HaleyType.NUMBER:
                     // Integers are parsed as Double as well, so integer and real limits compare in
                     // the same type.
                     return Double.ValueOf(val);
                 case HaleyType.TEXT:
                     return val;
-                case HaleyType.REAL:
+                case HaleyType.CURRENCY:
                     return Double.ValueOf(val);
                 case HaleyType.DATE:
-                case HaleyType.DATE_TIME:
+                case HaleyType.DATETIME:
                     return HaleyDateFormat.Parse(val);
                 case HaleyType.TIME_OF_DAY:
                     return DeterminationsEngineTimeOfDay.Parse(val);

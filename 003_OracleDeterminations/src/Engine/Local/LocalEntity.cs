@@ -816,7 +816,7 @@ namespace Oracle.Determinations.Engine.Local {
 		/// </returns>
 		public EntityInstance GetEntityInstance(Session session, String name) {
 			LocalEntityInstance result =
-					((LocalSession)session).GetEntityInstanceByName(m_Name, name);
+					(LocalEntityInstance) ((LocalSession)session).GetEntityInstanceByName(m_Name, name);
 			return result;
 		}
 

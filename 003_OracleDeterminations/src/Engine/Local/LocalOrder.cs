@@ -107,9 +107,20 @@ namespace Oracle.Determinations.Engine.Local
             }
         }
 
+        /// <summary>
+        /// Returns the ranked instances as the order rule last computed them into the session's
+        /// order registry; descending gives the same list back to front.
+        /// </summary>
         public List GetOrder(Session session, SortOrder order)
         {
-            throw new UnsupportedOperationException();
+            List ranked = ((LocalSession)session).GetOrders().GetOrder(this);
+            int size = ranked.Size();
+            List result = new ArrayList(size);
+            for (int i = 0; i < size; i++)
+            {
+                result.Add(ranked.Get(order == SortOrder.DESCENDING ? size - 1 - i : i));
+            }
+            return result;
         }
 
         public System.String GetPropertyValue(System.String key)

@@ -1,7 +1,6 @@
 using System;
 using Oracle.Determinations.Engine.Local.Eval;
 using Oracle.Determinations.Engine.Local.Temporal;
-using Oracle.Determinations.Engine.Parser;
 using Oracle.Determinations.Masquerade.IO;
 using Oracle.Determinations.Masquerade.Lang;
 using Oracle.Determinations.Masquerade.Util;

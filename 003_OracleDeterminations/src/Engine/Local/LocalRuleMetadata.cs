@@ -1,6 +1,5 @@
 using System;
 
-using Oracle.Determinations.Engine.Inferencing.Rules;
 using Oracle.Determinations.Masquerade.IO;
 using Oracle.Determinations.Masquerade.Lang;
 using Oracle.Determinations.Masquerade.Util;

@@ -8,7 +8,6 @@ using Oracle.Determinations.Util;
 using Oracle.Determinations.Masquerade.IO;
 using Oracle.Determinations.Masquerade.Lang;
 using Oracle.Determinations.Masquerade.Util;
-using Oracle.Determinations.Masquerade.Xml;
 
 using Date = Oracle.Determinations.Masquerade.Util.Date;
 
@@ -153,13 +152,13 @@ namespace Oracle.Determinations.Engine.Local
             m_RuleMetadata = Collections.EMPTY_LIST;
             m_RulebaseProperties = Collections.EMPTY_MAP;
 
-            m_SentenceTexts = new Engine.Util.ArrayMap();
+            m_SentenceTexts = new global::Oracle.Determinations.Engine.Util.ArrayMap();
 
             // add the auto attributes to the global entity
-            m_GlobalEntity.AddHiddenAttribute(ATTR_GLOBAL_CURRENT_DATE, AttributeType.DATE);
+            m_GlobalEntity.AddHiddenAttribute(ATTR_GLOBAL_CURRENT_DATE, HaleyType.DATE);
             // Both hidden attributes exist before any rule is added, so rules that refer to the
             // current date or time can resolve them.
-            m_GlobalEntity.AddHiddenAttribute(ATTR_GLOBAL_CURRENT_DATETIME, AttributeType.DATETIME);
+            m_GlobalEntity.AddHiddenAttribute(ATTR_GLOBAL_CURRENT_DATETIME, HaleyType.DATETIME);
         }
 
         #endregion Constructor

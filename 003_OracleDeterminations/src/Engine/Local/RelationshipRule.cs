@@ -2,13 +2,12 @@ using System;
 using Oracle.Determinations.Engine.Local.Eval;
 using Oracle.Determinations.Masquerade.Lang;
 using Boolean = Oracle.Determinations.Masquerade.Lang.Boolean;
-using String = Oracle.Determinations.Masquerade.Lang.String;
+using String = System.String;
 using Oracle.Determinations.Masquerade.Util;
 using Oracle.Determinations.Util;
 using Iterator = Oracle.Determinations.Masquerade.Util.Iterator;
 using List = Oracle.Determinations.Masquerade.Util.List;
 using Set = Oracle.Determinations.Masquerade.Util.Set;
-using Oracle.Determinations.Masquerade.Util.Concurrent.Atomic;
 
 namespace Oracle.Determinations.Engine.Local
 {

@@ -3,8 +3,7 @@ using Oracle.Determinations.Masquerade;
 using Oracle.Determinations.Masquerade.Lang;
 using Oracle.Determinations.Masquerade.Util;
 using ArrayIndexOutOfBoundsException = Oracle.Determinations.Masquerade.Lang.ArrayIndexOutOfBoundsException;
-using ClassCastException = Oracle.Determinations.Masquerade.Lang.ClassCastException;
-using Exception = Oracle.Determinations.Masquerade.Lang.Exception;
+using Exception = System.Exception;
 using IllegalArgumentException = Oracle.Determinations.Masquerade.Lang.IllegalArgumentException;
 using IndexOutOfBoundsException = Oracle.Determinations.Masquerade.Lang.IndexOutOfBoundsException;
 using IO = Oracle.Determinations.Masquerade.IO;
@@ -17,7 +16,7 @@ namespace Oracle.Determinations.Engine.Local
     /// A trie of relationship chains. The rules at a node are dirtied for the instances reached by
     /// following that node's path of relationships from the starting instances.
     /// </summary>
-    public sealed class RuleDirtyTree : IO.Serializable
+    public sealed class RuleDirtyTree : Oracle.Determinations.Masquerade.IO.Serializable
     {
         private readonly Set m_RulesToDirty = new HashSet();
         private readonly Map m_Branches = new HashMap();

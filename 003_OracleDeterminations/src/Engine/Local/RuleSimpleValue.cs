@@ -65,7 +65,7 @@ namespace Oracle.Determinations.Engine.Local
         /// <exception cref="IllegalArgumentException"> if the type of the condition is not Boolean</exception>
         public void SetCondition(Expression condition)
         {
-            if ((condition.GetValueType() & TYPE_BOOLEAN) == 0)
+            if ((condition.GetValueType() & HaleyType.BOOLEAN) == 0)
             {
                 throw new IllegalArgumentException("Condition for simple rule value must be boolean: "
                     + condition + " (rule " + m_Attribute.ToString() + ')');

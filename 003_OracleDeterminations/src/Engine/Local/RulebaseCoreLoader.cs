@@ -23,6 +23,8 @@ using Oracle.Determinations.Engine.Local.Eval;
 
 namespace Oracle.Determinations.Engine.Local
 {
+    using RBAttr = Oracle.Determinations.Masqueradex.Xml.Stream.Events.RBAttr;
+
     /// <summary>
     /// Load Rulebase from XML resource.
     ///
@@ -664,7 +666,7 @@ namespace Oracle.Determinations.Engine.Local
                     }
                     // Boolean attributes cannot serve as sort keys. The check comes after the
                     // unknown-attribute check, so a missing attribute is reported first.
-                    if (attribute.GetValueType() == HaleyBoolean.HALEY_TYPE)
+                    if (attribute.GetValueType() == HaleyType.BOOLEAN)
                     {
                         throw new XMLStreamException("Ordering cannot be performed on boolean attributes");
                     }
@@ -1308,7 +1310,7 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateNumeric(Onsec.INSTANCE,
+                    return new ExpressionDateNumeric(ExpressionDateNumeric.ADD_SECONDS,
                       left, right);
                 }
                 else if ("add-minutes".Equals(localName))
@@ -1316,7 +1318,7 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateNumeric(Onmin.INSTANCE,
+                    return new ExpressionDateNumeric(ExpressionDateNumeric.ADD_MINUTES,
                       left, right);
                 }
                 else if ("add-hours".Equals(localName))
@@ -1324,7 +1326,7 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateNumeric(OnHOD.INSTANCE,
+                    return new ExpressionDateNumeric(ExpressionDateNumeric.ADD_HOURS,
                       left, right);
                 }
                 else if ("add-days".Equals(localName))
@@ -1332,7 +1334,7 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateNumeric(Onday.INSTANCE,
+                    return new ExpressionDateNumeric(ExpressionDateNumeric.ADD_DAYS,
                       left, right);
                 }
                 else if ("add-weeks".Equals(localName))
@@ -1340,7 +1342,7 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateNumeric(Onweek.INSTANCE,
+                    return new ExpressionDateNumeric(ExpressionDateNumeric.ADD_WEEKS,
                       left, right);
                 }
                 else if ("add-months".Equals(localName))
@@ -1348,7 +1350,7 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateNumeric(Onmonth.INSTANCE,
+                    return new ExpressionDateNumeric(ExpressionDateNumeric.ADD_MONTHS,
                       left, right);
                 }
                 else if ("add-years".Equals(localName))
@@ -1356,32 +1358,32 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateNumeric(Onyear.INSTANCE,
+                    return new ExpressionDateNumeric(ExpressionDateNumeric.ADD_YEARS,
                       left, right);
                 }
                 else if ("acos".Equals(localName))
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression argument = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionUnaryNumeric(Onacos.INSTANCE, argument);
+                    return new ExpressionUnaryNumeric(ExpressionUnaryNumeric.ACOS, argument);
                 }
                 else if ("asin".Equals(localName))
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression argument = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionUnaryNumeric(Onasin.INSTANCE, argument);
+                    return new ExpressionUnaryNumeric(ExpressionUnaryNumeric.ASIN, argument);
                 }
                 else if ("atan".Equals(localName))
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression argument = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionUnaryNumeric(Onatan.INSTANCE, argument);
+                    return new ExpressionUnaryNumeric(ExpressionUnaryNumeric.ATAN, argument);
                 }
                 else if ("abs".Equals(localName))
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression argument = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionUnaryNumericCurrency(Onabs.INSTANCE, argument);
+                    return new ExpressionUnaryNumericCurrency(ExpressionUnaryNumericCurrency.ABS, argument);
                 }
                 break;
             case 'c':
@@ -1462,7 +1464,7 @@ namespace Oracle.Determinations.Engine.Local
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression argument = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionUnaryNumeric(Oncos.INSTANCE, argument);
+                    return new ExpressionUnaryNumeric(ExpressionUnaryNumeric.COS, argument);
                 }
                 else if ("custom-function".Equals(localName))
                 {
@@ -1472,7 +1474,7 @@ namespace Oracle.Determinations.Engine.Local
                     // loader, which affects operator choice in comparisons that use it.
                     if (returnTypeAttr == null)
                     {
-                        returnTypeValue = HaleyUnknown.HALEY_TYPE;
+                        returnTypeValue = HaleyType.VARIABLE;
                     }
                     else
                     {
@@ -1569,7 +1571,7 @@ namespace Oracle.Determinations.Engine.Local
                     {
                         Oracle.Determinations.Engine.Local.Eval.Expression dividend = divisionResult;
                         Oracle.Determinations.Engine.Local.Eval.Expression divisor = operands[i];
-                        divisionResult = new ExpressionDivMod(Od.INSTANCE,
+                        divisionResult = new ExpressionDivMod(ExpressionDivMod.DIVIDE,
                           dividend, divisor);
                     }
                     StAXUtilities.NextEndTag(reader);
@@ -1580,7 +1582,7 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateDifference(DD.INSTANCE,
+                    return new ExpressionDateDifference(ExpressionDateDifference.DAYS | ExpressionDateDifference.DIFFERENCE_ABSOLUTE,
                       left, right);
                 }
                 else if ("day-difference-inclusive".Equals(localName))
@@ -1588,7 +1590,7 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateDifference(Ddi.INSTANCE,
+                    return new ExpressionDateDifference(ExpressionDateDifference.DAYS | ExpressionDateDifference.DIFFERENCE_ABSOLUTE_INCLUSIVE,
                       left, right);
                 }
                 else if ("day-difference-exclusive".Equals(localName))
@@ -1596,7 +1598,7 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateDifference(Dde.INSTANCE,
+                    return new ExpressionDateDifference(ExpressionDateDifference.DAYS | ExpressionDateDifference.DIFFERENCE_ABSOLUTE_EXCLUSIVE,
                       left, right);
                 }
                 break;
@@ -1646,14 +1648,14 @@ namespace Oracle.Determinations.Engine.Local
                     // possibly be numeric, and null counts as numeric through the mask; otherwise
                     // text equality is used. Dates therefore compare by text equality here, unlike
                     // the ordering operators below.
-                    if (((left.GetValueType() & HaleyNumeric.HALEY_NUMERIC_OR_NULL_MASK) != 0) &&
-                        ((right.GetValueType() & HaleyNumeric.HALEY_NUMERIC_OR_NULL_MASK) != 0))
+                    if (((left.GetValueType() & HaleyType.NUMBER_OR_CURRENCY) != 0) &&
+                        ((right.GetValueType() & HaleyType.NUMBER_OR_CURRENCY) != 0))
                     {
-                        return new PremiseCompareNumeric(Oeq.INSTANCE, left, right);
+                        return new PremiseCompareNumeric(PremiseCompareNumeric.EQUALS, left, right);
                     }
                     else
                     {
-                        return new PremiseEqualityText(Oeq.INSTANCE, left, right);
+                        return new PremiseEqualityText(PremiseEqualityText.EQUAL, left, right);
                     }
                 }
                 else if ("exists-in".Equals(localName))
@@ -1703,55 +1705,55 @@ namespace Oracle.Determinations.Engine.Local
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression readDate = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionExtractDate(OeYear.INSTANCE, readDate);
+                    return new ExpressionExtractDate(ExpressionExtractDate.YEAR, readDate);
                 }
                 else if ("extract-month".Equals(localName))
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression readDate = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionExtractDate(OeMonth.INSTANCE, readDate);
+                    return new ExpressionExtractDate(ExpressionExtractDate.MONTH, readDate);
                 }
                 else if ("extract-day".Equals(localName))
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression readDate = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionExtractDate(OeDay.INSTANCE, readDate);
+                    return new ExpressionExtractDate(ExpressionExtractDate.DAY, readDate);
                 }
                 else if ("extract-hour".Equals(localName))
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression readDate = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionExtractDate(OeHour.INSTANCE, readDate);
+                    return new ExpressionExtractDate(ExpressionExtractDate.HOUR, readDate);
                 }
                 else if ("extract-minute".Equals(localName))
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression readDate = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionExtractDate(OeMin.INSTANCE, readDate);
+                    return new ExpressionExtractDate(ExpressionExtractDate.MINUTE, readDate);
                 }
                 else if ("extract-second".Equals(localName))
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression readDate = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionExtractDate(OeSec.INSTANCE, readDate);
+                    return new ExpressionExtractDate(ExpressionExtractDate.SECOND, readDate);
                 }
                 else if ("extract-date".Equals(localName))
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression readDate = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionExtractDate(OeDate.INSTANCE, readDate);
+                    return new ExpressionExtractDate(ExpressionExtractDate.DATE, readDate);
                 }
                 else if ("extract-time-of-day".Equals(localName))
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression readDate = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionExtractDate(OeTime.INSTANCE, readDate);
+                    return new ExpressionExtractDate(ExpressionExtractDate.TIME_OF_DAY, readDate);
                 }
                 else if ("ex".Equals(localName))
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression ex = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionUnaryNumeric(Oex.INSTANCE, ex);
+                    return new ExpressionUnaryNumeric(ExpressionUnaryNumeric.EXP, ex);
                 }
                 break;
             case 'f':
@@ -1799,19 +1801,19 @@ namespace Oracle.Determinations.Engine.Local
                     StAXUtilities.NextEndTag(reader);
                     // Numeric is tried before temporal. An operand typed only as null matches both
                     // masks and so takes the numeric path.
-                    if (((left.GetValueType() & HaleyNumeric.HALEY_NUMERIC_OR_NULL_MASK) != 0) &&
-                        ((right.GetValueType() & HaleyNumeric.HALEY_NUMERIC_OR_NULL_MASK) != 0))
+                    if (((left.GetValueType() & HaleyType.NUMBER_OR_CURRENCY) != 0) &&
+                        ((right.GetValueType() & HaleyType.NUMBER_OR_CURRENCY) != 0))
                     {
-                        return new PremiseCompareNumeric(Ogt.INSTANCE, left, right);
+                        return new PremiseCompareNumeric(PremiseCompareNumeric.GREATER_THAN, left, right);
                     }
-                    else if (((left.GetValueType() & HaleyTemporal.HALEY_TEMPORAL_OR_NULL_MASK) != 0)
-                             && ((right.GetValueType() & HaleyTemporal.HALEY_TEMPORAL_OR_NULL_MASK) != 0))
+                    else if (((left.GetValueType() & HaleyType.DATE_OR_DATETIME) != 0)
+                             && ((right.GetValueType() & HaleyType.DATE_OR_DATETIME) != 0))
                     {
-                        return new PremiseCompareDate(Ogt.INSTANCE, left, right);
+                        return new PremiseCompareDate(PremiseCompareDate.GREATER_THAN, left, right);
                     }
                     else
                     {
-                        return new PremiseCompareText(Ogt.INSTANCE, left, right);
+                        return new PremiseCompareText(PremiseCompareText.GREATER_THAN, left, right);
                     }
                 }
                 else if ("greater-than-equals".Equals(localName))
@@ -1819,19 +1821,19 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    if (((left.GetValueType() &  HaleyNumeric.HALEY_NUMERIC_OR_NULL_MASK) != 0) &&
-                        ((right.GetValueType() & HaleyNumeric.HALEY_NUMERIC_OR_NULL_MASK) != 0))
+                    if (((left.GetValueType() &  HaleyType.NUMBER_OR_CURRENCY) != 0) &&
+                        ((right.GetValueType() & HaleyType.NUMBER_OR_CURRENCY) != 0))
                     {
-                        return new PremiseCompareNumeric(Oge.INSTANCE, left, right);
+                        return new PremiseCompareNumeric(PremiseCompareNumeric.GREATER_THAN_EQUALS, left, right);
                     }
-                    else if (((left.GetValueType() & HaleyTemporal.HALEY_TEMPORAL_OR_NULL_MASK) != 0)
-                             && ((right.GetValueType() & HaleyTemporal.HALEY_TEMPORAL_OR_NULL_MASK) != 0))
+                    else if (((left.GetValueType() & HaleyType.DATE_OR_DATETIME) != 0)
+                             && ((right.GetValueType() & HaleyType.DATE_OR_DATETIME) != 0))
                     {
-                        return new PremiseCompareDate(Oge.INSTANCE, left, right);
+                        return new PremiseCompareDate(PremiseCompareDate.GREATER_THAN_EQUALS, left, right);
                     }
                     else
                     {
-                        return new PremiseCompareText(Oge.INSTANCE, left, right);
+                        return new PremiseCompareText(PremiseCompareText.GREATER_THAN_EQUALS, left, right);
                     }
                 }
                 break;
@@ -1841,7 +1843,7 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateDifference(DHOD.INSTANCE,
+                    return new ExpressionDateDifference(ExpressionDateDifference.HOURS | ExpressionDateDifference.DIFFERENCE_ABSOLUTE,
                       left, right);
                 }
                 else if ("hour-difference-inclusive".Equals(localName))
@@ -1849,15 +1851,14 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateDifference(DHODinclusive
-                      .INSTANCE, left, right);
+                    return new ExpressionDateDifference(ExpressionDateDifference.HOURS | ExpressionDateDifference.DIFFERENCE_ABSOLUTE_INCLUSIVE, left, right);
                 }
                 else if ("hour-difference-exclusive".Equals(localName))
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateDifference(DHODexclusive.INSTANCE,
+                    return new ExpressionDateDifference(ExpressionDateDifference.HOURS | ExpressionDateDifference.DIFFERENCE_ABSOLUTE_EXCLUSIVE,
                       left, right);
                 }
                 break;
@@ -1878,7 +1879,7 @@ namespace Oracle.Determinations.Engine.Local
                     {
                         Oracle.Determinations.Engine.Local.Eval.Expression dividend = divisionResult;
                         Oracle.Determinations.Engine.Local.Eval.Expression divisor = operands[i];
-                        divisionResult = new ExpressionDivMod(Oid.INSTANCE, dividend,
+                        divisionResult = new ExpressionDivMod(ExpressionDivMod.INTEGER_DIVIDE, dividend,
                           divisor);
                     }
                     StAXUtilities.NextEndTag(reader);
@@ -2160,32 +2161,32 @@ namespace Oracle.Determinations.Engine.Local
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression argument = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionUnaryNumeric(Oln.INSTANCE, argument);
+                    return new ExpressionUnaryNumeric(ExpressionUnaryNumeric.LOG, argument);
                 }
                 else if ("log".Equals(localName))
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression argument = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionUnaryNumeric(Olog.INSTANCE, argument);
+                    return new ExpressionUnaryNumeric(ExpressionUnaryNumeric.LOG10, argument);
                 }
                 else if ("less-than".Equals(localName))
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    if (((left.GetValueType() & HaleyNumeric.HALEY_NUMERIC_OR_NULL_MASK) != 0) &&
-                        ((right.GetValueType() &  HaleyNumeric.HALEY_NUMERIC_OR_NULL_MASK) != 0))
+                    if (((left.GetValueType() & HaleyType.NUMBER_OR_CURRENCY) != 0) &&
+                        ((right.GetValueType() &  HaleyType.NUMBER_OR_CURRENCY) != 0))
                     {
-                        return new PremiseCompareNumeric(Olt.INSTANCE, left, right);
+                        return new PremiseCompareNumeric(PremiseCompareNumeric.LESS_THAN, left, right);
                     }
-                    else if (((left.GetValueType() & HaleyTemporal.HALEY_TEMPORAL_OR_NULL_MASK) != 0)
-                             && ((right.GetValueType() & HaleyTemporal.HALEY_TEMPORAL_OR_NULL_MASK) != 0))
+                    else if (((left.GetValueType() & HaleyType.DATE_OR_DATETIME) != 0)
+                             && ((right.GetValueType() & HaleyType.DATE_OR_DATETIME) != 0))
                     {
-                        return new PremiseCompareDate(Olt.INSTANCE, left, right);
+                        return new PremiseCompareDate(PremiseCompareDate.LESS_THAN, left, right);
                     }
                     else
                     {
-                        return new PremiseCompareText(Olt.INSTANCE, left, right);
+                        return new PremiseCompareText(PremiseCompareText.LESS_THAN, left, right);
                     }
                 }
                 else if ("less-than-equals".Equals(localName))
@@ -2193,20 +2194,20 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    if (((left.GetValueType() & HaleyNumeric.HALEY_NUMERIC_OR_NULL_MASK) != 0) &&
-                        ((right.GetValueType() & HaleyNumeric.HALEY_NUMERIC_OR_NULL_MASK) != 0))
+                    if (((left.GetValueType() & HaleyType.NUMBER_OR_CURRENCY) != 0) &&
+                        ((right.GetValueType() & HaleyType.NUMBER_OR_CURRENCY) != 0))
                     {
-                        return new PremiseCompareNumeric(Ole.INSTANCE, left, right);
+                        return new PremiseCompareNumeric(PremiseCompareNumeric.LESS_THAN_EQUALS, left, right);
                     }
-                    else if (((left.GetValueType() & HaleyTemporal.HALEY_TEMPORAL_OR_NULL_MASK) != 0)
-                             && ((right.GetValueType() & HaleyTemporal.HALEY_TEMPORAL_OR_NULL_MASK) != 0))
+                    else if (((left.GetValueType() & HaleyType.DATE_OR_DATETIME) != 0)
+                             && ((right.GetValueType() & HaleyType.DATE_OR_DATETIME) != 0))
 
                     {
-                        return new PremiseCompareDate(Ole.INSTANCE, left, right);
+                        return new PremiseCompareDate(PremiseCompareDate.LESS_THAN_EQUALS, left, right);
                     }
                     else
                     {
-                        return new PremiseCompareText(Ole.INSTANCE,left, right);
+                        return new PremiseCompareText(PremiseCompareText.LESS_THAN_EQUALS,left, right);
                     }
                 }
                 break;
@@ -2240,37 +2241,37 @@ namespace Oracle.Determinations.Engine.Local
                         // running result's type. Example: date minus 3 is built as date plus -3
                         // days, date minus date as a day difference, and time minus 60 as time
                         // plus -60 seconds.
-                        if ((minuendType & HaleyNumeric.HALEY_NUMERIC_OR_NULL_MASK) != 0)
+                        if ((minuendType & HaleyType.NUMBER_OR_CURRENCY) != 0)
                         {
-                            differenceResult = new ExpressionAddSubtract(Osub.INSTANCE, minuend, subtrahend);
+                            differenceResult = new ExpressionAddSubtract(ExpressionAddSubtract.SUBTRACT, minuend, subtrahend);
                         }
-                        else if ((minuendType & HaleyTemporal.HALEY_TEMPORAL_OR_NULL_MASK) != 0)
+                        else if ((minuendType & HaleyType.DATE_OR_DATETIME) != 0)
                         {
-                          if ((subtrahendType & HaleyNumeric.HALEY_NUMERIC_OR_NULL_MASK) != 0)
+                          if ((subtrahendType & HaleyType.NUMBER_OR_CURRENCY) != 0)
                           {
                             // A numeric subtrahend from a date is negated and added as days, so
                             // "minus" reuses the add-days operator.
-                            subtrahend = new ExpressionUnaryNumericCurrency(Oneg.INSTANCE, subtrahend);
-                            differenceResult = new ExpressionDateNumeric(Onday.INSTANCE, minuend, subtrahend);
+                            subtrahend = new ExpressionUnaryNumericCurrency(ExpressionUnaryNumericCurrency.NEGATE, subtrahend);
+                            differenceResult = new ExpressionDateNumeric(ExpressionDateNumeric.ADD_DAYS, minuend, subtrahend);
                           }
                           else
                           {
                               differenceResult =
-                                new ExpressionDateDifference(Od2i.INSTANCE, subtrahend, minuend);
+                                new ExpressionDateDifference(ExpressionDateDifference.DAYS | ExpressionDateDifference.DIFFERENCE_SIGNED, subtrahend, minuend);
                           }
                         }
-                        else if ((minuendType & HaleyTimeOfDay.HALEY_TIME_OF_DAY_OR_NULL_MASK) != 0)
+                        else if ((minuendType & HaleyType.TIME_OF_DAY) != 0)
                         {
-                          if ( (subtrahendType & HaleyNumeric.HALEY_NUMERIC_OR_NULL_MASK) != 0)
+                          if ( (subtrahendType & HaleyType.NUMBER_OR_CURRENCY) != 0)
                           {
-                              subtrahend = new ExpressionUnaryNumericCurrency(Oneg.INSTANCE, subtrahend);
+                              subtrahend = new ExpressionUnaryNumericCurrency(ExpressionUnaryNumericCurrency.NEGATE, subtrahend);
                               // For a time of day the number is taken as seconds, mirroring the
                               // day unit used for dates.
-                              differenceResult = new ExpressionDateNumeric(Onsec.INSTANCE, minuend, subtrahend);
+                              differenceResult = new ExpressionDateNumeric(ExpressionDateNumeric.ADD_SECONDS, minuend, subtrahend);
                           }
                           else
                           {
-                              differenceResult = new ExpressionDateDifference(Otod.INSTANCE, subtrahend, minuend);
+                              differenceResult = new ExpressionDateDifference(ExpressionDateDifference.SECONDS | ExpressionDateDifference.DIFFERENCE_SIGNED, subtrahend, minuend);
                           }
                         }
                         else
@@ -2304,7 +2305,7 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionBinaryMinMax(ExpressionBinaryMinMax.MIN
+                    return new ExpressionBinaryMinMax(ExpressionBinaryMinMax.MINIMUM
                       , left, right);
                 }
                 else if ("maximum".Equals(localName))
@@ -2312,7 +2313,7 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionBinaryMinMax(ExpressionBinaryMinMax.MAX,
+                    return new ExpressionBinaryMinMax(ExpressionBinaryMinMax.MAXIMUM,
                       left, right);
                 }
                 else if ("modulo".Equals(localName))
@@ -2330,7 +2331,7 @@ namespace Oracle.Determinations.Engine.Local
                     {
                         Oracle.Determinations.Engine.Local.Eval.Expression dividend = divisionResult;
                         Oracle.Determinations.Engine.Local.Eval.Expression divisor = operands[i];
-                        divisionResult = new ExpressionDivMod(Omod.INSTANCE,
+                        divisionResult = new ExpressionDivMod(ExpressionDivMod.MODULUS,
                           dividend, divisor);
                     }
                     StAXUtilities.NextEndTag(reader);
@@ -2349,7 +2350,7 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateDifference(DMOD.INSTANCE,
+                    return new ExpressionDateDifference(ExpressionDateDifference.MONTHS | ExpressionDateDifference.DIFFERENCE_ABSOLUTE,
                       left, right);
                 }
                 else if ("month-difference-inclusive".Equals(localName))
@@ -2357,21 +2358,21 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateDifference(DMODinclusive.INSTANCE, left, right);
+                    return new ExpressionDateDifference(ExpressionDateDifference.MONTHS | ExpressionDateDifference.DIFFERENCE_ABSOLUTE_INCLUSIVE, left, right);
                 }
                 else if ("month-difference-exclusive".Equals(localName))
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule,ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateDifference(DMODexclusive.INSTANCE,  left, right);
+                    return new ExpressionDateDifference(ExpressionDateDifference.MONTHS | ExpressionDateDifference.DIFFERENCE_ABSOLUTE_EXCLUSIVE,  left, right);
                 }
                 else if ("minute-difference".Equals(localName))
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateDifference(DMIN.INSTANCE,
+                    return new ExpressionDateDifference(ExpressionDateDifference.MINUTES | ExpressionDateDifference.DIFFERENCE_ABSOLUTE,
                       left, right);
                 }
                 else if ("minute-difference-inclusive".Equals(localName))
@@ -2379,15 +2380,14 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateDifference(DMINinclusive
-                      .INSTANCE, left, right);
+                    return new ExpressionDateDifference(ExpressionDateDifference.MINUTES | ExpressionDateDifference.DIFFERENCE_ABSOLUTE_INCLUSIVE, left, right);
                 }
                 else if ("minute-difference-exclusive".Equals(localName))
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateDifference(DMINexclusive.INSTANCE,
+                    return new ExpressionDateDifference(ExpressionDateDifference.MINUTES | ExpressionDateDifference.DIFFERENCE_ABSOLUTE_EXCLUSIVE,
                       left, right);
                 }
                 break;
@@ -2431,7 +2431,7 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression argument = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
                     return new ExpressionUnaryNumericCurrency(
-                            Oneg.INSTANCE, argument);
+                            ExpressionUnaryNumericCurrency.NEGATE, argument);
                 }
                 else if ("next-day-of-the-week".Equals(localName))
                 {
@@ -2445,14 +2445,14 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    if (((left.GetValueType() & HaleyNumeric.HALEY_NUMERIC_OR_NULL_MASK) != 0) &&
-                        ((right.GetValueType() & HaleyNumeric.HALEY_NUMERIC_OR_NULL_MASK) != 0))
+                    if (((left.GetValueType() & HaleyType.NUMBER_OR_CURRENCY) != 0) &&
+                        ((right.GetValueType() & HaleyType.NUMBER_OR_CURRENCY) != 0))
                     {
-                        return new PremiseCompareNumeric(Oneq.INSTANCE, left, right);
+                        return new PremiseCompareNumeric(PremiseCompareNumeric.NOT_EQUALS, left, right);
                     }
                     else
                     {
-                        return new PremiseEqualityText(Oneq.INSTANCE, left, right);
+                        return new PremiseEqualityText(PremiseEqualityText.NOT_EQUAL, left, right);
                     }
                 }
                 else if ("next-date".Equals(localName))
@@ -2486,9 +2486,9 @@ namespace Oracle.Determinations.Engine.Local
                     {
                         throw new IllegalArgumentException("Plus operator needs at least one operand");
                     }
-                    const sbyte numType = HaleyNumeric.HALEY_NUMERIC_OR_NULL_MASK;
-                    const sbyte temporalType = HaleyTemporal.HALEY_TEMPORAL_OR_NULL_MASK;
-                    const sbyte timeOfDayType = HaleyTimeOfDay.HALEY_TIME_OF_DAY_OR_NULL_MASK;
+                    const sbyte numType = HaleyType.NUMBER_OR_CURRENCY;
+                    const sbyte temporalType = HaleyType.DATE_OR_DATETIME;
+                    const sbyte timeOfDayType = HaleyType.TIME_OF_DAY;
                     Oracle.Determinations.Engine.Local.Eval.Expression additionResult = operands[0];
                     for (int i = 1; i < operands.Length; i++)
                     {
@@ -2501,28 +2501,28 @@ namespace Oracle.Determinations.Engine.Local
                         // days.
                         if ((addend1Type & numType) != 0 && (addend2Type & numType) != 0)
                         {
-                            additionResult = new ExpressionAddSubtract(Oic.INSTANCE, additionResult, nextOperand);
+                            additionResult = new ExpressionAddSubtract(ExpressionAddSubtract.ADD, additionResult, nextOperand);
                         } 
                         else if ((addend1Type & temporalType) != 0 && (addend2Type & numType) != 0)
                         {
-                            additionResult = new ExpressionDateNumeric(Onday.INSTANCE,
+                            additionResult = new ExpressionDateNumeric(ExpressionDateNumeric.ADD_DAYS,
                               additionResult, nextOperand);
                         }
                         else if ((addend2Type & temporalType) != 0 && (addend1Type & numType) != 0)
                         {
-                            additionResult = new ExpressionDateNumeric(Onday.INSTANCE,
+                            additionResult = new ExpressionDateNumeric(ExpressionDateNumeric.ADD_DAYS,
                               nextOperand, additionResult);
                         }
                         else if ((addend1Type & timeOfDayType) != 0 && (addend2Type & numType) != 0)
                         {
                             // A time of day plus a number adds seconds, not days.
-                            additionResult = new ExpressionDateNumeric(Onsec.INSTANCE,
+                            additionResult = new ExpressionDateNumeric(ExpressionDateNumeric.ADD_SECONDS,
                               additionResult, nextOperand);
                         }
                         else if ((addend2Type & timeOfDayType) != 0 &&
                                  (addend1Type & numType) != 0)
                         {
-                            additionResult = new ExpressionDateNumeric(Onsec.INSTANCE,
+                            additionResult = new ExpressionDateNumeric(ExpressionDateNumeric.ADD_SECONDS,
                               nextOperand, additionResult);
                         }
                         else
@@ -2545,7 +2545,7 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression value = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression places = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionRoundTrunc(Orou.INSTANCE, value, places);
+                    return new ExpressionRoundTrunc(ExpressionRoundTrunc.ROUND, value, places);
                 }
                 break;
             case 's':
@@ -2581,13 +2581,13 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression argument = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
                     return new ExpressionUnaryNumericCurrency(
-                      Osqrt.INSTANCE, argument);
+                      ExpressionUnaryNumericCurrency.SQRT, argument);
                 }
                 else if ("sin".Equals(localName))
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression argument = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionUnaryNumeric(Osin.INSTANCE, argument);
+                    return new ExpressionUnaryNumeric(ExpressionUnaryNumeric.SIN, argument);
                 }
                 else if ("scope-for".Equals(localName))
                 {
@@ -2630,7 +2630,7 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateDifference(DSEC.INSTANCE,
+                    return new ExpressionDateDifference(ExpressionDateDifference.SECONDS | ExpressionDateDifference.DIFFERENCE_ABSOLUTE,
                         left, right);
                 }
                 else if ("second-difference-inclusive".Equals(localName))
@@ -2638,15 +2638,14 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateDifference(DSECinclusive
-                      .INSTANCE, left, right);
+                    return new ExpressionDateDifference(ExpressionDateDifference.SECONDS | ExpressionDateDifference.DIFFERENCE_ABSOLUTE_INCLUSIVE, left, right);
                 }
                 else if ("second-difference-exclusive".Equals(localName))
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateDifference(DSECexclusive.INSTANCE,
+                    return new ExpressionDateDifference(ExpressionDateDifference.SECONDS | ExpressionDateDifference.DIFFERENCE_ABSOLUTE_EXCLUSIVE,
                         left, right);
                 }
                 break;
@@ -2660,14 +2659,14 @@ namespace Oracle.Determinations.Engine.Local
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression argument = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionUnaryNumeric(Otan.INSTANCE, argument);
+                    return new ExpressionUnaryNumeric(ExpressionUnaryNumeric.TAN, argument);
                 }
                 else if ("trunc".Equals(localName))
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression value = ParseRuleElement(reader, rule, ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression places = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionRoundTrunc(Otru.INSTANCE, value, places);
+                    return new ExpressionRoundTrunc(ExpressionRoundTrunc.TRUNCATE, value, places);
                 }
                 else if ("temporal-after".Equals(localName))
                 {
@@ -2919,7 +2918,7 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule,ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule,ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateDifference(DWEEK.INSTANCE, left,
+                    return new ExpressionDateDifference(ExpressionDateDifference.WEEKS | ExpressionDateDifference.DIFFERENCE_ABSOLUTE, left,
                       right);
                 }
                 else if ("week-difference-inclusive".Equals(localName))
@@ -2927,7 +2926,7 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule,ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule,ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateDifference(DWEEKinclusive.INSTANCE,
+                    return new ExpressionDateDifference(ExpressionDateDifference.WEEKS | ExpressionDateDifference.DIFFERENCE_ABSOLUTE_INCLUSIVE,
                             left, right);
                 }
                 else if ("week-difference-exclusive".Equals(localName))
@@ -2935,7 +2934,7 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule,ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule,ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateDifference(DWEEKexclusive.INSTANCE,
+                    return new ExpressionDateDifference(ExpressionDateDifference.WEEKS | ExpressionDateDifference.DIFFERENCE_ABSOLUTE_EXCLUSIVE,
                             left, right);
                 }
                 else if ("when-next".Equals(localName))
@@ -2967,20 +2966,20 @@ namespace Oracle.Determinations.Engine.Local
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression argument = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionUnaryDate(Od2y.INSTANCE, argument);
+                    return new ExpressionUnaryDate(ExpressionUnaryDate.YEAR_START, argument);
                 }
                 if ("year-end".Equals(localName))
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression argument = ParseRuleElement(reader, rule, ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionUnaryDate(Oy2d.INSTANCE, argument);
+                    return new ExpressionUnaryDate(ExpressionUnaryDate.YEAR_END, argument);
                 }
                 if ("year-difference".Equals(localName))
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule,ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule,ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateDifference(DYEAR.INSTANCE,
+                    return new ExpressionDateDifference(ExpressionDateDifference.YEARS | ExpressionDateDifference.DIFFERENCE_ABSOLUTE,
                             left, right);
                 }
                 else if ("year-difference-inclusive".Equals(localName))
@@ -2988,15 +2987,14 @@ namespace Oracle.Determinations.Engine.Local
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule,ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule,ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateDifference(DYEARinclusive
-                      .INSTANCE, left, right);
+                    return new ExpressionDateDifference(ExpressionDateDifference.YEARS | ExpressionDateDifference.DIFFERENCE_ABSOLUTE_INCLUSIVE, left, right);
                 }
                 else if ("year-difference-exclusive".Equals(localName))
                 {
                     Oracle.Determinations.Engine.Local.Eval.Expression left = ParseRuleElement(reader, rule,ctx);
                     Oracle.Determinations.Engine.Local.Eval.Expression right = ParseRuleElement(reader, rule,ctx);
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionDateDifference(DYEARexclusive.INSTANCE,
+                    return new ExpressionDateDifference(ExpressionDateDifference.YEARS | ExpressionDateDifference.DIFFERENCE_ABSOLUTE_EXCLUSIVE,
                             left, right);
                 }
                 break;

@@ -136,7 +136,7 @@ namespace Oracle.Determinations.Engine.Local
         {
             int iE = attr.GetLocalEntity().GetSlot();
             int iA = attr.GetSlot();
-            if (attr.GetValueType() == LocalAttribute.BOOLEAN)
+            if (attr.GetValueType() == HaleyType.BOOLEAN)
             {
                 // The first boolean phrases added for an attribute win, and later calls for the
                 // same slot are ignored.
@@ -155,7 +155,7 @@ namespace Oracle.Determinations.Engine.Local
         {
             int iE = attr.GetLocalEntity().GetSlot();
             int iA = attr.GetSlot();
-            if (attr.GetValueType() != LocalAttribute.BOOLEAN)
+            if (attr.GetValueType() != HaleyType.BOOLEAN)
             {
                 // The first value phrases added for an attribute win, and later calls for the same
                 // slot are ignored.
@@ -191,7 +191,7 @@ namespace Oracle.Determinations.Engine.Local
         {
             int iE = attr.GetLocalEntity().GetSlot();
             int iA = attr.GetSlot();
-            if (attr.GetValueType() == LocalAttribute.BOOLEAN)
+            if (attr.GetValueType() == HaleyType.BOOLEAN)
             {
                 if (m_BooleanSentences[iE][iA] == null)
                 {
@@ -230,7 +230,7 @@ namespace Oracle.Determinations.Engine.Local
         {
             int iE = attr.GetLocalEntity().GetSlot();
             int iA = attr.GetSlot();
-            if (attr.GetValueType() == LocalAttribute.BOOLEAN)
+            if (attr.GetValueType() == HaleyType.BOOLEAN)
             {
                 if (m_BooleanSentences[iE][iA] == null)
                 {
@@ -256,7 +256,7 @@ namespace Oracle.Determinations.Engine.Local
             int iE = attr.GetLocalEntity().GetSlot();
             int iA = attr.GetSlot();
             String sentencePattern;
-            if (attr.GetValueType() == LocalAttribute.BOOLEAN)
+            if (attr.GetValueType() == HaleyType.BOOLEAN)
             {
                 if (m_BooleanSentences[iE][iA] == null)
                 {
@@ -290,7 +290,7 @@ namespace Oracle.Determinations.Engine.Local
             int iE = attr.GetLocalEntity().GetSlot();
             int iA = attr.GetSlot();
             String sentencePattern = null;
-            if (attr.GetValueType() == LocalAttribute.BOOLEAN)
+            if (attr.GetValueType() == HaleyType.BOOLEAN)
             {
                 SentenceBooleanPhrases phrases = GetBooleanPhrases(m_BooleanSentences[iE][iA], instance);
                 if (phrases != null)
@@ -320,7 +320,7 @@ namespace Oracle.Determinations.Engine.Local
         {
             int iE = attr.GetLocalEntity().GetSlot();
             int iA = attr.GetSlot();
-            if (attr.GetValueType() == LocalAttribute.BOOLEAN)
+            if (attr.GetValueType() == HaleyType.BOOLEAN)
             {
                 if (m_BooleanSentences[iE][iA] == null)
                 {
@@ -341,7 +341,7 @@ namespace Oracle.Determinations.Engine.Local
             int iE = attr.GetLocalEntity().GetSlot();
             int iA = attr.GetSlot();
             String sentencePattern;
-            if (attr.GetValueType() == LocalAttribute.BOOLEAN)
+            if (attr.GetValueType() == HaleyType.BOOLEAN)
             {
                 if (m_BooleanSentences[iE][iA] == null)
                 {
@@ -370,7 +370,7 @@ namespace Oracle.Determinations.Engine.Local
         {
             int iE = attr.GetLocalEntity().GetSlot();
             int iA = attr.GetSlot();
-            if (attr.GetValueType() != LocalAttribute.BOOLEAN)
+            if (attr.GetValueType() != HaleyType.BOOLEAN)
             {
                 throw new IllegalArgumentException("Cannot get negative text value for non-statement type");
             }
@@ -391,7 +391,7 @@ namespace Oracle.Determinations.Engine.Local
         {
             int iE = attr.GetLocalEntity().GetSlot();
             int iA = attr.GetSlot();
-            if (attr.GetValueType() == LocalAttribute.BOOLEAN)
+            if (attr.GetValueType() == HaleyType.BOOLEAN)
             {
                 if (m_BooleanSentences[iE][iA] == null)
                 {
@@ -417,7 +417,7 @@ namespace Oracle.Determinations.Engine.Local
             int iE = attr.GetLocalEntity().GetSlot();
             int iA = attr.GetSlot();
             String sentencePattern;
-            if (attr.GetValueType() == LocalAttribute.BOOLEAN)
+            if (attr.GetValueType() == HaleyType.BOOLEAN)
             {
                 if (m_BooleanSentences[iE][iA] == null)
                 {
@@ -521,7 +521,7 @@ namespace Oracle.Determinations.Engine.Local
             int iE = attr.GetLocalEntity().GetSlot();
             int iA = attr.GetSlot();
             String sentencePattern = null;
-            if (attr.GetValueType() == LocalAttribute.BOOLEAN)
+            if (attr.GetValueType() == HaleyType.BOOLEAN)
             {
                 SentenceBooleanPhrases phrases = GetBooleanPhrases(m_BooleanSentences[iE][iA], instance);
                 if (phrases != null)
@@ -552,7 +552,7 @@ namespace Oracle.Determinations.Engine.Local
         {
             int iE = attr.GetLocalEntity().GetSlot();
             int iA = attr.GetSlot();
-            if (attr.GetValueType() == LocalAttribute.BOOLEAN)
+            if (attr.GetValueType() == HaleyType.BOOLEAN)
             {
                 if (m_BooleanSentences[iE][iA] == null)
                 {
@@ -574,7 +574,7 @@ namespace Oracle.Determinations.Engine.Local
             int iE = attr.GetLocalEntity().GetSlot();
             int iA = attr.GetSlot();
             String sentencePattern;
-            if (attr.GetValueType() == LocalAttribute.BOOLEAN)
+            if (attr.GetValueType() == HaleyType.BOOLEAN)
             {
                 if (m_BooleanSentences[iE][iA] == null)
                 {
@@ -608,7 +608,7 @@ namespace Oracle.Determinations.Engine.Local
             int iE = attr.GetLocalEntity().GetSlot();
             int iA = attr.GetSlot();
             String sentencePattern = null;
-            if (attr.GetValueType() == LocalAttribute.BOOLEAN)
+            if (attr.GetValueType() == HaleyType.BOOLEAN)
             {
                 SentenceBooleanPhrases phrases = GetBooleanPhrases(m_BooleanSentences[iE][iA], instance);
                 if (phrases != null)
@@ -641,7 +641,7 @@ namespace Oracle.Determinations.Engine.Local
             int iE = attr.GetLocalEntity().GetSlot();
             int iA = attr.GetSlot();
             String sentencePattern;
-            if (attr.GetValueType() == LocalAttribute.BOOLEAN)
+            if (attr.GetValueType() == HaleyType.BOOLEAN)
             {
                 if (m_BooleanSentences[iE][iA] == null)
                 {
@@ -677,7 +677,7 @@ namespace Oracle.Determinations.Engine.Local
             int iE = attr.GetLocalEntity().GetSlot();
             int iA = attr.GetSlot();
             String sentencePattern = null;
-            if (attr.GetValueType() == LocalAttribute.BOOLEAN)
+            if (attr.GetValueType() == HaleyType.BOOLEAN)
             {
                 SentenceBooleanPhrases phrases = GetBooleanPhrases(m_BooleanSentences[iE][iA], instance);
                 if (phrases != null)
@@ -710,7 +710,7 @@ namespace Oracle.Determinations.Engine.Local
         {
             int iE = attr.GetLocalEntity().GetSlot();
             int iA = attr.GetSlot();
-            if (attr.GetValueType() == LocalAttribute.BOOLEAN)
+            if (attr.GetValueType() == HaleyType.BOOLEAN)
             {
                 if (m_BooleanSentences[iE][iA] == null)
                 {
@@ -738,7 +738,7 @@ namespace Oracle.Determinations.Engine.Local
             int iE = attr.GetLocalEntity().GetSlot();
             int iA = attr.GetSlot();
             String sentencePattern;
-            if (attr.GetValueType() == LocalAttribute.BOOLEAN)
+            if (attr.GetValueType() == HaleyType.BOOLEAN)
             {
                 if (m_BooleanSentences[iE][iA] == null)
                 {
@@ -790,7 +790,7 @@ namespace Oracle.Determinations.Engine.Local
         /// </remarks>
         public String GetSubstitutedPhraseText(LocalAttribute attr, LocalEntityInstance instance)
         {
-            if (attr.GetValueType() == LocalAttribute.BOOLEAN)
+            if (attr.GetValueType() == HaleyType.BOOLEAN)
             {
                 String text = GetSubstitutedPositiveText(attr, instance);
                 // A temporal boolean gets its formatted value appended in brackets directly after
@@ -848,7 +848,7 @@ namespace Oracle.Determinations.Engine.Local
         /// </remarks>
         public String GetSubstitutedCurrentText(LocalAttribute attr, LocalEntityInstance instance)
         {
-            if (attr.GetValueType() == LocalAttribute.BOOLEAN)
+            if (attr.GetValueType() == HaleyType.BOOLEAN)
             {
                 // Boolean states are stored as bytes. 0 means not yet known and uses the question
                 // wording, 1 is true, 2 is false and 3 is uncertain. 4 is positive wording

@@ -615,7 +615,7 @@ namespace Oracle.Determinations.Engine.Local
 			}
 			else if (key.Equals("unknown-datetime"))
 			{
-				stxt.SetUnknownForType(HaleyType.DATE_TIME, text);
+				stxt.SetUnknownForType(HaleyType.DATETIME, text);
 			}
 			else if (key.Equals("unknown-timeofday"))
 			{
@@ -643,7 +643,7 @@ namespace Oracle.Determinations.Engine.Local
 			}
 			else if (key.Equals("uncertain-datetime"))
 			{
-				stxt.SetUncertainForType(HaleyType.DATE_TIME, text);
+				stxt.SetUncertainForType(HaleyType.DATETIME, text);
 			}
 			else if (key.Equals("uncertain-timeofday"))
 			{

@@ -1,6 +1,5 @@
 using System;
 using Oracle.Determinations.Engine.Exceptions;
-using Oracle.Determinations.Masquerade.Xml.Sax;
 
 namespace Oracle.Determinations.Engine.Local
 {

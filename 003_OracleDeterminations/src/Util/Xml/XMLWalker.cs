@@ -127,13 +127,13 @@ namespace Oracle.Determinations.Util.Xml
 				int ev = Next();
 				// At an end tag or end of document nothing is consumed; the event is put back for
 				// LeaveElement or the caller.
-				if (ev == XMLStreamReader.END_DOCUMENT || ev == XMLStreamReader.END_ELEMENT)
+				if (ev == XMLStreamConstants.END_DOCUMENT || ev == XMLStreamConstants.END_ELEMENT)
 				{
 					Putback();
 					return null;
 				}
 
-				if (ev == XMLStreamReader.START_ELEMENT)
+				if (ev == XMLStreamConstants.START_ELEMENT)
 				{
 					string name = m_Reader.GetLocalName();
 					// Each entered name is pushed so LeaveElement can check the matching close
@@ -155,12 +155,12 @@ namespace Oracle.Determinations.Util.Xml
 			{
 				int ev = Next();
 				// Unlike the no-argument form, end of document here is an error.
-				if (ev == XMLStreamReader.END_DOCUMENT)
+				if (ev == XMLStreamConstants.END_DOCUMENT)
 				{
 					throw new RuntimeException("Unexpected end of document");
 				}
 
-				if (ev == XMLStreamReader.START_ELEMENT)
+				if (ev == XMLStreamConstants.START_ELEMENT)
 				{
 					if (m_Reader.GetLocalName().Equals(element))
 					{
@@ -175,7 +175,7 @@ namespace Oracle.Determinations.Util.Xml
 						return false;
 					}
 				}
-				if (ev == XMLStreamReader.END_ELEMENT)
+				if (ev == XMLStreamConstants.END_ELEMENT)
 				{
 					Putback();
 					return false;
@@ -192,12 +192,12 @@ namespace Oracle.Determinations.Util.Xml
 			while (true)
 			{
 				int ev = Next();
-				if (ev == XMLStreamReader.END_DOCUMENT)
+				if (ev == XMLStreamConstants.END_DOCUMENT)
 				{
 					throw new RuntimeException("Expected " + element);
 				}
 
-				if (ev == XMLStreamReader.START_ELEMENT)
+				if (ev == XMLStreamConstants.START_ELEMENT)
 				{
 					if (m_Reader.GetLocalName().Equals(element))
 					{
@@ -210,7 +210,7 @@ namespace Oracle.Determinations.Util.Xml
 						throw new RuntimeException("Expected '" + element + "'");
 					}
 				}
-				if (ev == XMLStreamReader.END_ELEMENT)
+				if (ev == XMLStreamConstants.END_ELEMENT)
 				{
 					throw new RuntimeException("Expected '" + element + "'");
 				}
@@ -227,18 +227,18 @@ namespace Oracle.Determinations.Util.Xml
 			while (true)
 			{
 				int ev = Next();
-				if (ev == XMLStreamReader.END_DOCUMENT)
+				if (ev == XMLStreamConstants.END_DOCUMENT)
 				{
 					throw new RuntimeException("Element '" + entered + "' not closed");
 				}
 
 				// Any unread child element is an error; children must be entered and left before
 				// leaving their parent.
-				if (ev == XMLStreamReader.START_ELEMENT)
+				if (ev == XMLStreamConstants.START_ELEMENT)
 				{
 					throw new RuntimeException("unexpected element '" + m_Reader.GetLocalName() + "'");
 				}
-				if (ev == XMLStreamReader.END_ELEMENT)
+				if (ev == XMLStreamConstants.END_ELEMENT)
 				{
 					break;
 				}
@@ -272,16 +272,16 @@ namespace Oracle.Determinations.Util.Xml
 			while (true)
 			{
 				int ev = Next();
-				if (ev == XMLStreamReader.END_DOCUMENT)
+				if (ev == XMLStreamConstants.END_DOCUMENT)
 				{
 					Putback();
 					return buffer.ToString();
 				}
-				else if (ev == XMLStreamReader.START_ELEMENT)
+				else if (ev == XMLStreamConstants.START_ELEMENT)
 				{
 					elements.Push(m_Reader.GetLocalName());
 				}
-				else if (ev == XMLStreamReader.END_ELEMENT)
+				else if (ev == XMLStreamConstants.END_ELEMENT)
 				{
 					if (elements.IsEmpty())
 					{
@@ -298,7 +298,7 @@ namespace Oracle.Determinations.Util.Xml
 
 				// Only character events are kept; nested tags do not appear in the result, only
 				// their text.
-				if (ev == XMLStreamReader.CHARACTERS)
+				if (ev == XMLStreamConstants.CHARACTERS)
 				{
 					buffer.Append(m_Reader.GetText());
 				}

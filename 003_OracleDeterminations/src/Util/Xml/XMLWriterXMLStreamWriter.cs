@@ -3,7 +3,6 @@ using System.Xml;
 
 using Oracle.Determinations.Masquerade.IO;
 using Oracle.Determinations.Masquerade.Util;
-using Oracle.Determinations.Masquerade.Xml;
 using Oracle.Determinations.Masqueradex.Xml.Namespace;
 using Oracle.Determinations.Masqueradex.Xml.Stream;
 

@@ -48,7 +48,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
             // The global scope is resolved through the session, not through the context chain, so
             // it is available from any depth.
             if (LocalRulebase.IsGlobalScopeId(scopeId))
-                return m_ScopedInstance.GetSession().GetGlobalEntityInstance();
+                return (LocalEntityInstance) m_ScopedInstance.GetSession().GetGlobalEntityInstance();
 
             // The innermost matching scope wins, so a nested scope with the same id hides an outer
             // one.

@@ -24,12 +24,12 @@ namespace Oracle.Determinations.Engine.Local.Eval {
             if (op < ADD || op > SUBTRACT) throw new IllegalArgumentException("Cannot decipher operator " + op);
             sbyte leftValueType = left.GetValueType();
             // Value types are bit flags, so an operand passes if it carries any numeric flag.
-            if ((leftValueType & (HaleyType.TYPE_NUMERIC_ANY)) == 0) throw new IllegalArgumentException("Cannot perform numeric expression on left expression with type " + HaleyType.ToString(leftValueType) + ": " + left);
+            if ((leftValueType & (HaleyType.NUMBER_OR_CURRENCY)) == 0) throw new IllegalArgumentException("Cannot perform numeric expression on left expression with type " + HaleyType.ToString(leftValueType) + ": " + left);
             sbyte rightValueType = right.GetValueType();
-            if ((rightValueType & (HaleyType.TYPE_NUMERIC_ANY)) == 0) throw new IllegalArgumentException("Cannot perform numeric expression on right expression with type " + HaleyType.ToString(rightValueType));
+            if ((rightValueType & (HaleyType.NUMBER_OR_CURRENCY)) == 0) throw new IllegalArgumentException("Cannot perform numeric expression on right expression with type " + HaleyType.ToString(rightValueType));
             // The result type is the numeric flags both operands share; when they share none, the
             // result falls back to the unclassified numeric type.
-            m_Type = ((leftValueType & rightValueType) == 0) ? HaleyType.TYPE_NUMERIC_UNCLASSIFIED : (sbyte)((leftValueType & rightValueType));
+            m_Type = ((leftValueType & rightValueType) == 0) ? HaleyType.NUMBER : (sbyte)((leftValueType & rightValueType));
             m_Op = op;
         }
 

@@ -18,10 +18,10 @@ namespace Oracle.Determinations.Engine.Local.Eval
             // Integer operands are accepted as well as real ones; both are converted with
             // DoubleValue at evaluation time.
             sbyte l = left.GetValueType();
-            if ((l & (TypeFlags.INTEGER | TypeFlags.REAL)) == 0)
+            if ((l & HaleyType.NUMBER_OR_CURRENCY) == 0)
                 throw new IllegalArgumentException("Cannot perform numeric expression on left expression with type " + HaleyType.ToString(l) + ": " + left);
             sbyte r = right.GetValueType();
-            if ((r & (TypeFlags.INTEGER | TypeFlags.REAL)) == 0)
+            if ((r & HaleyType.NUMBER_OR_CURRENCY) == 0)
                 throw new IllegalArgumentException("Cannot perform numeric expression on right expression with type " + HaleyType.ToString(r));
         }
         
@@ -56,7 +56,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
         /// <returns>Value HaleyType</returns>
         public override sbyte GetValueType()
         {
-            return HaleyType.REAL;
+            return HaleyType.NUMBER;
         }
 
         /// <summary>

@@ -5,14 +5,12 @@ using Oracle.Determinations.Masquerade.Lang;
 using Oracle.Determinations.Masquerade.IO;
 using Oracle.Determinations.Util;
 using Boolean   = Oracle.Determinations.Masquerade.Lang.Boolean;
-using Byte      = Oracle.Determinations.Masquerade.Lang.Byte;
 using Character = Oracle.Determinations.Masquerade.Lang.Character;
 using Short     = Oracle.Determinations.Masquerade.Lang.Short;
 using Integer   = Oracle.Determinations.Masquerade.Lang.Integer;
 using Long      = Oracle.Determinations.Masquerade.Lang.Long;
 using Float     = Oracle.Determinations.Masquerade.Lang.Float;
 using Double    = Oracle.Determinations.Masquerade.Lang.Double;
-using Class     = Oracle.Determinations.Masquerade.Lang.Class;
 
 namespace Oracle.Determinations.Engine.Local.Eval
 {
@@ -125,7 +123,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 
 		public short GetFeatures()
 		{
-			return ExpressionVisitor.FEATURE_ATTRIBUTE;
+			return Features.ATTRIBUTE_REFERENCED;
 		}
 
 		public LocalAttribute GetAttribute()

@@ -25,11 +25,11 @@ namespace Oracle.Determinations.Engine.Local.Eval
 			if ((lInt & rInt) == 0)
 			{
 				//Only allow mixing numeric types. Date and string should not be grouped together.
-                if ((lInt & (HaleyType.FLOATING_POINT | HaleyType.INTEGER)) == 0 || (rInt & (HaleyType.FLOATING_POINT | HaleyType.INTEGER)) == 0)
+                if ((lInt & HaleyType.NUMBER_OR_CURRENCY) == 0 || (rInt & HaleyType.NUMBER_OR_CURRENCY) == 0)
 				{
 					throw new IllegalArgumentException("Cannot perform min/max expression on expression with mixed types " + HaleyType.ToString(lInt) + " and " + HaleyType.ToString(rInt));
 				}
-				m_Type = HaleyType.FLOATING_POINT;
+				m_Type = HaleyType.NUMBER;
 			}
 			else
 		  {

@@ -2,8 +2,6 @@ using System;
 using Oracle.Determinations.Masquerade.Lang;
 using Oracle.Determinations.Masquerade.Util;
 using Oracle.Determinations.Engine.Util;
-using Oracle.Determinations.Engine.Local.Data;
-using Oracle.Determinations.Engine.Local.Struct;
 
 namespace Oracle.Determinations.Engine.Local.Eval
 {
@@ -17,7 +15,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
       : base(subExpression)
     {
       // Only text subexpressions are accepted, so the cast below always receives a string.
-      if ((subExpression.GetValueType() & DeterminationsEngineValueType.TYPE_TEXT) == 0)
+      if ((subExpression.GetValueType() & HaleyType.TEXT) == 0)
         throw new IllegalArgumentException("Cannot cast non-text values to dates: " + subExpression);
     }
 
@@ -30,7 +28,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 
     public override sbyte GetValueType()
     {
-      return DeterminationsEngineValueType.TYPE_DATE;
+      return HaleyType.DATE;
     }
 
     public override String ToString()

@@ -10,7 +10,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 		{
 			// Only expressions whose type mask includes TEXT may be cast; otherwise construction
 			// fails, so the cast in evaluation can assume a string.
-			if ((subExpression.GetValueType() & ValueType_Fields.TEXT) == 0)
+			if ((subExpression.GetValueType() & HaleyType.TEXT) == 0)
 			{
 				throw new IllegalArgumentException("Cannot cast non-text values to dates: " + subExpression.ToString());
 			}
@@ -26,7 +26,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 
 		public override sbyte GetValueType()
 		{
-			return ValueType_Fields.DATE_TIME;
+			return HaleyType.DATETIME;
 		}
 
 		

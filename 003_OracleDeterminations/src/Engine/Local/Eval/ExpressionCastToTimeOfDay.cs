@@ -14,7 +14,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
     {
       // Only text-typed sub-expressions are accepted, so evaluation can cast its argument straight
       // to a string.
-      if ((subExpression.GetValueType() & HaleyType.TEXT_BITS) == 0)
+      if ((subExpression.GetValueType() & HaleyType.TEXT) == 0)
       {
         throw new IllegalArgumentException("Can not cast non-text value to time of day: " + subExpression.ToString());
       }

@@ -3,7 +3,7 @@ using System;
 using Oracle.Determinations.Engine.Local.Temporal;
 using Oracle.Determinations.Masquerade.Lang;
 using Oracle.Determinations.Masquerade.Util;
-using Engine = Oracle.Determinations.Engine.Local.Engine;
+using Engine = Oracle.Determinations.Engine.Engine;
 using Boolean = Oracle.Determinations.Masquerade.Lang.Boolean;
 using Double = Oracle.Determinations.Masquerade.Lang.Double;
 

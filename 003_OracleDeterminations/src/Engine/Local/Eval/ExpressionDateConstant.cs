@@ -18,6 +18,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 		public static readonly Date LATEST_VALUE = ChangePointDate.LATEST.ToEngineDate();
 		public static readonly ExpressionDateConstant EARLIEST = new ExpressionDateConstant(EARLIEST_VALUE, false);
 		public static readonly ExpressionDateConstant LATEST = new ExpressionDateConstant(LATEST_VALUE, false);
+		public const int DAYS_IN_WEEK = 7;
 		private readonly object m_Value;
 
 		public ExpressionDateConstant(int year, int month, int day):this(HaleyDateFormat.GetDate(year, month, day), rangeCheck: true)

@@ -51,7 +51,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
             // dates instead.
             if( (op & UNIT_MASK) == SECONDS || (op & UNIT_MASK) == MINUTES || (op & UNIT_MASK) == HOURS )
             {
-                haleyType |= HaleyType.TIMEOFDAY;
+                haleyType |= HaleyType.TIME_OF_DAY;
             }
             else
             {
@@ -273,7 +273,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 
         public override sbyte GetValueType()
         {
-            return (HaleyType.REAL);
+            return (HaleyType.NUMBER);
         }
 
         public override string ToString()

@@ -5,8 +5,6 @@ using Oracle.Determinations.Masquerade.Util;
 using Oracle.Determinations.Engine.Util;
 using Oracle.Determinations.Engine;
 using Oracle.Determinations.Engine.Local;
-using Oracle.Determinations.Engine.Local.Data;
-using Oracle.Determinations.Engine.Local.Struct;
 
 namespace Oracle.Determinations.Engine.Local.Eval
 {
@@ -50,9 +48,9 @@ namespace Oracle.Determinations.Engine.Local.Eval
       this.m_LeftType = left.GetValueType();
       // Times of day only take hours, minutes or seconds, and dates only take days, weeks, months
       // or years; the checks below keep the left type and operator matched.
-      if ((m_LeftType & DeterminationsEngineValueType.TYPE_TIME) != 0 && op < ADD_HOURS)
+      if ((m_LeftType & HaleyType.TIME_OF_DAY) != 0 && op < ADD_HOURS)
         throw new IllegalArgumentException("Cannot add days, weeks, months, or years to a time of day.");
-      if ((m_LeftType & DeterminationsEngineValueType.TYPE_DATE) != 0 && op >= ADD_HOURS)
+      if ((m_LeftType & HaleyType.DATE) != 0 && op >= ADD_HOURS)
         throw new IllegalArgumentException("Cannot add hours, minutes, or seconds to a date.");
       if (op < MIN_OP || op > MAX_OP)
         throw new IllegalArgumentException("Cannot decipher operator " + op);
@@ -70,7 +68,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
     {
       // An exact match on the time type chooses time arithmetic; every other left type is treated
       // as a date.
-      if (m_LeftType == DeterminationsEngineValueType.TYPE_TIME) 
+      if (m_LeftType == HaleyType.TIME_OF_DAY) 
       {
         // Perform operation on time of day.
         DeterminationsEngineTimeOfDay time = (DeterminationsEngineTimeOfDay) Params[0];

@@ -4,14 +4,12 @@ using Oracle.Determinations.Engine.Local.Temporal;
 using Oracle.Determinations.Masquerade.Lang;
 using Oracle.Determinations.Util;
 using Boolean   = Oracle.Determinations.Masquerade.Lang.Boolean;
-using Byte      = Oracle.Determinations.Masquerade.Lang.Byte;
 using Character = Oracle.Determinations.Masquerade.Lang.Character;
 using Short     = Oracle.Determinations.Masquerade.Lang.Short;
 using Integer   = Oracle.Determinations.Masquerade.Lang.Integer;
 using Long      = Oracle.Determinations.Masquerade.Lang.Long;
 using Float     = Oracle.Determinations.Masquerade.Lang.Float;
 using Double    = Oracle.Determinations.Masquerade.Lang.Double;
-using Class     = Oracle.Determinations.Masquerade.Lang.Class;
 
 namespace Oracle.Determinations.Engine.Local.Eval
 {

@@ -7,20 +7,20 @@ namespace Oracle.Determinations.Engine.Local.Eval {
 
 		/// <summary> Ends With expression
 		/// 
-		/// precondition  = {textExpr}->HasType({HaleyType.TYPE_TEXT})
-		/// precondition  = {substringExpr}->HasType({HaleyType.TYPE_TEXT})
-		/// postcondition = {result}->HasType({HaleyType.TYPE_BOOLEAN})
-		/// invariant = {textExpr}->HasType({HaleyType.TYPE_TEXT})
+		/// precondition  = {textExpr}->HasType({HaleyType.TEXT})
+		/// precondition  = {substringExpr}->HasType({HaleyType.TEXT})
+		/// postcondition = {result}->HasType({HaleyType.BOOLEAN})
+		/// invariant = {textExpr}->HasType({HaleyType.TEXT})
 		/// </summary>
 	
     public sealed class ExpressionEndsWith : NonConditionalSimpleExpression {
 
         public ExpressionEndsWith(Expression textExpression, Expression substringExpression) : base(textExpression, substringExpression) {
             // The value types are flags; any expression carrying the text flag is accepted.
-            if ((textExpression.GetValueType() & (HaleyType.TYPE_TEXT)) == 0) {
+            if ((textExpression.GetValueType() & (HaleyType.TEXT)) == 0) {
                 throw new IllegalArgumentException("EndsWith expression needs a text expression as its first parameter, got " + HaleyType.ToString(textExpression.GetValueType()));
             }
-            if ((substringExpression.GetValueType() & (HaleyType.TYPE_TEXT)) == 0) {
+            if ((substringExpression.GetValueType() & (HaleyType.TEXT)) == 0) {
                 throw new IllegalArgumentException("EndsWith expression needs a text expression as its second parameter, got " + HaleyType.ToString(substringExpression.GetValueType()));
             }
         }
@@ -40,7 +40,7 @@ namespace Oracle.Determinations.Engine.Local.Eval {
         }
 
         public override sbyte GetValueType() {
-            return HaleyType.TYPE_BOOLEAN;
+            return HaleyType.BOOLEAN;
         }
 
         public override String ToString() {

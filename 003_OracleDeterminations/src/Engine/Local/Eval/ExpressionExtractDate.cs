@@ -49,17 +49,17 @@ namespace Oracle.Determinations.Engine.Local.Eval
         throw new IllegalArgumentException("Cannot decipher extract date operator " + op);
       }
       sbyte valType = subExpression.GetValueType();
-      if ((valType & DateType.BITS) == 0)
+      if ((valType & (HaleyType.DATE_OR_DATETIME | HaleyType.TIME_OF_DAY)) == 0)
       { // All date values need to set this bit
         throw new IllegalArgumentException("Cannot perform Date unary expression on expression with type " + HaleyType.ToString(valType));
       }
       // DAY through DATE (1 to 4) need a date, and HOUR through TIME_OF_DAY (5 to 8) need a time
       // of day, which fixes at construction which branch evaluation takes.
-      if (op < HOUR && (valType & DateType.TIME_OF_DAY) != 0)
+      if (op < HOUR && (valType & HaleyType.TIME_OF_DAY) != 0)
       { // We cannot extract DAY, MONTH, YEAR, or DATE from a Time of Day expression
         throw new IllegalArgumentException("Cannot extract DAY, MONTH, YEAR, or DATE from expression with type " + HaleyType.ToString(valType));
       }
-      if (op > DATE && (valType & DateType.UNIT) != 0)
+      if (op > DATE && (valType & HaleyType.DATE) != 0)
       { // We cannot extract HOUR, MINUTE, SECOND, or TIME_OF_DAY from a true Date type value
         throw new IllegalArgumentException("Cannot extract HOUR, MINUTE, SECOND, or TIME_OF_DAY from expression with type " + HaleyType.ToString(valType));
       }
@@ -69,15 +69,15 @@ namespace Oracle.Determinations.Engine.Local.Eval
       {
         // DATE and TIME_OF_DAY return values of their own type; every other operator returns a
         // number.
-        m_ValueType = DateType.UNIT;
+        m_ValueType = HaleyType.DATE;
       }
       else if (op == TIME_OF_DAY)
       {
-          m_ValueType = DateType.TIME_OF_DAY;
+          m_ValueType = HaleyType.TIME_OF_DAY;
       }
       else
       {
-        m_ValueType = NumericType.UNIT;
+        m_ValueType = HaleyType.NUMBER;
       }
     }
 

@@ -21,7 +21,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 		public ExpressionInstanceCount(RelationshipRef relationship, Expression qualifier)
 			: base(relationship, qualifier)
 		{
-			if ((qualifier.GetValueType() & BOOLEAN) == 0)
+			if ((qualifier.GetValueType() & HaleyType.BOOLEAN) == 0)
 			{
 				throw new IllegalArgumentException("Qualifier for instance count must be boolean");
 			}
@@ -34,7 +34,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 			{
 				throw new NullPointerException("Relationship for instance count should not be null");
 			}
-			if ((qualifier.GetValueType() & BOOLEAN) == 0)
+			if ((qualifier.GetValueType() & HaleyType.BOOLEAN) == 0)
 			{
 				throw new IllegalArgumentException("Qualifier for instance count must be boolean");
 			}
@@ -74,7 +74,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 		/// <summary>Returns a NUMBER</summary>
 		public override sbyte GetValueType()
 		{
-			return NUMBER;
+			return HaleyType.NUMBER;
 		}
 
 		public override string ToString()

@@ -2,7 +2,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 {
     using System;
     using Masquerade.Lang;
-    using Engine.Local.Temporal;
+    using Oracle.Determinations.Engine.Local.Temporal;
 
     /// <summary>
     /// A selection expression that produces a value if a single result from a relationship navigation exists.

@@ -16,17 +16,17 @@ namespace Oracle.Determinations.Engine.Local.Eval
 		/// </summary>
 		public ExpressionInstanceSum(RelationshipRef relationship, Expression expression, Expression qualifier):base(relationship, expression, qualifier)
 		{
-			if ((expression.GetValueType() & (INTEGER | NUMBER)) == 0)
+			if ((expression.GetValueType() & HaleyType.NUMBER_OR_CURRENCY) == 0)
 				throw new IllegalArgumentException("Sequence for instance summation must be number of currency");
-			if ((qualifier.GetValueType() & (BOOLEAN)) == 0)
+			if ((qualifier.GetValueType() & (HaleyType.BOOLEAN)) == 0)
 				throw new IllegalArgumentException("Qualifier for instance summation must be boolean");
 		}
 		
 		public ExpressionInstanceSum(RelationshipRef relationship, Expression expression, Expression qualifier, string scopeId):base(relationship, expression, qualifier, scopeId)
 		{
-			if ((expression.GetValueType() & (INTEGER | NUMBER)) == 0)
+			if ((expression.GetValueType() & HaleyType.NUMBER_OR_CURRENCY) == 0)
 				throw new IllegalArgumentException("Sequence for instance summation must be number of currency");
-			if ((qualifier.GetValueType() & (BOOLEAN)) == 0)
+			if ((qualifier.GetValueType() & (HaleyType.BOOLEAN)) == 0)
 				throw new IllegalArgumentException("Qualifier for instance summation must be boolean");
 		}
 		

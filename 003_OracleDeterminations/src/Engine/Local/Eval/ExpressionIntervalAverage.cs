@@ -26,7 +26,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 			/*
 			 * Sanity check
 			 */
-			if (!HaleyType.IsCompatible(averageParam.GetValueType(), HaleyType.INTERVAL))
+			if (!HaleyType.IsCompatible(averageParam.GetValueType(), HaleyType.NUMBER_OR_CURRENCY))
 			{
 				throw new IllegalArgumentException("Cannot perform IntervalAverage on value with type " + HaleyType.ToString(averageParam.GetValueType()) + ": " + averageParam);
 			}
@@ -39,12 +39,12 @@ namespace Oracle.Determinations.Engine.Local.Eval
 			sbyte startType = startDate.GetValueType();
 			sbyte endType = endDate.GetValueType();
 
-			if ((startType & HaleyType.TEMPORAL_BASE) == 0)
+			if ((startType & HaleyType.DATE_OR_DATETIME) == 0)
 			{
 				throw new IllegalArgumentException("Cannot perform IntervalAverage for start date with type " + HaleyType.ToString(startType) + ": " + startDate);
 			}
 
-			if ((endType & HaleyType.TEMPORAL_BASE) == 0)
+			if ((endType & HaleyType.DATE_OR_DATETIME) == 0)
 			{
 				throw new IllegalArgumentException("Cannot perform IntervalAverage for end date with type " + HaleyType.ToString(endType) + ": " + endDate);
 			}
@@ -91,11 +91,11 @@ namespace Oracle.Determinations.Engine.Local.Eval
 				Object selectorValue = slicer.GetValue(3);
 				// Slices where the selector is uncertain or null still count toward the
 				// denominator; only FALSE slices are left out.
-				if (selectorValue != Boolean.FALSE)
+				if (selectorValue != Oracle.Determinations.Masquerade.Lang.Boolean.FALSE)
 				{
 					denominator += days;
 				}
-				if (selectorValue == Boolean.TRUE)
+				if (selectorValue == Oracle.Determinations.Masquerade.Lang.Boolean.TRUE)
 				{
 					// A selected slice running to EARLIEST or LATEST has unbounded length, so the
 					// average comes from that slice's value rather than a ratio.
@@ -166,7 +166,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 					// over 30 days gives 10.
 					LongDouble resultValue = new LongDouble(((Number)result).DoubleValue());
 					LongDouble denominatorValue = new LongDouble(denominator);
-					result = new Double((resultValue.Divide(denominatorValue)).DoubleValue());
+					result = new Oracle.Determinations.Masquerade.Lang.Double((resultValue.Divide(denominatorValue)).DoubleValue());
 				}
 				return result;
 			}

@@ -30,12 +30,12 @@ namespace Oracle.Determinations.Engine.Local.Eval
 			sbyte endType = endDate.GetValueType();
 			// Start and end must have temporal base types, the summed value must be non-null, and
 			// the qualifier must be BOOLEAN.
-			if ((startType & HaleyType.TEMPORAL_BASE) == 0)
+			if ((startType & HaleyType.DATE_OR_DATETIME) == 0)
 			{
 				throw new IllegalArgumentException("Cannot perform ExpressionIntervalSum for startDate with type " + HaleyType.ToString(startType) + ": " + startDate);
 			}
 
-			if ((endType & HaleyType.TEMPORAL_BASE) == 0)
+			if ((endType & HaleyType.DATE_OR_DATETIME) == 0)
 			{
 				throw new IllegalArgumentException("Cannot perform ExpressionIntervalSum for endDate with type " + HaleyType.ToString(endType) + ": " + endDate);
 			}

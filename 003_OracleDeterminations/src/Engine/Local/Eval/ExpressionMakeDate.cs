@@ -64,7 +64,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
     /// <summary>See <see cref="Expression.GetValueType" /></summary>
     public sealed override sbyte GetValueType()
     {
-      return DateType.UNIT;
+      return HaleyType.DATE;
     }
 
     public sealed override string ToString()

@@ -1,7 +1,6 @@
 using Oracle.Determinations.Masquerade.Lang;
 using Oracle.Determinations.Masquerade.Util;
 using IllegalArgumentException = Oracle.Determinations.Masquerade.Lang.IllegalArgumentException;
-using CalendarField=Oracle.Determinations.Engine.Local.Eval.CalendarFields;
 
 namespace Oracle.Determinations.Engine.Local.Eval
 {
@@ -19,7 +18,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
                                                         HaleyType.ToString( dateExpression.GetValueType() ) );
             }
 
-            if( ( timeOfDayExpression.GetValueType() & HaleyType.TIMEOFDAY ) == 0 )
+            if( ( timeOfDayExpression.GetValueType() & HaleyType.TIME_OF_DAY ) == 0 )
             {
                 throw new IllegalArgumentException( "MakeDateTime expression needs a time of day parameter, got " +
                                                         HaleyType.ToString( timeOfDayExpression.GetValueType() ) );
@@ -45,7 +44,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
             cal.Set( year, month, day, hour, minute, second );
             // Clearing milliseconds keeps leftover milliseconds from the date from leaking into
             // the result.
-            cal.Clear( CalendarField.MILLISECOND );
+            cal.Clear( Calendar.MILLISECOND );
 
             return cal.GetTime();
         }

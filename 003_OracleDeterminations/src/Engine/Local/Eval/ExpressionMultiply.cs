@@ -25,21 +25,21 @@ namespace Oracle.Determinations.Engine.Local.Eval
 		{   
 			sbyte lType = left.GetValueType();
 			
-			if((lType & (HaleyType.INTEGER_VALUE | HaleyType.DOUBLE_VALUE | HaleyType.DOUBLE_CURRENCY_VALUE)) == System.Byte.MinValue)
+			if((lType & HaleyType.NUMBER_OR_CURRENCY) == System.Byte.MinValue)
 			{
 				throw new IllegalArgumentException("Cannot perform numeric expression on left expression with type " + HaleyType.ToString(lType));
 			}
 			
 			sbyte rType = right.GetValueType();
 			
-			if((rType & (HaleyType.INTEGER_VALUE | HaleyType.DOUBLE_VALUE | HaleyType.DOUBLE_CURRENCY_VALUE)) == System.Byte.MinValue)
+			if((rType & HaleyType.NUMBER_OR_CURRENCY) == System.Byte.MinValue)
 			{
 				throw new IllegalArgumentException("Cannot perform numeric expression on right expression with type " + HaleyType.ToString(rType));
 			}
 			
 			// Keeps the numeric type bits both operands share. With none shared, e.g. integer
 			// times currency, the result is typed as a double.
-			m_Type = (sbyte)((lType & rType) == 0?HaleyType.DOUBLE_VALUE:(lType & rType & (HaleyType.INTEGER_VALUE | HaleyType.DOUBLE_VALUE | HaleyType.DOUBLE_CURRENCY_VALUE)));
+			m_Type = (sbyte)((lType & rType) == 0?HaleyType.NUMBER:(lType & rType & HaleyType.NUMBER_OR_CURRENCY));
 		}
 		
 		public override object EvaluateSlice(LocalEntityInstance instance, ChangePointDate startDate, ChangePointDate endDate, System.Object[] Params, Relevance[] relevance)

@@ -13,17 +13,17 @@ namespace Oracle.Determinations.Engine.Local.Eval
 	{
 			public ExpressionNextDate(Expression baseDateExpression, Expression dayExpression, Expression monthExpression) : base(baseDateExpression, dayExpression, monthExpression)
 			{
-				if ((baseDateExpression.GetValueType() & (HaleyType.DATE | HaleyType.DATE_TIME)) == 0)
+				if ((baseDateExpression.GetValueType() & (HaleyType.DATE | HaleyType.DATETIME)) == 0)
 				{
 					throw new IllegalArgumentException("Next date expression needs a date as its first parameter, got " + HaleyType.ToString(baseDateExpression.GetValueType()));
 				}
 
-				if ((dayExpression.GetValueType() & HaleyType.NMBRS) == 0)
+				if ((dayExpression.GetValueType() & HaleyType.NUMBER_OR_CURRENCY) == 0)
 				{
 					throw new IllegalArgumentException("Next date expression needs a number as its day parameter, got " + HaleyType.ToString(dayExpression.GetValueType()));
 				}
 
-				if ((monthExpression.GetValueType() & HaleyType.NMBRS) == 0)
+				if ((monthExpression.GetValueType() & HaleyType.NUMBER_OR_CURRENCY) == 0)
 				{
 					throw new IllegalArgumentException("Next date expression needs a number as its month parameter, got " + HaleyType.ToString(monthExpression.GetValueType()));
 				}

@@ -19,7 +19,7 @@ namespace Oracle.Determinations.Engine.Local.Eval {
                                    Expression offsetExpression,
                                    Expression lengthExpression)
             : base(textExpression, offsetExpression, lengthExpression) {
-            if ((textExpression.GetValueType() & TYPE_TEXT) == 0) {
+            if ((textExpression.GetValueType() & HaleyType.TEXT) == 0) {
                 throw new IllegalArgumentException(
                     "Substring expression needs a text expression as its first parameter, got "
                     + HaleyType.ToString(textExpression.GetValueType()));
@@ -66,7 +66,7 @@ namespace Oracle.Determinations.Engine.Local.Eval {
         }
 
         public override sbyte GetValueType() {
-            return TYPE_TEXT;
+            return HaleyType.TEXT;
         }
 
         public override String ToString() {

@@ -3,14 +3,12 @@ using System;
 using Oracle.Determinations.Engine.Local.Temporal;
 using Oracle.Determinations.Masquerade.Lang;
 using Boolean   = Oracle.Determinations.Masquerade.Lang.Boolean;
-using Byte      = Oracle.Determinations.Masquerade.Lang.Byte;
 using Character = Oracle.Determinations.Masquerade.Lang.Character;
 using Short     = Oracle.Determinations.Masquerade.Lang.Short;
 using Integer   = Oracle.Determinations.Masquerade.Lang.Integer;
 using Long      = Oracle.Determinations.Masquerade.Lang.Long;
 using Float     = Oracle.Determinations.Masquerade.Lang.Float;
 using Double    = Oracle.Determinations.Masquerade.Lang.Double;
-using Class     = Oracle.Determinations.Masquerade.Lang.Class;
 
 namespace Oracle.Determinations.Engine.Local.Eval
 {
@@ -114,7 +112,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 			// The window covers the days days before the slice, e.g. days = 7 marks startDate
 			// minus 7 through endDate minus 1.
 			if (relevance != null)
-				relevance[0].SetRelevance(startDate.Add(DateField.DAYS,-days),endDate.Add(DateField.DAYS,-1));
+				relevance[0].SetRelevance(startDate.Add(Oracle.Determinations.Masquerade.Util.Calendar.DATE,-days),endDate.Add(Oracle.Determinations.Masquerade.Util.Calendar.DATE,-1));
 			
 			Object OValue = Params[0];
 			if (OValue is TemporalValue) 

@@ -50,11 +50,11 @@ namespace Oracle.Determinations.Engine.Local.Eval
                 int daysUntilClosestWeekday;
                 switch (dow)
                 {
-                    case CalendarConstants.SUNDAY:
+                    case Calendar.SUNDAY:
                         isWeekday = Boolean.FALSE;
                         daysUntilClosestWeekday = 1;
                         break;
-                    case CalendarConstants.SATURDAY:
+                    case Calendar.SATURDAY:
                         isWeekday = Boolean.FALSE;
                         daysUntilClosestWeekday = 2;
                         break;
@@ -62,7 +62,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
                         isWeekday = Boolean.TRUE;
                         // From a weekday, jump straight to the next Saturday, since the value
                         // cannot change before then; e.g. Monday jumps 5 days.
-                        daysUntilClosestWeekday = CalendarConstants.SATURDAY - dow;
+                        daysUntilClosestWeekday = Calendar.SATURDAY - dow;
                         break;
                 }
 

@@ -78,9 +78,9 @@ namespace Oracle.Determinations.Engine.Local.Eval
 
                 // The calendar month is 0-based, while DaysInMonth and ChangePointDate are given
                 // 1-based months.
-                int currMonth=currCal.Get(CalendarFields.Month)+1;
-                int currYear=currCal.Get(CalendarFields.Year);
-                int currDay=currCal.Get(CalendarFields.Day_Of_Month);
+                int currMonth=currCal.Get(Calendar.MONTH)+1;
+                int currYear=currCal.Get(Calendar.YEAR);
+                int currDay=currCal.Get(Calendar.DAY_OF_MONTH);
                 int numOfDays=ChangePointDate.DaysInMonth(currYear,currMonth);
 
                 // if the day is the same as requested day, or the requested day is greater than the
@@ -92,7 +92,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
                     cpList.Add(new ChangePoint(start,Boolean.TRUE));
                     // bump the day by 1, for the next loop, which determines
                     // the next day on which the boolean value may go down
-                    start = start.Add(CalendarFields.Day_Of_Month, 1);
+                    start = start.Add(Calendar.DAY_OF_MONTH, 1);
                 }
                 else
                 {
@@ -139,7 +139,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 
         public override sbyte GetValueType()
         {
-            return TYPE_BOOLEAN;
+            return HaleyType.BOOLEAN;
         }
 
         public override String ToString()

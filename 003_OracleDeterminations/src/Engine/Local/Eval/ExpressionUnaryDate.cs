@@ -34,7 +34,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 			
 			sbyte type = subExpression.GetValueType();
 			
-			if((type & (HaleyType.DATE_VALUE | HaleyType.DATE_CURRENCY_VALUE)) == 0)
+			if((type & HaleyType.DATE_OR_DATETIME) == 0)
 			{
 				throw new IllegalArgumentException("Cannot perform date unary expression on expression with type " + HaleyType.ToString(type));
 			}
@@ -77,7 +77,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 		
 		override public sbyte GetValueType()
 		{
-			return HaleyType.DATE_VALUE;
+			return HaleyType.DATE;
 		}	
 		
 		/*

@@ -34,7 +34,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 			sbyte type = subExpression.GetValueType();
 			
 			// The operand must carry at least one numeric type bit, or construction fails.
-			if((type & (HaleyType.INTEGER_VALUE | HaleyType.DOUBLE_VALUE | HaleyType.DOUBLE_CURRENCY_VALUE)) == 0)
+			if((type & HaleyType.NUMBER_OR_CURRENCY) == 0)
 			{
 				throw new IllegalArgumentException("Cannot perform numeric unary expression on expression with type " + HaleyType.ToString(type));
 			}
@@ -70,7 +70,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 		override public sbyte GetValueType()
 		{
 			// The result keeps only the numeric bits of the operand type.
-			return (sbyte) (m_SubExpressions[0].GetValueType() & (HaleyType.INTEGER_VALUE | HaleyType.DOUBLE_VALUE | HaleyType.DOUBLE_CURRENCY_VALUE));
+			return (sbyte) (m_SubExpressions[0].GetValueType() & HaleyType.NUMBER_OR_CURRENCY);
 		}	
 		
 		/*

@@ -25,7 +25,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 
 		public override sbyte GetValueType()
 		{
-			return ValueType_Fields.UNCERTAIN;
+			return HaleyType.VARIABLE;
 		}
 
 		

@@ -29,7 +29,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 		{
 			// The from-date must have a temporal base type; a condition that is not BOOLEAN is
 			// rejected below.
-			if ((fromDate.GetValueType() & HaleyType.TEMPORAL_BASE) == 0)
+			if ((fromDate.GetValueType() & HaleyType.DATE_OR_DATETIME) == 0)
 			{
 				throw new IllegalArgumentException("Cannot perform ExpressionWhen for startExpr with type " + HaleyType.ToString(fromDate.GetValueType()) + ": " + fromDate);
 			}
@@ -81,7 +81,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 			 */
 			if (!(conditionValue is TemporalValue))
 			{
-				if (conditionValue == Boolean.TRUE)
+				if (conditionValue == Oracle.Determinations.Masquerade.Lang.Boolean.TRUE)
 				{
 					// A constant TRUE only matters on the from-date itself, which gives a one-day
 					// relevance window.
@@ -132,7 +132,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 			while (when != null)
 			{
 				Object curConditionValue = conditionValues.ValueAtDate(when);
-				if (curConditionValue == Boolean.TRUE)
+				if (curConditionValue == Oracle.Determinations.Masquerade.Lang.Boolean.TRUE)
 				{
 					break;
 				}

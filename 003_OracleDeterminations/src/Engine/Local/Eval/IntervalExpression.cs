@@ -169,7 +169,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 			{
 				throw new IllegalArgumentException("Cannot perform ExpressionIntervalMinMax for endDate with type " + HaleyType.ToString(endType) + ": " + endDate);
 			}
-			if (qualifier.GetValueType() != BOOLEAN)
+			if (qualifier.GetValueType() != HaleyType.BOOLEAN)
 			{
 				throw new IllegalArgumentException("Cannot perform ExpressionIntervalMinMax for qualifier with type " + HaleyType.ToString(qualifier.GetValueType()) + ": " + qualifier);
 			}
@@ -245,7 +245,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 			{
 				throw new IllegalArgumentException("Cannot perform ExpressionIntervalCountDistinct for endDate with type " + HaleyType.ToString(endType) + ": " + endDate);
 			}
-			if (conditionExpr.GetValueType() != BOOLEAN)
+			if (conditionExpr.GetValueType() != HaleyType.BOOLEAN)
 			{
 				throw new IllegalArgumentException("Cannot perform ExpressionIntervalCountDistinct for conditionExpr with type " + HaleyType.ToString(conditionExpr.GetValueType()) + ": " + conditionExpr);
 			}
@@ -383,7 +383,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 
 		public override sbyte GetValueType()
 		{
-			return NUMBER;
+			return HaleyType.NUMBER;
 		}
 
 		public override string ToString()

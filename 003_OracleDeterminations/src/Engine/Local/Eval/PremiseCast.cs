@@ -9,7 +9,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 	{
 		public PremiseCast(Expression subExpression):base(subExpression)
 		{
-			if ((subExpression.GetValueType() & HaleyType.STRING) == 0)
+			if ((subExpression.GetValueType() & HaleyType.TEXT) == 0)
 			{
 				throw new IllegalArgumentException("Cannot cast non-text values to booleans: " + subExpression.ToString());
 			}

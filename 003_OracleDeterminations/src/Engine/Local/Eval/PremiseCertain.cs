@@ -42,7 +42,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 		
 		public override sbyte GetValueType()
 		{
-			return HaleyType.BOOLEAN_VALUE;
+			return HaleyType.BOOLEAN;
 		}
 		
 		override public System.String ToString()

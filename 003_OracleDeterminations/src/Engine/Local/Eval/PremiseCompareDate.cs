@@ -44,14 +44,14 @@ namespace Oracle.Determinations.Engine.Local.Eval
             // type
             sbyte leftType = left.GetValueType();
             // A type passes if it carries either the date bit or the date-time bit.
-            if ((leftType & (HaleyType.DATE | HaleyType.DATE_TIME)) == 0)
+            if ((leftType & (HaleyType.DATE | HaleyType.DATETIME)) == 0)
             {
                 throw new IllegalArgumentException(
                     "Cannot perform comparison expression on left expression with type " + HaleyType.ToString(leftType));
             }
 
             sbyte rightType = right.GetValueType();
-            if ((rightType & (HaleyType.DATE | HaleyType.DATE_TIME)) == 0)
+            if ((rightType & (HaleyType.DATE | HaleyType.DATETIME)) == 0)
             {
                 throw new IllegalArgumentException(
                     "Cannot perform comparison expression on right expression with type " + HaleyType.ToString(rightType));

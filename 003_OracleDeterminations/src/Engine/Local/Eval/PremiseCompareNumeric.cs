@@ -26,13 +26,13 @@ namespace Oracle.Determinations.Engine.Local.Eval
 				throw new IllegalArgumentException("Cannot decipher operator " + op);
 			}
 			sbyte type = left.GetValueType();
-			if ((type & (HaleyType.FLOATING_POINT | HaleyType.INTEGER)) == 0)
+			if ((type & HaleyType.NUMBER_OR_CURRENCY) == 0)
 			{
 				throw new IllegalArgumentException("Cannot perform numeric expression on left expression with type " + HaleyType.ToString(type) + ": " + left.ToString());
 			}
 
 			type = right.GetValueType();
-			if ((type & (HaleyType.FLOATING_POINT | HaleyType.INTEGER)) == 0)
+			if ((type & HaleyType.NUMBER_OR_CURRENCY) == 0)
 			{
 				throw new IllegalArgumentException("Cannot perform numeric expression on right expression with type " + HaleyType.ToString(type));
 			}

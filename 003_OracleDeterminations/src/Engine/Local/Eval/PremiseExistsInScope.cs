@@ -76,7 +76,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 
         public short GetFeatures()
         {
-            return ExpressionFeature.RELATIONSHIP_EXPRESSION;
+            return Features.RELATIONSHIP_REFERENCED;
         }
 
         public void AcceptChildren(ExpressionVisitor visitor, object arg)

@@ -19,7 +19,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 			m_Exists = bExists;
 
 			// The value type is a bit mask, so any type that includes the BOOLEAN bit is accepted.
-			if ((expression.GetValueType() & ValueType_Fields.BOOLEAN) == 0)
+			if ((expression.GetValueType() & HaleyType.BOOLEAN) == 0)
 				throw new IllegalArgumentException("Subpremise for quantify premise must be boolean");
 		}
 
@@ -28,7 +28,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 		{
 			m_Exists = bExists;
 
-			if ((expression.GetValueType() & ValueType_Fields.BOOLEAN) == 0)
+			if ((expression.GetValueType() & HaleyType.BOOLEAN) == 0)
 				throw new IllegalArgumentException("Subpremise for quantify premise must be boolean");
 		}
 
@@ -71,7 +71,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 
 		public override sbyte GetValueType()
 		{
-			return ValueType_Fields.BOOLEAN;
+			return HaleyType.BOOLEAN;
 		}
 
 		

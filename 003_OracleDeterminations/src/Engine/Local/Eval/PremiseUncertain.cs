@@ -2,7 +2,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 {
     using System;
     using Masquerade.Lang;
-    using Engine.Local.Temporal;
+    using Oracle.Determinations.Engine.Local.Temporal;
     
     /// <summary>Conditional expression that exhausts processing and determines if the premise 
     /// result is uncertain.  While semantically identical to PremiseCompareConstant, instances

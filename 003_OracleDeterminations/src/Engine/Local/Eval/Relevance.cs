@@ -2,7 +2,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 {
     using System;
     using Masquerade.Lang;
-    using Engine.Local.Temporal;
+    using Oracle.Determinations.Engine.Local.Temporal;
 
     /// <summary>This class tracks the relevance of a particular expression or
     /// leaf (such as a local attribute) with respect to a change-point-range

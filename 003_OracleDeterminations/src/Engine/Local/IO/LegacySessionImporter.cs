@@ -26,8 +26,8 @@ namespace Oracle.Determinations.Engine.Local.IO {
             try {
                 // This walks events until the end of the document. Each top-level element is read
                 // in full, and the data model is built from it right away.
-                for (int eventType = reader.GetEventType(); eventType != XMLStreamReader.END_DOCUMENT; eventType = reader.Next()) {
-                    if (eventType == XMLStreamReader.START_ELEMENT) {
+                for (int eventType = reader.GetEventType(); eventType != XMLStreamConstants.END_DOCUMENT; eventType = reader.Next()) {
+                    if (eventType == XMLStreamConstants.START_ELEMENT) {
                         if ("session".Equals(reader.GetLocalName())) {
                             Rulebase rulebase = session.GetRulebase();
                             ReadEntity(reader, rulebase);
@@ -246,7 +246,7 @@ namespace Oracle.Determinations.Engine.Local.IO {
         private void ReadEntity(XMLStreamReader reader, Rulebase rulebase) {
             // Each loop here and in the Read methods below starts inside an open element. It ends
             // on that element's END_ELEMENT, which the caller then checks with CheckEndTag.
-            for (int eventType = reader.NextTag(); eventType != XMLStreamReader.END_ELEMENT; eventType = reader.NextTag()) {
+            for (int eventType = reader.NextTag(); eventType != XMLStreamConstants.END_ELEMENT; eventType = reader.NextTag()) {
                 // Each pair of element names ("entity"/"ent-set", "relation"/"rel-set", and so on)
                 // is handled the same way. The only difference is the attribute that holds the
                 // name.
@@ -326,7 +326,7 @@ namespace Oracle.Determinations.Engine.Local.IO {
         }
 
         private void ReadRelationship(XMLStreamReader reader, Relationship rel) {
-            for (int eventType = reader.NextTag(); eventType != XMLStreamReader.END_ELEMENT; eventType = reader.NextTag()) {
+            for (int eventType = reader.NextTag(); eventType != XMLStreamConstants.END_ELEMENT; eventType = reader.NextTag()) {
                 if ("relationship".Equals(reader.GetLocalName())) {
                     LegacyEntityInstanceData source = m_SessionData.FindEntityInstance(rel.GetSourceEntity().GetName(), reader.GetAttributeValue(null, "source"));
                     string state = reader.GetAttributeValue(null, "state");
@@ -356,7 +356,7 @@ namespace Oracle.Determinations.Engine.Local.IO {
         }
 
         private void ReadKnownRelationship(XMLStreamReader reader, Relationship rel, LegacyRelationshipData relData) {
-            for (int eventType = reader.NextTag(); eventType != XMLStreamReader.END_ELEMENT; eventType = reader.NextTag()) {
+            for (int eventType = reader.NextTag(); eventType != XMLStreamConstants.END_ELEMENT; eventType = reader.NextTag()) {
                 string localName = reader.GetLocalName();
                 if ("known-targets".Equals(localName)) {
                     // Targets inside "known-targets" are looked up in the entity data for the
@@ -370,7 +370,7 @@ namespace Oracle.Determinations.Engine.Local.IO {
                     // This inner loop reads "target" children until the END_ELEMENT of
                     // "known-targets". The outer loop's NextTag then moves past it.
                     eventType = reader.NextTag();
-                    while (eventType != XMLStreamReader.END_ELEMENT) {
+                    while (eventType != XMLStreamConstants.END_ELEMENT) {
                         if ("target".Equals(reader.GetLocalName())) {
                             string targetRef = reader.GetAttributeValue(null, "ref");
                             LegacyEntityInstanceData target = targetEntity.FindInstance(targetRef);
@@ -409,7 +409,7 @@ namespace Oracle.Determinations.Engine.Local.IO {
         }
 
         private void ReadEntityInstances(XMLStreamReader reader, Entity ent, LegacyEntityData entData) {
-            for (int eventType = reader.NextTag(); eventType != XMLStreamReader.END_ELEMENT; eventType = reader.NextTag()) {
+            for (int eventType = reader.NextTag(); eventType != XMLStreamConstants.END_ELEMENT; eventType = reader.NextTag()) {
                 if ("instance".Equals(reader.GetLocalName())) {
                     string label = reader.GetAttributeValue(null, "label");
                     LegacyEntityInstanceData childData = new LegacyEntityInstanceData(ent, label);
@@ -429,7 +429,7 @@ namespace Oracle.Determinations.Engine.Local.IO {
         }
 
         private void ReadInstanceData(XMLStreamReader reader, Entity ent, LegacyEntityInstanceData ei) {
-            for (int eventType = reader.NextTag(); eventType != XMLStreamReader.END_ELEMENT; eventType = reader.NextTag()) {
+            for (int eventType = reader.NextTag(); eventType != XMLStreamConstants.END_ELEMENT; eventType = reader.NextTag()) {
                 if ("attribute".Equals(reader.GetLocalName())) {
                     string id = reader.GetAttributeValue(null, "id");
                     string inferred = reader.GetAttributeValue(null, "inferred");
@@ -480,7 +480,7 @@ namespace Oracle.Determinations.Engine.Local.IO {
             // state, or a missing one, starts as null (unknown) until a value element is read.
             object value = "uncertain".Equals(state)? Uncertain.INSTANCE : null;
 
-            for (; eventType != XMLStreamReader.END_ELEMENT; eventType = reader.NextTag()) {
+            for (; eventType != XMLStreamConstants.END_ELEMENT; eventType = reader.NextTag()) {
                 string localName = reader.GetLocalName();
                 if (IsAttributeValue(localName)) {
                     value = ReadObjectXml(reader);
@@ -543,7 +543,7 @@ namespace Oracle.Determinations.Engine.Local.IO {
             int eventType = reader.GetEventType();
             // If the reader is already on an END_ELEMENT, this means no value, and null (unknown)
             // is returned.
-            if (eventType != XMLStreamReader.END_ELEMENT) {
+            if (eventType != XMLStreamConstants.END_ELEMENT) {
                 string localName = reader.GetLocalName();
                 if (localName.Equals("unknown-val")) {
                     value = null;
@@ -600,9 +600,9 @@ namespace Oracle.Determinations.Engine.Local.IO {
             int level = 1;
             while (level > 0) {
                 int eventType = reader.Next();
-                if (eventType == XMLStreamReader.START_ELEMENT) {
+                if (eventType == XMLStreamConstants.START_ELEMENT) {
                     level++;
-                } else if (eventType == XMLStreamReader.END_ELEMENT) {
+                } else if (eventType == XMLStreamConstants.END_ELEMENT) {
                     level--;
                 }
             }
@@ -610,8 +610,8 @@ namespace Oracle.Determinations.Engine.Local.IO {
         
         private static void SkipToEndElement(XMLStreamReader reader) {
             // Text and other non-element events are allowed, but any child element is rejected.
-            for (int eventType = reader.NextTag(); eventType != XMLStreamReader.END_ELEMENT; eventType = reader.Next()) {
-                if (eventType == XMLStreamReader.START_ELEMENT) {
+            for (int eventType = reader.NextTag(); eventType != XMLStreamConstants.END_ELEMENT; eventType = reader.Next()) {
+                if (eventType == XMLStreamConstants.START_ELEMENT) {
                     throw new XMLStreamException(MessageFormat.Format("Unexpectedly encountered element {0} in XML",
                         new string[]{reader.GetLocalName()}));
                 }
@@ -623,7 +623,7 @@ namespace Oracle.Determinations.Engine.Local.IO {
         /// given. This stops a short read from silently shifting all later parsing.
         /// </summary>
         private static void CheckEndTag(XMLStreamReader reader, string expectedEndTag) {
-            if (reader.GetEventType() != XMLStreamReader.END_ELEMENT) {
+            if (reader.GetEventType() != XMLStreamConstants.END_ELEMENT) {
                 throw new XMLStreamException("Failure in XML parser - not correctly positioned at the end of an element");
             }
             if (!reader.GetLocalName().Equals(expectedEndTag)) {
@@ -642,17 +642,17 @@ namespace Oracle.Determinations.Engine.Local.IO {
             do {
                 int eventType = reader.Next();
                 switch (eventType) {
-                    case XMLStreamReader.CHARACTERS:
-                    case XMLStreamReader.CDATA:
-                    case XMLStreamReader.SPACE:
+                    case XMLStreamConstants.CHARACTERS:
+                    case XMLStreamConstants.CDATA:
+                    case XMLStreamConstants.SPACE:
                         buff.Append(reader.GetText());
                         break;
-                    case XMLStreamReader.END_ELEMENT:
-                    case XMLStreamReader.END_DOCUMENT:
+                    case XMLStreamConstants.END_ELEMENT:
+                    case XMLStreamConstants.END_DOCUMENT:
                         more = false;
                         break;
-                    case XMLStreamReader.START_ELEMENT:
-                    case XMLStreamReader.START_DOCUMENT:
+                    case XMLStreamConstants.START_ELEMENT:
+                    case XMLStreamConstants.START_DOCUMENT:
                         throw new XMLStreamException("Unexpected start element encountered. Expected text.");
                 }
             } while (more);

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 
 using Oracle.Determinations.Engine.Util;
+using Oracle.Determinations.Engine.Local.Temporal;
 using Oracle.Determinations.Masquerade.Lang;
 using Oracle.Determinations.Masquerade.Util;
 using Oracle.Determinations.Masqueradex.Xml.Stream;
@@ -279,7 +280,7 @@ namespace Oracle.Determinations.Engine.Local.IO
                 Date date = (Date)obj;
                 // A Date value is written with its time part only when the attribute's declared
                 // type is date-time.
-                if (type == HaleyType.DATE_TIME)
+                if (type == HaleyType.DATETIME)
                 {
                     writer.WriteStartElement("datetime-val");
                     writer.WriteCharacters(HaleyDateFormat.FormatDateTimeISO(date));

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Oracle.Determinations.Engine.Exceptions;
-using Oracle.Determinations.Engine.Local.Modules.XExtension;
 using Oracle.Determinations.Masquerade.IO;
 using Oracle.Determinations.Masquerade.Lang;
 using Oracle.Determinations.Masquerade.Util;

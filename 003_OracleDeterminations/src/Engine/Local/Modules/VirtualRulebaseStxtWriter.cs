@@ -3,7 +3,7 @@ namespace Oracle.Determinations.Engine.Local.Modules
     using System;
     using Masquerade.Util;
     using Masquerade.Lang;
-    using Util.Xml.Dom;
+    using Oracle.Determinations.Util.Xml.Dom;
 
     /// <summary>
     /// Access to the internal .er6 XML structure.

@@ -489,7 +489,7 @@ namespace Oracle.Determinations.Engine.Local.Temporal
             for (int i = 0; i < this.Size(); i++)
             {
                 Object value = this.GetValue(i);
-                if (value == null || value == Local.Uncertain.INSTANCE)
+                if (value == null || value == Oracle.Determinations.Engine.Uncertain.INSTANCE)
                     continue;
 
                 switch (dataType)
@@ -516,7 +516,7 @@ namespace Oracle.Determinations.Engine.Local.Temporal
                                                                  + HaleyType.ToString(dataType));
                         break;
                     case HaleyType.DATE:
-                    case HaleyType.TIMESTAMP:
+                    case HaleyType.DATETIME:
                         if (!(value is Date))
                             throw new InvalidCastException("Temporal Value contains values that are not of type "
                                                                  + HaleyType.ToString(dataType));

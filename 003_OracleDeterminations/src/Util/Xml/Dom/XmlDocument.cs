@@ -226,7 +226,7 @@ namespace Oracle.Determinations.Util.Xml.Dom {
         public void LoadXml(string xml) {
             try {
                 XmlReaderSettings settings = new XmlReaderSettings() { XmlResolver = null, MaxCharactersFromEntities = 1 };
-                XmlReader reader = XmlReader.Create(new StringReader(xml), settings);
+                XmlReader reader = XmlReader.Create(new System.IO.StringReader(xml), settings);
                 // Load replaces the whole content of the native document, so earlier wrappers of
                 // its nodes become detached from it.
                 this.document.Load(reader);
