@@ -70,9 +70,8 @@ namespace Oracle.Determinations.Engine.Local
 		public override void Think(LocalSession session, List instances)
 		{
 			int iSize = instances.Size();
-			// Bit set sized by the largest instance identifier, as it is indexed by identifier in
-			// the loop below.
-			HaleyBitSet requiresOrdering = new HaleyBitSet(session.GetMaximumEntityInstanceId(m_Entity));
+			// Bit set indexed by instance identifier (1 up to the largest issued) in the loops below.
+			HaleyBitSet requiresOrdering = new HaleyBitSet(session.GetMaximumEntityInstanceId(m_Entity) + 1);
 			// track which instances require re-ordering
 			
 			OrderRegistry orderReg = session.GetOrders();
@@ -88,9 +87,7 @@ namespace Oracle.Determinations.Engine.Local
 				LocalEntityInstance current = (LocalEntityInstance) instances.Get(i);
 				if (current.IsDirty(thisRuleID))
 				{
-					// Bit i is set by list position but read by instance identifier below, so the
-					// two must agree for preserved instances to be told apart.
-					requiresOrdering.Set(i);
+					requiresOrdering.Set(current.GetIdentifier());
 					reordered.Add(current);
 				}
 			}
@@ -155,6 +152,13 @@ namespace Oracle.Determinations.Engine.Local
         /// </param>
         public override void VisitExpressions(Eval.ExpressionVisitor visitor, System.Object arg)
         {
+            // The sort attributes are the rule's only inputs; visiting them lets a changed value
+            // mark the rule dirty for that instance.
+            int count = m_ReferencedAttributes.Size();
+            for (int i = 0; i < count; i++)
+            {
+                visitor.VisitExpression(new Eval.ExpressionAttributeRef((LocalAttribute)m_ReferencedAttributes.Get(i)), arg);
+            }
         }
 
         /// <summary> Private comparator that comparers EntityInstances for the purposes of sorting.

@@ -678,9 +678,9 @@ namespace Oracle.Determinations.Engine.Local
                       "Unexpected element encountered when parsing order rule "
                                                  + localName);
                 }
-                rulebase.AddRule(rule);
                 StAXUtilities.NextEndTag(reader);
             }
+            rulebase.AddRule(rule);
         }
 
         private void ParseConcludeRel(XMLEventReader reader,

@@ -185,7 +185,7 @@ namespace Oracle.Determinations.Util.Xds
 						// Relationship reports are created on each instance of the source entity.
 						// The name given here is what the report later reports as its relationship
 						// name.
-						DecisionReportData report = sessionData.CreateDecisionReport(instance, "foo", DecisionReportNodeType.Relationship);
+						DecisionReportData report = sessionData.CreateDecisionReport(instance, relationship.GetName(), DecisionReportNodeType.Relationship);
 						report.SetRelevantOnly(target.IsRelevantOnly());
 					}
 				}

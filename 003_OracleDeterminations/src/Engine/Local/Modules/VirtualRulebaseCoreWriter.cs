@@ -222,9 +222,9 @@ namespace Oracle.Determinations.Engine.Local.Modules
 				{
 					System.String entId = ruleNode.GetAttribute("target-entity-id");
 					ResolveRuleRefs(ruleNode.GetChildElements(), module, entId);
-					// Returns after the scope-for children are processed, so any siblings
-					// following a scope-for are left unrewritten.
-					return ;
+					// The children are done in the scope-for's own context; go on with the
+					// siblings.
+					continue;
 				}
 				else if (ruleNodeName.Equals("relationship") || ruleNodeName.Equals("select"))
 				{

@@ -145,9 +145,9 @@ namespace Oracle.Determinations.Masquerade.Util
             int size = map.Size(), index = 0;
             Object[] array = new Object[size];
 
-            foreach (DictionaryEntry entry in map.Values())
+            foreach (object entry in map.Values())
             {
-                array[index] = entry.Value;
+                array[index] = entry;
                 index++;
             }
 
