@@ -144,5 +144,24 @@ namespace Tests
             }
             Assert.False(reader.HasNext());
         }
+
+        [Fact]
+        public void MonitoringConfigurationAppliesEveryElementUnderTheRoot()
+        {
+            const string config =
+                "<?xml version=\"1.0\"?>\n" +
+                "<Monitoring>\n" +
+                "  <WatchGroup name=\"config-a\" watch=\"true\"/>\n" +
+                "  <WatchGroup name=\"config-b\" watch=\"false\"/>\n" +
+                "  <Condition watchGroup=\"config-b\" event=\"e\" counter=\"config-counter\" threshold=\"3\" description=\"d\"/>\n" +
+                "</Monitoring>\n";
+            var monitor = Oracle.Util.Monitoring.Reporting.NOTIFICATION_INSTANCE;
+
+            Oracle.Util.Monitoring.Reporting.INSTANCE.LoadConfiguration(new InputStreamAdapter(new MemoryStream(Encoding.UTF8.GetBytes(config))));
+
+            Assert.True(monitor.IsWatchGroupActive("config-a"));
+            Assert.False(monitor.IsWatchGroupActive("config-b"));
+            Assert.Contains("config-counter", monitor.GetUnimplementedConditions());
+        }
     }
 }

@@ -624,7 +624,9 @@ namespace Oracle.Util.Monitoring {
                 inFact.SetProperty("javax.xml.stream.isSupportingExternalEntities", Oracle.Determinations.Masquerade.Lang.Boolean.FALSE);
                 try {
                     XMLEventReader reader = inFact.CreateXMLEventReader(configInfo);
-                    XMLEvent evt = reader.NextTag();
+                    // The root element only holds the settings: reading goes on from its first child.
+                    reader.NextTag();
+                    XMLEvent evt = reader.NextEvent();
                     while(evt != null && !evt.IsEndDocument()) {
                         if(!evt.IsStartDocument() && evt.IsStartElement()) {
                             StartElement startTag = evt.AsStartElement();
@@ -673,14 +675,16 @@ namespace Oracle.Util.Monitoring {
                                 AddCondition(watchGroup, eventName, counter, threshold, description);
                             }
                             // Skips the rest of the element up to an end tag, so the loop's next
-                            // NextTag moves on to the following sibling.
+                            // event follows it.
                             evt = reader.NextTag();
                             while(evt != null && !evt.IsEndElement()) {
                                 // keep going until we find the end element
                                 evt = reader.NextEvent();
                             }
                         }
-                        evt = reader.NextTag();
+                        // Whitespace, comments and end tags, the root's included, are passed over
+                        // up to the end of the document.
+                        evt = reader.NextEvent();
                     }
                 } catch(XMLStreamException e) {
                     // Stream errors are rethrown as IOException carrying the type and message of
