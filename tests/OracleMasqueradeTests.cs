@@ -157,7 +157,7 @@ namespace Tests
                 "</Monitoring>\n";
             var monitor = Oracle.Util.Monitoring.Reporting.NOTIFICATION_INSTANCE;
 
-            Oracle.Util.Monitoring.Reporting.INSTANCE.LoadConfiguration(new InputStreamAdapter(new MemoryStream(Encoding.UTF8.GetBytes(config))));
+            Oracle.Util.Monitoring.Reporting.INSTANCE.LoadConfiguration(Open(Encoding.UTF8.GetBytes(config)));
 
             Assert.True(monitor.IsWatchGroupActive("config-a"));
             Assert.False(monitor.IsWatchGroupActive("config-b"));
