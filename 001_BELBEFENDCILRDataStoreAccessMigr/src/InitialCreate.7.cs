@@ -19,7 +19,7 @@ namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
                 },
                 constraints: table =>
                 {
-                    table.PrimaryKey("PK__AEC_Lear__0C29443AB56F4E24", x => new { x.UKPRN, x.LearnRefNumber });
+                    table.PrimaryKey("PK_InvalidLearner_CrossBorder", x => new { x.UKPRN, x.LearnRefNumber });
                 });
 
             migrationBuilder.CreateTable(
