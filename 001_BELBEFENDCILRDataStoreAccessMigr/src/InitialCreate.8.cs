@@ -42,7 +42,7 @@ namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
                     // The key spans all three columns, so the same LearnRefNumber under two
                     // different UKPRNs counts as two separate learners. The period table's foreign
                     // key points at exactly this column set.
-                    table.PrimaryKey("PK__AEC_Appr__9984F1E74EA89AB3", x => new { x.UKPRN, x.LearnRefNumber, x.PriceEpisodeIdentifier });
+                    table.PrimaryKey("PK__AEC_Appr__BCF596CACDC29C00", x => new { x.UKPRN, x.LearnRefNumber, x.PriceEpisodeIdentifier });
                 });
 
             // This table must be created after the episode table, because its foreign key names
@@ -54,8 +54,8 @@ namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
                 columns: table => new
                 {
                     UKPRN = table.Column<int>(nullable: false),
-                    LearnRefNumber = table.Column<string>(unicode: false, maxLength: 12, nullable: false),
-                    PriceEpisodeIdentifier = table.Column<string>(unicode: false, maxLength: 25, nullable: false),
+                    LearnRefNumber = table.Column<string>(type: "nvarchar(12)", unicode: false, maxLength: 12, nullable: false),
+                    PriceEpisodeIdentifier = table.Column<string>(type: "nvarchar(25)", unicode: false, maxLength: 25, nullable: false),
                     Period = table.Column<byte>(type: "tinyint", nullable: false),
                     Adjusted = table.Column<byte>(type: "tinyint", nullable: true),
                     ApplicRapidingIndexGBPAdjValue = table.Column<decimal>(type: "money", nullable: true),
