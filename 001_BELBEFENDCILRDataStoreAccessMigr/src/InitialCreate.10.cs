@@ -88,7 +88,6 @@ namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
                         columns: x => new { x.UKPRN, x.LearnRefNumber, x.AimSeqNumber },
                         principalTable: "Rulebase_FM35_LearningDelivery",
                         principalColumns: new[] { "UKPRN", "LearnRefNumber", "AimSeqNumber" },
-                        principalSchema: "Rulebase",
                         onUpdate: ReferentialAction.NoAction,
                         onDelete: ReferentialAction.Restrict);
                 });

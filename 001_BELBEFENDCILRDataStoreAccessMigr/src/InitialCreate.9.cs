@@ -52,7 +52,7 @@ namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
                     // The composite key allows one row per provider, learner, aim and attribute
                     // name. A second insert with the same four values is rejected, so callers that
                     // recalculate must update or delete the existing row first.
-                    table.PrimaryKey("PK__ALB_Lear__FED24A87C6A4F732", x => new { x.UKPRN, x.LearnRefNumber, x.AimSeqNumber, x.AttributeName });
+                    table.PrimaryKey("PK__ALB_Lear__0C29443A1A0A9B98", x => new { x.UKPRN, x.LearnRefNumber, x.AimSeqNumber, x.AttributeName });
                 });
 
             // This table is created after Rulebase_ALB_LearningDelivery because its foreign key
@@ -91,10 +91,9 @@ namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
                     // rows.
                     table.ForeignKey(
                         name: "FK_ALBLearningDeliveryPeriodisedValues_ALBLearningDelivery",
-                        columns: x => new { x.UKPRN, x.LearnRefNumber, x.AimSeqNumber },
+                        columns: x => new { x.UKPRN, x.LearnRefNumber, x.AimSeqNumber, x.AttributeName },
                         principalTable: "Rulebase_ALB_LearningDelivery",
-                        principalColumns: new[] { "UKPRN", "LearnRefNumber", "AimSeqNumber" },
-                        principalSchema: "Rulebase",
+                        principalColumns: new[] { "UKPRN", "LearnRefNumber", "AimSeqNumber", "AttributeName" },
                         onUpdate: ReferentialAction.NoAction,
                         onDelete: ReferentialAction.Restrict);
                 });
