@@ -73,6 +73,7 @@ namespace Oracle.Determinations.Engine.Local {
 
 		public void EndBackwardChain() {
 			m_ReportNodeLookup.Clear();
+			m_SilentReportNodeLookup.Clear();
 			m_NodeSet = null;
 			m_CurrentNodeStack.Clear();
 			m_RelReportNodeLookup.Clear();
