@@ -72,9 +72,9 @@ namespace Oracle.Determinations.Engine.Local.Eval
                                                         HaleyType.ToString( rvType ) );
             }
 
-            // Both sides must have exactly the same type, so a date can never be subtracted from a
-            // datetime even though each passes the mask check.
-            if( lvType != rvType )
+            // A time-of-day operand must be paired with another time-of-day; dates and datetimes
+            // may be mixed.
+            if( lvType != rvType && ( ( lvType | rvType ) & HaleyType.TIME_OF_DAY ) != 0 )
             {
                 throw new IllegalArgumentException( "Cannot perform time-of-day difference between " +
                         HaleyType.ToString( lvType ) + " and " + HaleyType.ToString( rvType ) );
