@@ -99,7 +99,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 			Relevance.SetRelevance(relevance, 0, relevanceStartDate, relevanceEndDate);
 			bool unknownDates = false;
 			bool anyUncertain = false;
-			// First pass: an uncertain date or qualifier in any instance makes the whole result
+			// First pass: an uncertain date in any instance makes the whole result
 			// uncertain. When relevance is wanted it keeps scanning, so every uncertain input is
 			// marked relevant over the slice.
 			for (int i = 1; i < size; i += 4)
@@ -108,7 +108,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 				System.Object end = Params[i + 1];
 				System.Object qualifier = Params[i + 2];
 				
-				if (start == Uncertain.INSTANCE || end == Uncertain.INSTANCE || qualifier == Uncertain.INSTANCE)
+				if (start == Uncertain.INSTANCE || end == Uncertain.INSTANCE)
 				{
 					anyUncertain = true;
 					if (relevance == null)
