@@ -193,10 +193,9 @@ namespace Oracle.Determinations.Engine.Local.Eval
 		}
 
 		/// <summary>
-		/// This builds a mask with the same shape as GetExpandedParameters but without the selector
-		/// slots. The two arrays line up only once CombineSelectors has removed the selectors. For
-		/// example, 2 non-relationship expressions, 2 subexpressions and 3 targets give a mask of
-		/// length 8.
+		/// This builds a mask with the same shape as GetExpandedParameters, with each selector
+		/// slot set to true so that it is sliced like the default. For example, 2
+		/// non-relationship expressions, 2 subexpressions and 3 targets give a mask of length 11.
 		/// </summary>
 		protected internal virtual bool[] GetExpandedSliceMask(int instanceCount)
 		{
@@ -206,7 +205,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 				return null;
 			}
 			int index = 0;
-			int max = m_NonRelationshipExpressions.Length + m_RelationshipSubExpressions.Length * instanceCount;
+			int max = m_NonRelationshipExpressions.Length + (1 + m_RelationshipSubExpressions.Length) * instanceCount;
 			var expanded = new bool[max];
 			for (int i = 0; i < m_NonRelationshipExpressions.Length; ++i)
 			{
@@ -214,6 +213,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 			}
 			for (int i = 0; i < instanceCount; ++i)
 			{
+				expanded[index++] = true;
 				for (int j = 0; j < m_RelationshipSubExpressions.Length; ++j)
 				{
 					expanded[index++] = valueMask[m_NonRelationshipExpressions.Length + j];
