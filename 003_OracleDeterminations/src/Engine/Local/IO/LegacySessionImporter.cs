@@ -283,12 +283,18 @@ namespace Oracle.Determinations.Engine.Local.IO {
                     string eName = reader.GetAttributeValue(null, "entity");
                     string rName = reader.GetAttributeValue(null, "name");
                     Relationship rel = ResolveCanonicalRelationship(rulebase, eName, rName);
+                    if (rel == null) {
+                        throw new XMLStreamException(MessageFormat.Format("Cannot find relationship {0} in entity {1}", new string[]{rName, eName}));
+                    }
                     ReadRelationship(reader, rel);
                     CheckEndTag(reader, "relation");
                 } else if ("rel-set".Equals(reader.GetLocalName())) {
                     string eName = reader.GetAttributeValue(null, "entity");
                     string rName = reader.GetAttributeValue(null, "relationship");
                     Relationship rel = ResolveCanonicalRelationship(rulebase, eName, rName);
+                    if (rel == null) {
+                        throw new XMLStreamException(MessageFormat.Format("Cannot find relationship {0} in entity {1}", new string[]{rName, eName}));
+                    }
                     ReadRelationship(reader, rel);
                     CheckEndTag(reader, "rel-set");
                 } else {
