@@ -26,9 +26,7 @@ namespace Oracle.Determinations.Engine.Local.Language.Tr_TR
 			int unknownIdx = substitutionString.IndexOf("unknown='", lCBIdx);
 
 			int tmp = lCBIdx + 1;
-			// The name ends one character before '{', which drops the character just before the
-			// brace.
-			lCBIdx--;
+			// The name is everything before '{'; the end index passed is exclusive.
 			name = JavaString.Substring(substitutionString, 0, lCBIdx);
 
 			// 9 is the length of "unknown='", so parsing starts at the first character of the
