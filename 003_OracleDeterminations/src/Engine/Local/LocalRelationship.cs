@@ -1039,7 +1039,13 @@ namespace Oracle.Determinations.Engine.Local
                 return false;
             }
             Collection targets = registry.GetTargets(this, (LocalEntityInstance)source);
-            return targets.Size() == 0;
+            for (Iterator iter = targets.Iterator(); iter.HasNext(); ) {
+                RelationshipTarget target = (RelationshipTarget)iter.Next();
+                if (Boolean.TRUE.Equals(target.isTarget)) {
+                    return false;
+                }
+            }
+            return true;
         }
 
 
