@@ -81,7 +81,7 @@ namespace Tests
                     Assert.Equal("GBP", rb.GetAttribute("income", "global").GetPropertyValue("unit"));
                     Assert.Equal("7", rb.GetVersion());
                     Assert.Equal("10.4", rb.GetPolicyModelingVersion());
-                    Assert.Equal(new DateTime(2024, 1, 1), DateTime.Parse(HaleyDateFormat.FormatDateTime(rb.GetBuildTime())));
+                    Assert.Equal(new DateTime(2024, 1, 1), rb.GetBuildTime().GetUtcDateTime());
                     Assert.Contains("en-US", rb.GetAvailableLocales().ToArray().Cast<string>());
                     var folder = (RuleFolder)rb.GetRuleMetadata().Get(0);
                     Assert.Equal("Eligibility", folder.GetName());

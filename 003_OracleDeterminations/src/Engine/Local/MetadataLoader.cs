@@ -94,8 +94,9 @@ namespace Oracle.Determinations.Engine.Local {
 				// remove the Z (UTC/Zulu)
 				buildTime = buildTime.Substring( 0, buildTime.Length - 1 );
 
-				var dateFormat = new SimpleDateFormat( BUILD_TIME_FORMAT, new DateFormatSymbols( Locale.US ) );
-				rulebase.SetBuildTime( dateFormat.Parse( buildTime ) );
+				// The stamp is UTC, so its wall time is read in the UTC zone, not the machine's.
+				rulebase.SetBuildTime( new Date( DateTime.ParseExact( buildTime, BUILD_TIME_FORMAT, System.Globalization.CultureInfo.InvariantCulture ),
+					Oracle.Determinations.Masquerade.Util.TimeZone.GetTimeZone( "UTC" ) ) );
 				var buildNumber = XMLUtilities.GetAttributeValue( rootElement, QNAME_BUILD_NUMBER, null );
 				if ( buildNumber != null ) {
 					rulebase.SetBuildNumber( buildNumber );
