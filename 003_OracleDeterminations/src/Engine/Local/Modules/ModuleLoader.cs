@@ -75,6 +75,7 @@ namespace Oracle.Determinations.Engine.Local.Modules
             {
                 var childModuleName = (string) itr.Next();
                 var childModule = (Module) allModules.Get(childModuleName);
+                var isNewModule = childModule == null;
                 if (childModule == null)
                 {
                     var childContainer = GetModuleFiles(childModuleName, resolver);
@@ -93,10 +94,12 @@ namespace Oracle.Determinations.Engine.Local.Modules
                 }
 
                 parent.GetDependencies().Add(childModule);
-                // Recurses even when the module was already loaded, so a module reached through
-                // several parents has its subtree walked again each time; a cycle in dependencies
-                // would not stop here.
-                LoadChildModules(childModule, resolver, allModules);
+                // Recurses only the first time a module is loaded, so a module reached through
+                // several parents has its subtree walked once and a cycle in dependencies stops here.
+                if (isNewModule)
+                {
+                    LoadChildModules(childModule, resolver, allModules);
+                }
             }
         }
 
@@ -158,6 +161,10 @@ namespace Oracle.Determinations.Engine.Local.Modules
                 var childVModel = (VirtualRulebaseModel) allVirtual.Get(childModule.GetName()); 
                 if (childVModel == null)
                 {
+                    // A name held without a model is still being built, so the dependencies cycle.
+                    if (allVirtual.ContainsKey(childModule.GetName()))
+                        throw new RulebaseLoadException("Circular dependency on module '" + childModule.GetName() + "' in module '" + module.GetName() + "'.");
+                    allVirtual.Put(childModule.GetName(), null);
                     // Do not already exist
                     childVModel = CreateVirtualRulebase(childModule, allVirtual);
                     allVirtual.Put(childVModel.GetName(), childVModel);

@@ -48,7 +48,7 @@ namespace Oracle.Determinations.Engine.Local.Modules
 				VirtualModelRelationship rel = (VirtualModelRelationship)rIt.Next();
 				WriteRelationship(rootEl, rel);
 			}
-			WriteRules(rootEl, module);
+			WriteRules(rootEl, module, new HashSet());
 			return coreDoc;
 		}
 
@@ -101,10 +101,12 @@ namespace Oracle.Determinations.Engine.Local.Modules
 
 		/// <summary>
 		/// Writes one rules element per module, then recurses into dependencies depth-first. A
-		/// module reached through two paths has its rules written twice.
+		/// module reached through two paths has its rules written once.
 		/// </summary>
-		private static void WriteRules(XmlElement rootEl, Module module)
+		private static void WriteRules(XmlElement rootEl, Module module, Set written)
 		{
+			if (!written.Add(module.GetName()))
+				return;
 			XmlElement rulesEl = rootEl.CreateChildElement("rules");
 			rulesEl.SetAttribute("module", module.GetUniqueName());
 			Iterator ruleIt = module.GetRules().GetChildElements().Iterator();
@@ -121,7 +123,7 @@ namespace Oracle.Determinations.Engine.Local.Modules
 			Iterator subIt = module.GetDependencies().Iterator();
 			while (subIt.HasNext())
 			{
-				WriteRules(rootEl, (Module)subIt.Next());
+				WriteRules(rootEl, (Module)subIt.Next(), written);
 			}
 		}
 
