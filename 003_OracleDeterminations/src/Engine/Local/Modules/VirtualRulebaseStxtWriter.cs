@@ -69,13 +69,13 @@ namespace Oracle.Determinations.Engine.Local.Modules
                     newEl.SetAttribute("key", eventEl.GetAttribute("key"));
                     newEl.SetInnerText(eventEl.GetInnerText());
                 }
-            }
 
-            // Dependencies are walked even for modules already seen; the name check above only
-            // stops their text being copied again.
-            Iterator it2 = module.GetDependencies().Iterator();
-            while (it2.HasNext())
-                CopyEventText(stxtRootEl, (Module) it2.Next(), locale, allModulesByName);
+                // Dependencies are walked only for modules not seen before, so each module is
+                // visited once.
+                Iterator it2 = module.GetDependencies().Iterator();
+                while (it2.HasNext())
+                    CopyEventText(stxtRootEl, (Module) it2.Next(), locale, allModulesByName);
+            }
 
         }
 
