@@ -113,7 +113,8 @@ namespace Oracle.Determinations.Engine.Local
                LocalOrder ord = (LocalOrder)ords.Get(i);
                // Each order of the entity is rebuilt without the instance, and the rules that
                // depend on it are invalidated. ords and orders are both indexed by order slot.
-               orders[i] = DeleteEIFromOrder(localEI, orders[i]);
+               if (orders[i] != null)
+                  orders[i] = DeleteEIFromOrder(localEI, orders[i]);
                ord.InvalidateDependentRules(localEI.GetLocalSession());
             }
          }
