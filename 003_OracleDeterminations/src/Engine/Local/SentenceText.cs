@@ -539,7 +539,7 @@ namespace Oracle.Determinations.Engine.Local
             }
             if (m_LanguageBasedSubstitution != null)
             {
-                return m_LanguageBasedSubstitution.GetSubstitutedText(SentenceForm.QUESTION, sentencePattern, attr.GetEntity());
+                return m_LanguageBasedSubstitution.GetSubstitutedText(SentenceForm.QUESTION, sentencePattern, instance);
             }
             return SubstitutionUtils.GetSubstitutedText(sentencePattern, instance);
         }
