@@ -316,7 +316,7 @@ namespace  Oracle.Determinations.Engine.Util
 				System.String str = parser.GetString();
 				try
 				{
-					result = HaleyDateFormat.ParseDate(str);
+					result = HaleyDateFormat.Parse(str);
 				}
 				catch (Oracle.Determinations.Masquerade.Lang.IllegalArgumentException e)
 				{
