@@ -1,7 +1,7 @@
 namespace Oracle.Determinations.Util.Xds
 {
     /// <summary>
-    /// Default export filter: keeps only attributes that are unknown and not inferred, and
+    /// Default export filter: keeps only attributes that are known and not inferred, and
     /// relationships the user set.
     /// </summary>
     public sealed class DefaultXDSExportFilter : XDSExporterAttributeInstanceFilter
@@ -15,7 +15,7 @@ namespace Oracle.Determinations.Util.Xds
 
         public bool Accept(AttributeInstanceData attrInst)
         {
-            return attrInst.IsUnknown() && !attrInst.IsInferred();
+            return !attrInst.IsUnknown() && !attrInst.IsInferred();
         }
 
         public bool Accept(RelationshipInstanceData relInst)
