@@ -194,10 +194,10 @@ namespace Oracle.Determinations.Util.Xds
         if (entityName.Equals(eiSet.GetEntityName()))
         {
           // Removing before inserting shifts later items left, so the set lands at expectedIndex
-          // in the shortened list. For example, with sets [A, B, C], asking for C at index 0 gives
-          // [C, A, B].
+          // in the shortened list, or at its end if that index is past it. For example, with sets
+          // [A, B, C], asking for C at index 0 gives [C, A, B].
           m_Entities.Remove(idx);
-          m_Entities.Add(expectedIndex, eiSet);
+          m_Entities.Add(Math.Min(expectedIndex, m_Entities.Size()), eiSet);
           return eiSet;
         }
       }
