@@ -478,10 +478,10 @@ namespace Oracle.Determinations.Util.Xds
 				for (Iterator it2 = ei.GetRelationshipInstances().Iterator(); it2.HasNext(); )
 				{
 					RelationshipInstanceData ri = (RelationshipInstanceData) it2.Next();
-					// Inferred relationships never create a relation set here. An inferred
+					// Off the server, inferred relationships never create a relation set here. An inferred
 					// instance of a name that also has a non-inferred instance is still written by
 					// WriteRelationshipSet.
-					if (!ri.IsInferred())
+					if (!ri.IsInferred() || this.m_SessionIO.GetIsOnServer())
 					{
 						names.Add(ri.GetRelationshipName());
 					}
