@@ -59,8 +59,9 @@ namespace Oracle.Determinations.Util.Xml.Dom {
                 // expansion is capped at one character, which rejects XML that uses entity
                 // expansion.
                 XmlReaderSettings settings = new XmlReaderSettings() { XmlResolver = null, MaxCharactersFromEntities = 1 };
-                XmlReader reader = XmlReader.Create(path, settings);
-                this.document.Load(reader);
+                using (XmlReader reader = XmlReader.Create(path, settings)) {
+                    this.document.Load(reader);
+                }
             } catch (Exception e) {
                 throw new RuntimeException(e);
             }
