@@ -141,9 +141,9 @@ namespace Oracle.Determinations.Util.Xml.Dom {
         /// </summary>
         /// <returns>the parent node.</returns>
         public XmlNode GetParentNode() {
-            // For the document itself or a detached node the native parent is null, which falls
-            // through to a plain XmlNode wrapping null.
-            return CreateFromUnderlyingNode(this.ownerDocument, this.node.ParentNode);
+            // For the document itself or a detached node the native parent is null, and null is
+            // returned.
+            return this.node.ParentNode == null ? null : CreateFromUnderlyingNode(this.ownerDocument, this.node.ParentNode);
         }
 
         /// <summary>
