@@ -126,7 +126,16 @@ namespace Com.W3c.Encoding {
 					sumb = (sumb << 6) | (b & 0x3f);
 					// Add 6 bits to sumb
 					if (-- n == 0)
-						sbuf.Append((char) sumb);
+					{
+						if (sumb > 0xFFFF && sumb <= 0x10FFFF)
+						{
+							// supplementary code point: emit a surrogate pair
+							sbuf.Append((char) (0xD800 + ((sumb - 0x10000) >> 10)));
+							sbuf.Append((char) (0xDC00 + ((sumb - 0x10000) & 0x3FF)));
+						}
+						else
+							sbuf.Append((char) sumb);
+					}
 				}
 				else
 				{
