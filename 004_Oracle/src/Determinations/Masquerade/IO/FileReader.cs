@@ -49,6 +49,10 @@ namespace Oracle.Determinations.Masquerade.IO
             {
                 throw new Oracle.Determinations.Masquerade.IO.FileNotFoundException(e.Message, e);
             }
+            catch (System.UnauthorizedAccessException e)
+            {
+                throw new Oracle.Determinations.Masquerade.IO.FileNotFoundException(e.Message, e);
+            }
         }
 
         public FileReader(File file)
@@ -79,6 +83,10 @@ namespace Oracle.Determinations.Masquerade.IO
                 throw new Oracle.Determinations.Masquerade.Lang.NullPointerException(e.Message, e);
             }
             catch (System.ArgumentException e)
+            {
+                throw new Oracle.Determinations.Masquerade.IO.FileNotFoundException(e.Message, e);
+            }
+            catch (System.UnauthorizedAccessException e)
             {
                 throw new Oracle.Determinations.Masquerade.IO.FileNotFoundException(e.Message, e);
             }
@@ -124,9 +132,10 @@ namespace Oracle.Determinations.Masquerade.IO
         {
             try
             {
-                // The TextReader result passes through unchanged, and TextReader returns 0 once
-                // the stream is exhausted.
-                return reader.Read(cbuf, offset, length);
+                // TextReader returns 0 once the stream is exhausted; that is reported as -1 when
+                // characters were requested.
+                int count = reader.Read(cbuf, offset, length);
+                return (count == 0 && length > 0) ? -1 : count;
             }
             catch (System.IO.IOException e)
             {

@@ -18,7 +18,8 @@ public class InputStreamReader : Reader {
    }
 
    public override int Read(char[] cbuf, int offset, int length) {
-       return reader.Read(cbuf, offset, length);
+       int count = reader.Read(cbuf, offset, length);
+       return (count == 0 && length > 0) ? -1 : count;
    }
 }
 
