@@ -91,12 +91,13 @@ namespace Oracle.Determinations.Masquerade.Lang
         public override string ToString() { return ToString(value); }
 
         /// <summary>
-        /// Adds ".0" when the text has no point. For example, 3 gives "3.0" and 2.5 stays "2.5".
+        /// Adds ".0" when a finite value's text has no point and no exponent. For example, 3 gives
+        /// "3.0" and 2.5 stays "2.5".
         /// </summary>
         public static string ToString(float flt)
         {
             string str = flt.ToString(CultureInfo.InvariantCulture.NumberFormat);
-            if (str.IndexOf('.') < 0)
+            if (!float.IsNaN(flt) && !float.IsInfinity(flt) && str.IndexOf('.') < 0 && str.IndexOf('E') < 0)
                 str += ".0";
             return str;
         }

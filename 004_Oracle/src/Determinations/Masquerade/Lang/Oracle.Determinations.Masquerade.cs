@@ -576,9 +576,9 @@ namespace Oracle.Determinations.Masquerade.Lang
         public static string ToString(double dbl)
         {
             string text = dbl.ToString(CultureInfo.InvariantCulture.NumberFormat);
-            // The ".0" is appended only when the text has neither an exponent nor a decimal point:
-            // 5 gives "5.0", 2.5 stays "2.5", and 1e20 stays "1E+20".
-            if (text.IndexOf("e", StringComparison.InvariantCultureIgnoreCase) <= 0 && text.IndexOf('.') < 0)
+            // The ".0" is appended only to a finite value whose text has neither an exponent nor a
+            // decimal point: 5 gives "5.0", 2.5 stays "2.5", and 1e20 stays "1E+20".
+            if (!double.IsNaN(dbl) && !double.IsInfinity(dbl) && text.IndexOf("e", StringComparison.InvariantCultureIgnoreCase) <= 0 && text.IndexOf('.') < 0)
                 text += ".0";
             return text;
         }
