@@ -247,7 +247,7 @@ namespace Oracle.Determinations.Masquerade.Lang
 
 		public static long CurrentTimeMillis()
 		{
-			return DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
+			return (DateTime.UtcNow.Ticks - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).Ticks) / TimeSpan.TicksPerMillisecond;
 		}
 
 		public static void Gc()
