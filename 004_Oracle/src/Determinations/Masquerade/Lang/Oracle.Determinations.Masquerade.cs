@@ -1139,8 +1139,8 @@ namespace Oracle.Determinations.Masquerade.IO {
 
 		/// <summary>
 		/// Only Write(string) and Write(char) are forwarded. TextWriter's other Write overloads end
-		/// in Write(char) per character, so they still reach the delegate. Flush and Close fall
-		/// back to TextWriter's versions, which do not reach the delegate.
+		/// in Write(char) per character, so they still reach the delegate. Flush is forwarded to
+		/// the delegate, and closing flushes it but leaves it open for its owner.
 		/// </summary>
 		public override void Write(String value) {
             writerDelegate.Write(value);
@@ -1149,6 +1149,15 @@ namespace Oracle.Determinations.Masquerade.IO {
 		public override void Write(char value) {
             writerDelegate.Write(value);
         }
+
+		public override void Flush() {
+            writerDelegate.Flush();
+		}
+
+		protected override void Dispose(bool disposing) {
+            if (disposing) writerDelegate.Flush();
+            base.Dispose(disposing);
+		}
 		#endregion
 	}
 }
