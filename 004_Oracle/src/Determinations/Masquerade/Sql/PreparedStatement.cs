@@ -100,6 +100,7 @@ namespace Oracle.Determinations.Masquerade.Sql
 			{
 				command.ExecuteNonQuery();
 			}
+			allCommands.Clear();
 		}
 
 		public virtual void ClearBatch()
