@@ -28,8 +28,11 @@ public class DecimalFormat : System.ICloneable {
    }
 
    public String Format(double number) {
-       // Doubles always use invariant formatting, even when symbols supplied a culture.
-       return number.ToString(pattern, NumberFormatInfo.InvariantInfo);
+       if (culture != null) {
+           return number.ToString(pattern, culture.NumberFormat);
+       } else {
+           return number.ToString(pattern, NumberFormatInfo.InvariantInfo);
+       }
    }
 
    public String Format(long number) {
