@@ -179,7 +179,7 @@ namespace Oracle.Determinations.Masquerade.Text
 						int indComma = token.IndexOf(',');
 						if (indComma >= 0)
 						{
-							String[] split = token.Split(',');
+							String[] split = token.Split(new char[] { ',' }, 3);
 							buffer.Append(split[0]);
 							buffer.Append(':');
 							if (split.Length > 2)
@@ -196,7 +196,7 @@ namespace Oracle.Determinations.Masquerade.Text
 								}
 								else if (style == "integer")
 								{
-									buffer.Append('D');
+									buffer.Append("N0");
 								}
 								else if (style == "short")
 								{
