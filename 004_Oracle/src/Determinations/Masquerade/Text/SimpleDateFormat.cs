@@ -57,8 +57,9 @@ namespace Oracle.Determinations.Masquerade.Text
         }
 
         /// <summary>
-        /// DateTime.Parse uses the pattern as guidance but does not require the input to match it
-        /// exactly.
+        /// With a culture the input is matched to the pattern first, and only then read by the
+        /// culture's conventions. Without one, DateTime.Parse uses the pattern as guidance but does
+        /// not require the input to match it exactly.
         /// </summary>
         public Date Parse(System.String dateString)
         {
@@ -67,7 +68,10 @@ namespace Oracle.Determinations.Masquerade.Text
                 System.DateTime date;
                 if (culture != null)
                 {
-                    date = DateTime.Parse(dateString, culture);
+                    if (!DateTime.TryParseExact(dateString, format, culture, DateTimeStyles.None, out date))
+                    {
+                        date = DateTime.Parse(dateString, culture);
+                    }
                 }
                 else
                 {
