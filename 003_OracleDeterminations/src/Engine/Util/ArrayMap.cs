@@ -767,7 +767,8 @@ namespace Oracle.Determinations.Engine.Util
 
                 Iterator iter = coll.Iterator();
                 while (iter.HasNext()) {
-                    removed = Remove(iter.Next()) || removed;
+                    object o = iter.Next();
+                    while (Remove(o)) removed = true;
                 }
                 return removed;
             }

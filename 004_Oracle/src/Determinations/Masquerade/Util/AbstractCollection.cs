@@ -121,8 +121,7 @@ namespace Oracle.Determinations.Masquerade.Util
         }
 
         /// <summary>
-        /// Removes one matching element per entry in the argument. An element held twice here is
-        /// removed only once unless the argument lists it twice.
+        /// Removes every element that the argument holds, including repeats.
         /// </summary>
         public virtual bool RemoveAll(System.Collections.ICollection collection)
         {
@@ -131,7 +130,7 @@ namespace Oracle.Determinations.Masquerade.Util
                 bool modified = false;
                 foreach (Object o in collection)
                 {
-                    if (Remove(o))
+                    while (Remove(o))
                     {
                         modified = true;
                     }

@@ -326,9 +326,9 @@ namespace Oracle.Determinations.Masquerade.Util
                 bool modified = false;
                 foreach (object o in collection)
                 {
-                    // Each element of collection removes one occurrence here. A value held twice
-                    // in this list but listed once in collection is removed once.
-                    if (Remove(o))
+                    // Each element of collection removes every occurrence here. A value held twice
+                    // in this list but listed once in collection is removed twice.
+                    while (Remove(o))
                         modified = true;
                 }
                 return modified;

@@ -122,10 +122,9 @@ namespace Oracle.Determinations.Masquerade.Util
             try
             {
                 bool changed = false;
-                // Each element removes at most one matching entry, so repeating a value in the
-                // collection removes that many matching entries.
+                // Each element removes every matching entry.
                 foreach (Object o in collection)
-                    if (Remove(o))
+                    while (Remove(o))
                         changed = true;
                 return changed;
             }
