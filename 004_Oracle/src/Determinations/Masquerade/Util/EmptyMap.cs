@@ -66,7 +66,7 @@ namespace Oracle.Determinations.Masquerade.Util
 
         public void Clear()
         {
-            throw new UnsupportedOperationException();
+            return;
         }
 
         public object this[object key]
