@@ -35,7 +35,7 @@ namespace Oracle.Determinations.Masquerade.Util
             if (zone == null) {
                 throw new NullPointerException("Time zone must not be null");
             }
-            DateTime dt = DateTime.Now;
+            DateTime dt = zone.Zone.ToLocalTime(DateTime.UtcNow);
             date = new DateTime(dt.Year, dt.Month, dt.Day, dt.Hour, dt.Minute, dt.Second, dt.Millisecond);
             timeZone = zone;
         }
