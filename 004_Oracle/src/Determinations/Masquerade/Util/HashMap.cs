@@ -249,6 +249,8 @@ namespace Oracle.Determinations.Masquerade.Util
 		void System.Collections.ICollection.CopyTo(System.Array array, int index)
 		{
 			hashMap.CopyTo(array, index);
+			if (nullKey)
+				array.SetValue(new System.Collections.DictionaryEntry(null, nullValue), index + hashMap.Count);
 		}
 		
 		/// <summary>  Gets the size of the Map
