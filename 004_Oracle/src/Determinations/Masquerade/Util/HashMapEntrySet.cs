@@ -25,10 +25,10 @@ namespace Oracle.Determinations.Masquerade.Util
 		/// </returns>
 		public bool Contains(object o)
 		{
-			// Membership is by key only: an entry whose key is present counts as contained even if
-			// its value differs.
+			// Membership needs the key to be present and the mapped value to equal the entry's value.
 			MapEntry me = o as MapEntry;
-			return (me != null) && map.ContainsKey(me.GetKey());
+			return (me != null) && map.ContainsKey(me.GetKey())
+				&& System.Object.Equals(map.Get(me.GetKey()), me.GetValue());
 		}
 		
 		
@@ -87,15 +87,15 @@ namespace Oracle.Determinations.Masquerade.Util
 		
 		public bool Remove(object o)
 		{
-			// As in Contains, removal matches on the key alone. Objects that are not entries are
-			// ignored, with false returned.
+			// As in Contains, removal needs both the key and the value to match. Objects that are
+			// not entries are ignored, with false returned.
 			MapEntry me = o as MapEntry;
 			if (me == null)
 				return false;
 
 			object key = me.GetKey();
-			// ContainsKey runs first so that the result says whether the map actually changed.
-			bool result = map.ContainsKey(key);
+			// Contains runs first so that the result says whether the map actually changed.
+			bool result = Contains(me);
 			if (result) map.Remove(key);
 			return result;
 		}
@@ -277,8 +277,7 @@ namespace Oracle.Determinations.Masquerade.Util
 				return false;
 			
 			Set s = obj as Set;
-			// Equal sizes plus ContainsAll give set equality. Because Contains matches keys only,
-			// entries with equal keys compare equal whatever their values.
+			// Equal sizes plus ContainsAll give set equality. Contains matches both keys and values.
 			if (s.Size() != Size())
 				return false;
 			
