@@ -404,7 +404,7 @@ namespace Oracle.Determinations.Masquerade.Util
 
                 foreach (object o in collection)
                 {
-                    if (Remove(o))
+                    while (Remove(o))
                     {
                         changed = true;
                     }
