@@ -32,13 +32,24 @@ namespace Oracle.Determinations.Masquerade.Util.Regex
 		
 		public bool Find()
 		{
+			if (startFrom > this.m_Input.Length)
+			{
+				this.match = Match.Empty;
+				return false;
+			}
+			
 			this.match = this.m_Pattern.Regex.Match(this.m_Input, startFrom);
 			
 			if (match.Success)
 			{
 				currentIndex = match.Index;
-				// The next Find without an argument resumes at the end of this match.
+				// The next Find without an argument resumes at the end of this match,
+				// or one character further when the match was empty.
 				startFrom = match.Index + match.Length;
+				if (match.Length == 0)
+				{
+					startFrom++;
+				}
 			}
 			
 			return match.Success;
@@ -54,6 +65,10 @@ namespace Oracle.Determinations.Masquerade.Util.Regex
 			{
 				currentIndex = match.Index;
 				startFrom = match.Index + match.Length;
+				if (match.Length == 0)
+				{
+					startFrom++;
+				}
 			}
 			
 			return match.Success;
