@@ -63,7 +63,7 @@ namespace Oracle.Determinations.Masquerade.Util
 		{
 			try
 			{
-				ResourceManager resources = GetResourceManager(baseName);
+				ResourceManager resources = new ResourceManager(baseName, assembly);
 				return new ResourceBundle(resources, locale);
 			}
 			catch (Exception e)
@@ -108,7 +108,7 @@ namespace Oracle.Determinations.Masquerade.Util
 			var keysAsStrings = new System.Collections.ArrayList();
 			// Only the first resource set found along the culture fallback chain is listed. Keys
 			// of parent cultures are not merged in.
-			var entries = m_Resources.GetResourceSet(m_Locale.Culture, false, true).GetEnumerator();
+			var entries = m_Resources.GetResourceSet(m_Locale.Culture, true, true).GetEnumerator();
 			while (entries.MoveNext())
 			{
 				var key = entries.Key.ToString();
