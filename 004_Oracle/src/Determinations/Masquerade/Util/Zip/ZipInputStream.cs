@@ -171,7 +171,8 @@ namespace Oracle.Determinations.Masquerade.Util.Zip
                             name = CodePagesEncodingProvider.Instance.GetEncoding(850 /*MS-DOS Latin-1*/).GetString(data, i_off + 46, nameLen);
 
                         entries.Add(new ZipEntry(name, size, compressedSize, offset));
-                        i_off += 46 + nameLen + extraLen;
+                        int commentLen = data[i_off + 32] + data[i_off + 33] * 256;
+                        i_off += 46 + nameLen + extraLen + commentLen;
                     }
                     // True once the end record is found, even if no entries were read. The
                     // constructor ignores the result, so an archive without the record simply has
