@@ -93,11 +93,15 @@ namespace Oracle.Determinations.Masqueradex.Xml.Stream.Impl
             StringBuilder buf = new StringBuilder();
             while (eventType != XMLStreamConstants.END_ELEMENT)
             {
-                if (eventType != XMLStreamConstants.CHARACTERS)
+                if (eventType == XMLStreamConstants.CHARACTERS || eventType == XMLStreamConstants.CDATA
+                    || eventType == XMLStreamConstants.SPACE)
+                {
+                    buf.Append(((Characters) event_).GetData());
+                }
+                else if (eventType != XMLStreamConstants.COMMENT)
                 {
                     throw new XMLStreamException("Expecting character content for element text");
                 }
-                buf.Append(((Characters) event_).GetData());
                 event_ = NextEvent();
                 eventType = event_.GetEventType();
             }
