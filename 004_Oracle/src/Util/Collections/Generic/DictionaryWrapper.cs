@@ -99,8 +99,8 @@ namespace Oracle.Util.Collections.Generic
 
         public bool Remove(KeyValuePair<TKey, TValue> item)
         {
-            // Removes by key alone; the value in the pair is not compared.
-            if (!m_Dictionary.Contains(item.Key))
+            // Removes only when the key is present and its stored value equals the pair's value.
+            if (!Contains(item))
                 return false;
             m_Dictionary.Remove(item.Key);
             return true;

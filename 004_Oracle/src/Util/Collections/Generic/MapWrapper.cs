@@ -75,9 +75,9 @@ namespace Oracle.Util.Collections.Generic
 
 		public bool Remove(KeyValuePair<TKey, TValue> item)
 		{
-			// Removes the key whatever its value, so this ignores item.Value.
-			bool contains = m_Map.ContainsKey(item.Key);
-			m_Map.Remove(item.Key);
+			// Removes only when the key is present and its stored value equals the pair's value.
+			bool contains = Contains(item);
+			if (contains) m_Map.Remove(item.Key);
 			return contains;
 		}
 
