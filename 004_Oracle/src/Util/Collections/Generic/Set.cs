@@ -41,9 +41,8 @@ public sealed class Set<T> : ICollection<T> {
        }
        m_Items = new Dictionary<T, T>();
        foreach (T item in items) {
-           // Dictionary.Add throws on a duplicate item, so these constructors reject repeated
-           // input, while Add later overwrites.
-           m_Items.Add(item, item);
+           // The indexer assignment collapses a duplicate item, as Add does.
+           m_Items[item] = item;
        }
    }
 
@@ -57,7 +56,7 @@ public sealed class Set<T> : ICollection<T> {
        }
        m_Items = new Dictionary<T, T>();
        foreach (T item in items) {
-           m_Items.Add(item, item);
+           m_Items[item] = item;
        }
    }
 
