@@ -95,11 +95,11 @@ namespace Oracle.Util.Monitoring
                 // message text is left empty.
                 byte[] data2 = GetByteArrayFromObject(
                     new NotificationPayload(data, primaryKey));
-                // The event id is the sequence number cast to int, so sequence numbers above
-                // int.MaxValue are truncated.
+                // The event id is the low 16 bits of the sequence number, as the event log
+                // accepts ids up to 65535 only.
                 EventLog.WriteEntry(EVENT_SOURCE, "",
                     System.Diagnostics.EventLogEntryType.Information,
-                    (int)sequenceNumber, 0, data2);
+                    (int)(sequenceNumber & 0xFFFF), 0, data2);
             }
         }
 
@@ -115,7 +115,7 @@ namespace Oracle.Util.Monitoring
                 // Here the identifier becomes the visible message text of the entry.
                 EventLog.WriteEntry(EVENT_SOURCE, identifier,
                     System.Diagnostics.EventLogEntryType.Information,
-                    (int)sequenceNumber, 0, data2);
+                    (int)(sequenceNumber & 0xFFFF), 0, data2);
             }
         }
 
@@ -131,7 +131,7 @@ namespace Oracle.Util.Monitoring
                         durationMillis));
                 EventLog.WriteEntry(EVENT_SOURCE, identifier,
                     System.Diagnostics.EventLogEntryType.Information,
-                    (int)sequenceNumber, 0, data2);
+                    (int)(sequenceNumber & 0xFFFF), 0, data2);
             }
 
         }
@@ -155,7 +155,7 @@ namespace Oracle.Util.Monitoring
 
                 EventLog.WriteEntry(EVENT_SOURCE, message,
                     System.Diagnostics.EventLogEntryType.Warning,
-                    (int)sequenceNumber, 0);
+                    (int)(sequenceNumber & 0xFFFF), 0);
             }
         }
 
