@@ -80,6 +80,11 @@ namespace Tests
             Assert.Equal(
                 new[] { "CREATE UNIQUE INDEX \"Ref_Rule_Idx1\" ON \"Reference_DD_Error_StatusRule_Set\" (\"ValidityStartDate\")" },
                 Query("SELECT sql FROM sqlite_master WHERE type = 'index' AND name = 'Ref_Rule_Idx1'"));
+
+            // A periodised-values row refers to its learning delivery by the delivery's whole key.
+            Query("INSERT INTO Rulebase_ALB_LearningDelivery (UKPRN, LearnRefNumber, AimSeqNumber, AttributeName) VALUES (10000001, 'L1', 1, 'ALBSupportPayment')");
+            Query("INSERT INTO Rulebase_ALB_LearningDeliveryPeriodisedValues (UKPRN, LearnRefNumber, AimSeqNumber, AttributeName, Period_1) VALUES (10000001, 'L1', 1, 'ALBSupportPayment', 12.5)");
+            Assert.Equal(new[] { "1" }, Query("SELECT COUNT(*) FROM Rulebase_ALB_LearningDeliveryPeriodisedValues"));
         }
 
         [Fact]

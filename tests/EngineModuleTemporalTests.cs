@@ -83,6 +83,25 @@ namespace Tests
         }
 
         [Fact]
+        public void ModuleReachedThroughTwoParentsIsMergedOnce()
+        {
+            // Payroll -> Tax and Payroll -> Mid -> Tax: Tax is reached twice.
+            var dir = ModuleFolder();
+            System.IO.File.WriteAllBytes(Path.Combine(dir, "Mid.rmod"), Zip(Path.Combine("modules", "Mid")));
+            var payroll = Path.Combine(dir, "Payroll.zip");
+            using (var zip = ZipFile.Open(payroll, ZipArchiveMode.Update, Encoding.UTF8))
+            using (var w = zip.CreateEntry("Mid.xface").Open())
+                w.Write(System.IO.File.ReadAllBytes(Path.Combine(Data, "modules", "Mid", "Mid.xrbd")));
+            var rb = Engine.INSTANCE.GetRulebase(payroll);
+            var s = Engine.INSTANCE.CreateSession(rb);
+            var g = s.GetGlobalEntityInstance();
+            rb.GetAttribute("salary", "global").SetValue(g, new MDouble(1000));
+            s.Think();
+            Assert.Equal(800.0, ((MDouble)rb.GetAttribute("net_pay", "global").GetValue(g)).DoubleValue());
+            Assert.Equal(400.0, ((MDouble)rb.GetAttribute("double_tax", "global").GetValue(g)).DoubleValue());
+        }
+
+        [Fact]
         public void MissingModuleIsUnsatisfiedDependency()
         {
             var e = Assert.Throws<UnsatisfiedModuleDependencyException>(
@@ -173,6 +192,24 @@ namespace Tests
             amount.SetValue(instances[0], new MDouble(5));
             s.Think();
             Assert.Equal(new[] { instances[0], instances[2], instances[1] }, Sorted(SortOrder.ASCENDING));
+        }
+
+        [Fact]
+        public void DeletingAnInstanceBeforeItsOrderIsComputed()
+        {
+            var rb = Temporal();
+            var s = Engine.INSTANCE.CreateSession(rb);
+            var g = s.GetGlobalEntityInstance();
+            var payment = rb.GetEntity("payment");
+            var a = s.CreateEntityInstance(payment, g);
+            var b = s.CreateEntityInstance(payment, g);
+            rb.GetAttribute("amount", "payment").SetValue(b, new MDouble(10));
+            rb.GetAttribute("payee", "payment").SetValue(b, "b");
+            var order = payment.GetOrder("by_amount");
+            Assert.Empty(order.GetOrder(s, SortOrder.ASCENDING).ToArray());
+            s.DeleteEntityInstance(a);
+            s.Think();
+            Assert.Equal(new[] { b }, order.GetOrder(s, SortOrder.ASCENDING).ToArray().Cast<RankedEntityInstance>().Select(r => r.GetEntityInstance()));
         }
     }
 }

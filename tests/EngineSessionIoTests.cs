@@ -79,11 +79,14 @@ namespace Tests
             Assert.Equal("session", plain.DocumentElement.LocalName);
             Assert.NotNull(plain.SelectSingleNode("/x:session/x:entity[@name='global']/x:instance[@label='applicant']", ns));
             Assert.Equal(2, plain.SelectNodes("/x:session/x:relation[@name='children']/x:relationship[@source='applicant']/x:target", ns).Count);
+            Assert.Equal("3.0", plain.SelectSingleNode("//x:instance[@label='kid1']/x:attribute[@id='child_age']/x:number-val", ns).InnerText);
+            Assert.Null(plain.SelectSingleNode("//x:attribute[@id='eligible']", ns));
 
             var targets = new[]
             {
                 new DecisionReportTarget("eligible", DecisionReportTarget.ATTRIBUTE_TARGET),
                 new DecisionReportTarget("children", DecisionReportTarget.RELATIONSHIP_TARGET),
+                new DecisionReportTarget("young_children", DecisionReportTarget.RELATIONSHIP_TARGET),
             };
             var doc = SessionIO.SerializeSessionToDocument(s, new SessionData(s), targets);
             ns = new XmlNamespaceManager(doc.NameTable);
@@ -94,6 +97,9 @@ namespace Tests
             var relReport = doc.SelectSingleNode("//x:relation[@name='children']/x:relationship/x:decision-report/x:node", ns);
             Assert.Equal("children", relReport.Attributes["relation"].Value);
             Assert.Equal(new[] { "kid1", "kid2" }, relReport.SelectNodes("x:node", ns).Cast<XmlNode>().Select(n => n.Attributes["instance"].Value).OrderBy(n => n));
+            var inferred = doc.SelectSingleNode("//x:relation[@name='young_children']/x:relationship[@source='applicant']", ns);
+            Assert.Equal("kid1", inferred.SelectSingleNode("x:target", ns).Attributes["ref"].Value);
+            Assert.NotNull(inferred.SelectSingleNode("x:decision-report/x:node[@relation='young_children']", ns));
         }
 
         [Fact]
@@ -193,6 +199,25 @@ namespace Tests
             Assert.Equal(MBoolean.FALSE, income.GetResult());
             Assert.True(income.IsRelevant());
             Assert.Null(evaluation.GetMarkerEvaluation("m-resident"));
+        }
+
+        [Fact]
+        public void RuleEvaluationReadBackKeepsADateTimeResultsTime()
+        {
+            var evaluation = RuleEvaluation.Read(new Oracle.Determinations.Masquerade.IO.StringReader(
+                "<rule-evaluation><marker id=\"m\"><evaluation relevant=\"true\"><datetime-val>2024-03-05T14:30:00</datetime-val></evaluation></marker></rule-evaluation>"));
+            var result = (Oracle.Determinations.Masquerade.Util.Date)evaluation.GetMarkerEvaluation("m").GetResult();
+            Assert.Equal("2024-03-05T14:30:00", Oracle.Determinations.Engine.Util.HaleyDateFormat.FormatDateTimeISO(result));
+        }
+
+        [Fact]
+        public void InferredRelationshipWithOnlyNonTargetsIsEmpty()
+        {
+            var rb = Benefit();
+            var s = Imported(rb, Legacy().Replace("<number-val>3<", "<number-val>9<"));
+            var young = rb.GetRelationship("young_children", "global");
+            Assert.True(young.IsKnown(s.GetGlobalEntityInstance()));
+            Assert.True(young.IsEmpty(s.GetGlobalEntityInstance()));
         }
     }
 }

@@ -161,7 +161,7 @@ namespace Tests
             s.Think();
             var expected = new Dictionary<string, string>
             {
-                ["day_diff"] = "30.0", ["day_diff_back"] = "30.0", ["day_diff_incl"] = "31.0", ["week_diff_excl"] = "3.0",
+                ["day_diff"] = "30.0", ["day_diff_mixed"] = "30.0", ["day_diff_back"] = "30.0", ["day_diff_incl"] = "31.0", ["week_diff_excl"] = "3.0",
                 ["month_diff"] = "1.0", ["date_minus"] = "-30.0", ["date_plus"] = "2024-02-10", ["date_add_months"] = "2024-02-29",
                 ["year"] = "2024.0", ["month"] = "3.0", ["year_start"] = "2024-01-01", ["year_end"] = "2024-12-31",
                 ["date_ge"] = "false", ["date_lt"] = "true", ["text_lt"] = "true", ["text_ne"] = "false",

@@ -84,6 +84,64 @@ namespace Tests
         }
 
         [Fact]
+        public void ZipInputStreamListsEntriesAfterOneWithAComment()
+        {
+            var bytes = new MemoryStream();
+            using (var archive = new System.IO.Compression.ZipArchive(bytes, System.IO.Compression.ZipArchiveMode.Create, true))
+            {
+                var first = archive.CreateEntry("a.txt", System.IO.Compression.CompressionLevel.NoCompression);
+                first.Comment = "first";
+                using (var w = new StreamWriter(first.Open())) w.Write("A");
+                using (var w = new StreamWriter(archive.CreateEntry("b.txt").Open())) w.Write("B");
+            }
+            var zip = new ZipInputStream(Open(bytes.ToArray()));
+            Assert.Equal("a.txt", zip.GetNextEntry().GetName());
+            Assert.Equal("A", ReadEntry(zip));
+            Assert.Equal("b.txt", zip.GetNextEntry().GetName());
+            Assert.Equal("B", ReadEntry(zip));
+            Assert.Null(zip.GetNextEntry());
+        }
+
+        [Fact]
+        public void FileReaderReportsEndOfFileAsMinusOne()
+        {
+            var path = Path.GetTempFileName();
+            try
+            {
+                System.IO.File.WriteAllText(path, "hello");
+                var reader = new FileReader(path);
+                var buf = new char[4];
+                Assert.Equal(4, reader.Read(buf, 0, 4));
+                Assert.Equal(1, reader.Read(buf, 0, 4));
+                Assert.Equal(-1, reader.Read(buf, 0, 4));
+                reader.Close();
+            }
+            finally
+            {
+                System.IO.File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void MatcherFindStepsPastEmptyMatches()
+        {
+            var matcher = Oracle.Determinations.Masquerade.Util.Regex.Pattern.Compile("x*").Matcher("ab");
+            var starts = new System.Collections.Generic.List<int>();
+            while (starts.Count < 10 && matcher.Find()) starts.Add(matcher.Start());
+            Assert.Equal(new[] { 0, 1, 2 }, starts);
+        }
+
+        [Fact]
+        public void HashMapsWithEqualKeysButDifferentValuesAreNotEqual()
+        {
+            var one = new Oracle.Determinations.Masquerade.Util.HashMap();
+            one.Put("k", "1");
+            var two = new Oracle.Determinations.Masquerade.Util.HashMap();
+            two.Put("k", "2");
+            Assert.False(one.Equals(two));
+        }
+
+        [Fact]
         public void FileHandlesPlatformAbsolutePaths()
         {
             // Engine.GetRulebase and the module resolver take paths through this class.
@@ -143,6 +201,14 @@ namespace Tests
                 last = reader.NextEvent();
             }
             Assert.False(reader.HasNext());
+        }
+
+        [Fact]
+        public void EventReaderElementTextSkipsComments()
+        {
+            XMLEventReader reader = XMLInputFactory.NewInstance().CreateXMLEventReader(Open(Encoding.UTF8.GetBytes("<attr>4<!-- c -->2</attr>")));
+            reader.NextTag();
+            Assert.Equal("42", reader.GetElementText());
         }
 
         [Fact]
