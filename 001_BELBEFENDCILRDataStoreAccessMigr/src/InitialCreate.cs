@@ -7,15 +7,15 @@ namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
     {
         protected override void Up(MigrationBuilder migrationBuilder)
         {
-            Up_2(migrationBuilder);
-            Up_3(migrationBuilder);
-            Up_4(migrationBuilder);
-            Up_6(migrationBuilder);
-            Up_7(migrationBuilder);
-            Up_8(migrationBuilder);
-            Up_9(migrationBuilder);
-            Up_10(migrationBuilder);
-            Up_11(migrationBuilder);
+            CreateErrorAndStatusTables(migrationBuilder);
+            CreateLookupTables(migrationBuilder);
+            CreateEsfOutcomeTable(migrationBuilder);
+            CreateDvLearnerTable(migrationBuilder);
+            CreateAecLearnerTables(migrationBuilder);
+            CreateAecPriceEpisodeTables(migrationBuilder);
+            CreateAlbLearningDeliveryTables(migrationBuilder);
+            CreateFm35LearningDeliveryTables(migrationBuilder);
+            CreateEsfDeliverableTable(migrationBuilder);
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
                 name: "Rulebase_AEC_ApprenticeshipPriceEpisode",
                 schema: "Rulebase");
 
-            Down_7(migrationBuilder);
+            DropAecLearnerTables(migrationBuilder);
 
             migrationBuilder.DropTable(
                 name: "Rulebase_DV_Learner");
@@ -72,7 +72,7 @@ namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
             migrationBuilder.DropTable(
                 name: "ValidationError");
 
-            Down_2(migrationBuilder);
+            DropErrorAndStatusTables(migrationBuilder);
         }
     }
 }

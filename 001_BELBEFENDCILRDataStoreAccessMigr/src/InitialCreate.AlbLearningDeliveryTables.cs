@@ -10,7 +10,7 @@ namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
         /// <summary>
         /// Up only creates the two tables, parent first.
         /// </summary>
-        private void Up_9(MigrationBuilder migrationBuilder)
+        private void CreateAlbLearningDeliveryTables(MigrationBuilder migrationBuilder)
         {
             // Period_1 to Period_12 here are nullable integers, unlike the decimal periods in the
             // second table. NumberValue uses decimal(9,5), which stores at most 9999.99999.

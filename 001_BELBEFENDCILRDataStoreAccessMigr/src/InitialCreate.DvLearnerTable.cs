@@ -6,7 +6,7 @@ namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
 {
     public partial class InitialCreate : Migration
     {
-        private void Up_6(MigrationBuilder migrationBuilder)
+        private void CreateDvLearnerTable(MigrationBuilder migrationBuilder)
         {
             migrationBuilder.CreateTable(
             name: "Rulebase_DV_Learner",

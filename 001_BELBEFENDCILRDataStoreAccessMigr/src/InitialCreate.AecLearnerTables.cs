@@ -6,7 +6,7 @@ namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
 {
     public partial class InitialCreate : Migration
     {
-        private void Up_7(MigrationBuilder migrationBuilder)
+        private void CreateAecLearnerTables(MigrationBuilder migrationBuilder)
         {
             // Cross-border learners are kept apart from the rule-engine learner table. Nothing
             // here links the two, so a learner may appear in either table, both, or neither.
@@ -126,10 +126,10 @@ namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
         }
 
         /// <summary>
-        /// This step removes only the five tables Up_7 creates. Their constraints and the index go with
+        /// This step removes only the five tables CreateAecLearnerTables creates. Their constraints and the index go with
         /// them.
         /// </summary>
-        private void Down_7(MigrationBuilder migrationBuilder)
+        private void DropAecLearnerTables(MigrationBuilder migrationBuilder)
         {
             // The cross-border table has no foreign keys, so its drop can come anywhere in this
             // sequence.

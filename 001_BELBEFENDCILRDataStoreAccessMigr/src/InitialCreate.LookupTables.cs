@@ -10,7 +10,7 @@ namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
         /// Tables are created in dependency order: the four standalone tables come first, then the
         /// one table that holds a foreign key.
         /// </summary>
-        private void Up_3(MigrationBuilder migrationBuilder)
+        private void CreateLookupTables(MigrationBuilder migrationBuilder)
         {
             // All text columns are created non-Unicode with fixed maximum lengths, so values
             // longer than the limit, for example a learner reference over 12 characters, are

@@ -6,7 +6,7 @@ namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
 {
     public partial class InitialCreate : Migration
     {
-        private void Up_4(MigrationBuilder migrationBuilder)
+        private void CreateEsfOutcomeTable(MigrationBuilder migrationBuilder)
         {
             // Only creates the table, with no Down override here.
             migrationBuilder.CreateTable(

@@ -12,7 +12,7 @@ namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
         /// Up creates both tables and the link between them. It seeds no rows, so both tables start
         /// out empty.
         /// </summary>
-        private void Up_8(MigrationBuilder migrationBuilder)
+        private void CreateAecPriceEpisodeTables(MigrationBuilder migrationBuilder)
         {
             migrationBuilder.CreateTable(
                 name: "Rulebase_AEC_ApprenticeshipPriceEpisode",

@@ -9,7 +9,7 @@ namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
         /// <summary>
         /// This step only creates the tables; the migration's Down drops them.
         /// </summary>
-        private void Up_10(MigrationBuilder migrationBuilder)
+        private void CreateFm35LearningDeliveryTables(MigrationBuilder migrationBuilder)
         {
             // Nullable columns hold values a delivery may lack. The Has* flags are stored as
             // non-null booleans beside the matching nullable fields.

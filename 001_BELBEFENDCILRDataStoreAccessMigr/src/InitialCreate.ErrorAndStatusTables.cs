@@ -16,7 +16,7 @@ namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
         /// The tables declare no foreign keys, so the order in which they are created does not
         /// matter. Indexes are created only after every table exists.
         /// </summary>
-        private void Up_2(MigrationBuilder migrationBuilder)
+        private void CreateErrorAndStatusTables(MigrationBuilder migrationBuilder)
         {
             // Columns declared with unicode: false and a maxLength become fixed-limit non-Unicode
             // text. Description has no length limit. Values longer than the limit are refused on
@@ -240,7 +240,7 @@ namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
         /// are needed. With no foreign keys between these tables, they can be dropped in any order.
         /// Any data stored in them is lost.
         /// </summary>
-        private void Down_2(MigrationBuilder migrationBuilder)
+        private void DropErrorAndStatusTables(MigrationBuilder migrationBuilder)
         {
             migrationBuilder.DropTable(
                 name: "Reference_DD_Error_StatusCode_Rule");

@@ -7,7 +7,7 @@ namespace BELBEFEN.DC.ILR.DataStore.Access.Migrations.Rulebase
 {
     public partial class InitialCreate : Migration
     {
-        private void Up_11(MigrationBuilder migrationBuilder)
+        private void CreateEsfDeliverableTable(MigrationBuilder migrationBuilder)
         {
             // Each row is one attribute of one deliverable, so the key is the deliverable's
             // four-part key plus AttributeName; inserting the same attribute twice for a
