@@ -6,12 +6,12 @@ namespace BELBEFEN.DC.Jobs.Model
     /// </summary>
     public  class JobTypeConstants
     {
-        public static List<int> FailedStates => new List<int> { 6, 5 };
+        public static List<int> FailedStates => new List<int> { (int)Enums.JobStatusType.Failed, (int)Enums.JobStatusType.FailedRetry };
 
-        public static List<int> ReadyStates => new List<int> { 1, 2 };
+        public static List<int> ReadyStates => new List<int> { (int)Enums.JobStatusType.Ready, (int)Enums.JobStatusType.MovedForProcessing };
 
-        public static int Processing => 3;
+        public static int Processing => (int)Enums.JobStatusType.Processing;
 
-        public static int Completed => 4;
+        public static int Completed => (int)Enums.JobStatusType.Completed;
     }
 }

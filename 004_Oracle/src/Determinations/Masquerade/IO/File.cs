@@ -278,7 +278,7 @@ namespace Oracle.Determinations.Masquerade.IO {
 				if (System.IO.File.Exists(filename)) {
 					// DateTime ticks are 100 ns, so dividing by 10000 gives milliseconds counted
 					// from DateTime.MinValue in local time. Directories and missing paths give 0.
-					modTime = System.IO.File.GetLastWriteTime(filename).Ticks / 10000;
+					modTime = System.IO.File.GetLastWriteTime(filename).Ticks / TimeSpan.TicksPerMillisecond;
 				}
 				return modTime;
 			} catch (Exception e) {

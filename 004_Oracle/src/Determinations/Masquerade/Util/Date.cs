@@ -28,7 +28,7 @@ namespace Oracle.Determinations.Masquerade.Util
 		{
 			// One millisecond is 10,000 ticks, counted from year 1 to match the tick field, not
 			// from 1970.
-			date = millis*10000;
+			date = millis*TimeSpan.TicksPerMillisecond;
 		}
 
 		public Date(DateTime date)
@@ -66,7 +66,7 @@ namespace Oracle.Determinations.Masquerade.Util
 		public long GetTime()
 		{
 			// Truncates to whole milliseconds; the inverse of Date(long).
-			return date/10000;
+			return date/TimeSpan.TicksPerMillisecond;
 		}
 
 		///<summary>
@@ -124,7 +124,7 @@ namespace Oracle.Determinations.Masquerade.Util
 		public long ToUniversalTime()
 		{
 			// Same result as GetTime: milliseconds since year 1 in UTC.
-			return (new DateTime(this.date)).Ticks/10000;
+			return (new DateTime(this.date)).Ticks/TimeSpan.TicksPerMillisecond;
 		}
 
 

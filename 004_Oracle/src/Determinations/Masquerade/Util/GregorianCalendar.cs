@@ -93,7 +93,7 @@ namespace Oracle.Determinations.Masquerade.Util
         public override void SetTimeInMillis(long millis) {
             // Milliseconds times 10000 gives ticks counted from 0001-01-01, not from 1970. For
             // example, millis 1 is 10000 ticks.
-            this.date = this.timeZone.Zone.ToLocalTime(new System.DateTime(millis * 10000));
+            this.date = this.timeZone.Zone.ToLocalTime(new System.DateTime(millis * TimeSpan.TicksPerMillisecond));
         }
 
         public override int Get(int field) {

@@ -46,7 +46,7 @@ namespace Oracle.Determinations.Masquerade.Util
 		/// </summary>
 		public long GetOffset(long utcMillis)
 		{
-			DateTime utc = new DateTime(utcMillis * 10000, DateTimeKind.Utc);
+			DateTime utc = new DateTime(utcMillis * TimeSpan.TicksPerMillisecond, DateTimeKind.Utc);
 			return (long)zoneInfo.GetUtcOffset(utc).TotalMilliseconds;
 		}
 

@@ -26,7 +26,7 @@ namespace Oracle.Determinations.Masquerade.Util.Zip
             // archive and must be read before any entry.
             System.IO.MemoryStream msData = new System.IO.MemoryStream();
             int BUFFER = 16384;
-            byte[] buffer = new byte[16384];
+            byte[] buffer = new byte[BUFFER];
             int size;
             while ((size = this.actualStream.Read(buffer, 0, BUFFER)) > 0)
             {

@@ -63,7 +63,7 @@ namespace Oracle.Determinations.Masquerade.Util.Concurrent.Locks
 			public void Lock()
 			{
 				// A time-out of -1 waits indefinitely.
-				m_rwLock.AcquireReaderLock(-1);
+				m_rwLock.AcquireReaderLock(Timeout.Infinite);
 			}
 
 			public bool TryLock()
@@ -136,7 +136,7 @@ namespace Oracle.Determinations.Masquerade.Util.Concurrent.Locks
 			public void Lock()
 			{
 				// Waits indefinitely for exclusive access.
-				m_rwLock.AcquireWriterLock(-1);
+				m_rwLock.AcquireWriterLock(Timeout.Infinite);
 			}
 
 			public bool TryLock()

@@ -48,7 +48,7 @@ namespace Oracle.Determinations.Masqueradex.Xml.Stream.Impl
         public override int GetEventType()
         {
             // Pairs with IsAttribute returning true; change both together.
-            return 10;
+            return XMLStreamConstants.ATTRIBUTE;
         }
 
         /// <returns> Always <code>false</code> </returns>

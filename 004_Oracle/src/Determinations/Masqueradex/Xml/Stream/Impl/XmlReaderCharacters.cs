@@ -87,7 +87,7 @@ namespace Oracle.Determinations.Masqueradex.Xml.Stream.Impl
         public override int GetEventType()
         {
             // The number must match the reader's characters event type.
-            return 4;
+            return XMLStreamConstants.CHARACTERS;
         }
 
         /// <returns></returns>

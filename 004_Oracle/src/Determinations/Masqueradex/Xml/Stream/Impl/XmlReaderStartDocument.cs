@@ -221,7 +221,7 @@ namespace Oracle.Determinations.Masqueradex.Xml.Stream.Impl
         public override int GetEventType()
         {
             // Pairs with IsStartDocument returning true, so the two must change together.
-            return 7;
+            return XMLStreamConstants.START_DOCUMENT;
         }
 
         /// <summary>

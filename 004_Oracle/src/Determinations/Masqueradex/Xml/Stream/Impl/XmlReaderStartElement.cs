@@ -115,7 +115,7 @@ namespace Oracle.Determinations.Masqueradex.Xml.Stream.Impl
 		{
 			// The number must match the reader's start-element event type, since callers may
 			// compare against it.
-			return 1;
+			return XMLStreamConstants.START_ELEMENT;
 		}
 
 		/// <returns></returns>
