@@ -47,13 +47,11 @@ namespace BELBEFEN.DC.ILR.ReportService.Data.Providers
         /// </summary>
         private Models.Fm37.FM37Global MapFm37Global(FM37Global fm37Global)
         {
-            var fm37GlobalResult = new Models.Fm37.FM37Global()
+            return new Models.Fm37.FM37Global()
             {
                 Learners = fm37Global.Learners?
                     .Select(MapFm37Learner).ToList()
             };
-
-            return fm37GlobalResult;
         }
 
         /// <summary>
@@ -62,13 +60,11 @@ namespace BELBEFEN.DC.ILR.ReportService.Data.Providers
         /// </summary>
         private Models.Fm37.FM37Learner MapFm37Learner(FM37Learner fm37Learner)
         {
-            var fm37LearnerResult = new Models.Fm37.FM37Learner()
+            return new Models.Fm37.FM37Learner()
             {
                 LearnRefNumber = fm37Learner.LearnRefNumber,
                 LearningDeliveries = fm37Learner.LearningDeliveries?.Select(MapFm37LearningDelivery).ToList()
             };
-
-            return fm37LearnerResult;
         }
 
         /// <summary>
@@ -77,14 +73,12 @@ namespace BELBEFEN.DC.ILR.ReportService.Data.Providers
         /// </summary>
         private Models.Fm37.LearningDelivery MapFm37LearningDelivery(LearningDelivery fm37LearningDelivery)
         {
-            var fm37LearningDeliveryRestult = new Models.Fm37.LearningDelivery
+            return new Models.Fm37.LearningDelivery
             {
                 AimSeqNumber = fm37LearningDelivery.AimSeqNumber,
                 LearningDeliveryValue = MapFm37LearningDeliveryValue(fm37LearningDelivery.LearningDeliveryValue),
                 LearningDeliveryEarnings = fm37LearningDelivery.LearningDeliveryEarnings?.Select(MapFm37LearningDeliveryEarnings).ToList()
             };
-
-            return fm37LearningDeliveryRestult;
         }
 
         /// <summary>
@@ -154,7 +148,7 @@ namespace BELBEFEN.DC.ILR.ReportService.Data.Providers
         /// </summary>
         private LearningDeliveryEarningsPeriodisedValue MapFm37LearningDeliveryEarningsPeriodisedValues(LearningDeliveryEarnings fm37LearningDeliveryEarnings)
         {
-            var fm37LearningDeliveryEarningsPeriodisedValue = new LearningDeliveryEarningsPeriodisedValue
+            return new LearningDeliveryEarningsPeriodisedValue
             {
                 Period1 = fm37LearningDeliveryEarnings.LearningDeliveryEarningsPeriodisedValue.Period1,
                 Period2 = fm37LearningDeliveryEarnings.LearningDeliveryEarningsPeriodisedValue.Period2,
@@ -169,8 +163,6 @@ namespace BELBEFEN.DC.ILR.ReportService.Data.Providers
                 Period11 = fm37LearningDeliveryEarnings.LearningDeliveryEarningsPeriodisedValue.Period11,
                 Period12 = fm37LearningDeliveryEarnings.LearningDeliveryEarningsPeriodisedValue.Period12
             };
-
-            return fm37LearningDeliveryEarningsPeriodisedValue;
         }
     }
 }

@@ -54,8 +54,7 @@ namespace Oracle.Util
             // No byte order mark is added, so the bytes are plain UTF-8. A null string throws from
             // GetBytes.
             byte[] arr = new UTF8Encoding(false).GetBytes(s);
-            var ret = new ByteArrayInputStream(arr);
-            return ret;
+            return new ByteArrayInputStream(arr);
         }
 
         public static sbyte[] ReadAll(InputStream stream)

@@ -200,17 +200,16 @@ namespace Oracle.Util.Monitoring {
                 if(startEventId == 0) {
                     return;
                 }
-                long eventId = startEventId;
                 EventInfoHolder infoHolder;
-                infoHolder = (EventInfoHolder)eventIdToEventInfo.Remove(new Long(eventId));
+                infoHolder = (EventInfoHolder)eventIdToEventInfo.Remove(new Long(startEventId));
                 if(infoHolder != null) {
                     AddToCounter(infoHolder.identifier + " total time spent on event",
                                  JavaSystem.CurrentTimeMillis() - infoHolder.dateTime);
-                    SendNotification(infoHolder.watchGroup, eventId, "info.event.end", infoHolder.data,
+                    SendNotification(infoHolder.watchGroup, startEventId, "info.event.end", infoHolder.data,
                                      infoHolder.scopeObjectId, infoHolder.identifier);
                     Set scopedEvents = (Set)scopeObjectToEventList.Get(infoHolder.scopeObject);
                     if(scopedEvents != null) {
-                        scopedEvents.Remove(new Long(eventId));
+                        scopedEvents.Remove(new Long(startEventId));
                         // When the last event under a scope object ends, the scope is closed as
                         // well, but only if no child scope objects are registered under it. This
                         // path sends no scope end notification.

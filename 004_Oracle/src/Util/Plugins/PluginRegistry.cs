@@ -64,7 +64,7 @@ namespace Oracle.Util.Plugins
 			// already registered is dropped with a warning, so the earlier one wins.
 			for (int i = 0; i < pluginFactories.Length; i++)
 			{
-				AddPlugins((Plugin) pluginFactories[i]);
+				AddPlugins(pluginFactories[i]);
 			}
 		}
 
@@ -187,7 +187,7 @@ namespace Oracle.Util.Plugins
 						System.Object plugin = factoryInstanceWrapper.InvokeMethod(factoryInstance, FACTORY_METHOD, pluginInterface, new System.Object[] { args }, false);
 						if (plugin != null)
 						{
-							((Collection) pluginList).Add(plugin);
+							pluginList.Add(plugin);
 							log.Info("Successfully created instance of plugin: " + factoryInstanceWrapper.GetCanonicalName());
 						}
 					}

@@ -91,7 +91,7 @@ namespace Oracle.Util.Xml
 				}
 			}
 			
-			String localName = (String) m_Reader.GetLocalName();
+			String localName = m_Reader.GetLocalName();
 			m_Context.Push(localName);
 			
 			return localName;
@@ -110,7 +110,7 @@ namespace Oracle.Util.Xml
 				if (eventType == XMLStreamConstants.END_DOCUMENT) {
 					throw new RuntimeException("Expected " + element);
 				} else if (eventType == XMLStreamConstants.START_ELEMENT) {
-					String localName = (String) m_Reader.GetLocalName();
+					String localName = m_Reader.GetLocalName();
 					// A match counts only at depth zero; a same-named element nested in a sibling
 					// is skipped.
 					if (stack.IsEmpty() && localName.Equals(element)) {
@@ -124,7 +124,7 @@ namespace Oracle.Util.Xml
                         Putback();
 						return false;
 					} else {
-						String localName = (String) m_Reader.GetLocalName();
+						String localName = m_Reader.GetLocalName();
 						if (!localName.Equals(stack.Pop())) {
                                 throw new RuntimeException("Mismatch elements");
 						}
@@ -146,10 +146,10 @@ namespace Oracle.Util.Xml
 				if (eventType == XMLStreamConstants.END_DOCUMENT) {
 					throw new RuntimeException(parent + " not closed");
 				} else if (eventType == XMLStreamConstants.START_ELEMENT) {
-					String localName = (String) m_Reader.GetLocalName();
+					String localName = m_Reader.GetLocalName();
 					stack.Push(localName);
 				} else if (eventType == XMLStreamConstants.END_ELEMENT) {
-					String localName = (String) m_Reader.GetLocalName();
+					String localName = m_Reader.GetLocalName();
 					// The parent end tag is recognised only when no nested element is still open.
 					if (stack.IsEmpty() && localName.Equals(parent))
 					{

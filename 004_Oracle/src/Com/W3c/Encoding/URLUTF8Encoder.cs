@@ -95,9 +95,8 @@ namespace Com.W3c.Encoding {
 			for (int i = 0; i < len; i++)
 			{
 				/* Get next byte b from URL segment s */
-				int temp_let;
 				ch = s[i];
-				switch ((temp_let = s[i]))
+				switch (ch)
 				{
 					
 					case '%':

@@ -102,9 +102,7 @@ namespace Oracle.Determinations.Masquerade.IO {
 			// suffix ".tmp" give "x", then 36 GUID characters, then ".tmp".
 			String newFile = prefix + Guid.NewGuid() + suffix;
 			String newFilePath = System.IO.Path.Combine(directory.GetAbsolutePath(), newFile);
-			File temp = new File(newFilePath);
-
-			return temp;
+			return new File(newFilePath);
 		}
         #endregion
 

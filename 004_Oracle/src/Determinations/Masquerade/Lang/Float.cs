@@ -55,7 +55,7 @@ namespace Oracle.Determinations.Masquerade.Lang
         public override int IntValue() { return (int)value; }
         public override double DoubleValue() { return value; }
         public override long LongValue() { return (long)value; }
-        public override float FloatValue() { return (float)value; }
+        public override float FloatValue() { return value; }
         public override Int16 ShortValue() { return (short)value; }
 
         /// <summary>
@@ -126,12 +126,8 @@ namespace Oracle.Determinations.Masquerade.Lang
             {
                 throw new ArgumentException(string.Format("Cannot compare Oracle.Determinations.Masquerade.Lang.Float with {0}", obj.GetType().FullName));
             }
-            Float thisFlt = this;
-            Float thatFlt = (Float)obj;
-            float flt1 = thisFlt.value;
-            float flt2 = thatFlt.value;
             // float.CompareTo puts NaN below every number and treats two NaNs as equal.
-            return flt1.CompareTo(flt2);
+            return value.CompareTo(((Float)obj).value);
         }
 
         #region IConvertible Members

@@ -790,15 +790,13 @@ namespace Oracle.Determinations.Masquerade.IO
 
         public override string ToString()
         {
-            string s = "";
             // Reading starts from the beginning. ReadToEnd leaves the position at the end, so
             // later writes still append.
             stream.Seek(0, SeekOrigin.Begin);
             // The reader is not disposed, because disposing it would also close the underlying
             // MemoryStream.
             StreamReader reader = new StreamReader(stream);
-            s = reader.ReadToEnd();
-            return s;
+            return reader.ReadToEnd();
         }
 
         [CLSCompliant(false)]

@@ -47,27 +47,27 @@ namespace Oracle.Determinations.Masquerade.Lang
 
         public override int IntValue()
         {
-            return (int)value;
+            return value;
         }
 
         public override double DoubleValue()
         {
-            return (double)value;
+            return value;
         }
 
         public override long LongValue()
         {
-            return (long)value;
+            return value;
         }
 
         public override float FloatValue()
         {
-            return (float)value;
+            return value;
         }
 
         public override short ShortValue()
         {
-            return (short)value;
+            return value;
         }
 
         /// <summary>

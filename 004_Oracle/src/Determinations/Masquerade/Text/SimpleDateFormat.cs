@@ -30,9 +30,8 @@ namespace Oracle.Determinations.Masquerade.Text
         /// </summary>
         private SimpleDateFormat(CultureInfo culture, System.String format, bool isJavaDateFormat)
         {
-            System.String javaFormat = format;
             this.culture = culture;
-            this.format = javaFormat;
+            this.format = format;
             dateTimeFormatInfo = new DateTimeFormatInfo();
             dateTimeFormatInfo.FullDateTimePattern = this.format;
         }

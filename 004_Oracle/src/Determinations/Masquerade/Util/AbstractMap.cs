@@ -208,7 +208,7 @@ namespace Oracle.Determinations.Masquerade.Util
 			while (iter.HasNext())
 			{
 				MapEntry entry = (MapEntry) iter.Next();
-				buffer.Append((System.Object) entry);
+				buffer.Append(entry);
 				if (iter.HasNext())
 				{
 					buffer.Append(", ");
@@ -221,7 +221,7 @@ namespace Oracle.Determinations.Masquerade.Util
 		
 		public override bool Equals(System.Object obj)
 		{
-			if (obj == (System.Object) this)
+			if (obj == this)
 				return true;
 			
 			if (!(obj is Map))

@@ -97,8 +97,7 @@ namespace Oracle.Determinations.Masquerade.Util
         }
 
         public override int Get(int field) {
-            int field_copy = field;
-            switch (field_copy) {
+            switch (field) {
                 case Calendar.YEAR:
                     return date.Year;
                 case Calendar.MONTH:
@@ -159,8 +158,7 @@ namespace Oracle.Determinations.Masquerade.Util
         public override void Clear(int field) {
             DateTime tempDate;
            
-            int field_copy = field;
-            switch (field_copy) {
+            switch (field) {
                 case Calendar.YEAR:
                     tempDate = new DateTime(1, date.Month, date.Day, date.Hour, date.Minute, date.Second, date.Millisecond);
                     break;
@@ -220,8 +218,7 @@ namespace Oracle.Determinations.Masquerade.Util
             DateTime tempDate;
             try {
 
-                int type_copy = type;
-                switch (type_copy) {
+                switch (type) {
                     case Calendar.YEAR:
                         tempDate = new DateTime(value, date.Month, date.Day, date.Hour, date.Minute, date.Second, date.Millisecond);
                     break;
@@ -275,8 +272,7 @@ namespace Oracle.Determinations.Masquerade.Util
             System.Globalization.Calendar netCal = System.Globalization.CultureInfo.InvariantCulture.Calendar;
             try {
 
-                int type_copy = type;
-                switch (type_copy) {
+                switch (type) {
                     case Calendar.YEAR:
                         tempDate = netCal.AddYears(date, value);
                     break;

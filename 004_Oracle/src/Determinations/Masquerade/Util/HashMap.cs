@@ -56,7 +56,7 @@ namespace Oracle.Determinations.Masquerade.Util
 				HashMap o = (HashMap) map;
 				// The Hashtable is copied and the null-key slot is carried over. The keys and
 				// values themselves are shared, not cloned.
-				hashMap = new System.Collections.Hashtable((System.Collections.IDictionary) o.UnderlyingMap);
+				hashMap = new System.Collections.Hashtable(o.UnderlyingMap);
 				nullKey = o.nullKey;
 				nullValue = o.nullValue;
 			}
@@ -64,7 +64,7 @@ namespace Oracle.Determinations.Masquerade.Util
 			{
 				AbstractDictionary o = (AbstractDictionary) map;
 				// Only the underlying Hashtable is copied here.
-				hashMap = new System.Collections.Hashtable((System.Collections.IDictionary) o.UnderlyingMap);
+				hashMap = new System.Collections.Hashtable(o.UnderlyingMap);
 			}
 			else
 			{

@@ -136,7 +136,6 @@ namespace Oracle.Determinations.Masquerade.Util {
 
         public bool RemoveAll(ICollection collection) {
             bool changed;
-            bool r;
             try {
                 changed = false;
                 foreach (Object o in collection) {
@@ -144,11 +143,10 @@ namespace Oracle.Determinations.Masquerade.Util {
                         changed = true;
                     }
                 }
-                r = changed;
             } catch (System.NullReferenceException ex) {
                 throw new Oracle.Determinations.Masquerade.Lang.NullPointerException(ex.Message, ex);
             }
-            return r;
+            return changed;
         }
 
         /// <summary>

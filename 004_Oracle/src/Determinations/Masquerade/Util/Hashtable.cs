@@ -48,7 +48,7 @@ namespace Oracle.Determinations.Masquerade.Util
 		  if (map is AbstractDictionary)
 			{
 				AbstractDictionary ad = (AbstractDictionary) map;
-				hashTable = System.Collections.Hashtable.Synchronized(new System.Collections.Hashtable(((System.Collections.IDictionary) ad.UnderlyingMap)));
+				hashTable = System.Collections.Hashtable.Synchronized(new System.Collections.Hashtable(ad.UnderlyingMap));
 				return ;
 			}
 

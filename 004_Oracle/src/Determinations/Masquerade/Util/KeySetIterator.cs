@@ -92,7 +92,7 @@ namespace Oracle.Determinations.Masquerade.Util
 			if (cloneTable == null)
 			{
 				AbstractMap amap = map as AbstractMap;
-				cloneTable = new System.Collections.Hashtable((System.Collections.IDictionary) amap.UnderlyingMap);
+				cloneTable = new System.Collections.Hashtable(amap.UnderlyingMap);
 				amap.UnderlyingMap = cloneTable;
 			}
 		}

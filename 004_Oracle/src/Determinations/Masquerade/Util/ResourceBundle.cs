@@ -114,8 +114,7 @@ namespace Oracle.Determinations.Masquerade.Util
 				var key = entries.Key.ToString();
 				keysAsStrings.Add(key);
 			}
-			var vectorEnumeration = new VectorEnumeration(keysAsStrings);
-			return vectorEnumeration;
+			return new VectorEnumeration(keysAsStrings);
 		}
 
 		public Locale GetLocale() 

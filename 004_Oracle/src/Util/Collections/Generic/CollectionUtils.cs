@@ -38,7 +38,7 @@ namespace Oracle.Util.Collections.Generic
 		{
 			get
 			{
-				return (TResult) (Object) m_Enumerator.Current;
+				return m_Enumerator.Current;
 			}
 		}
 		public void Dispose()
@@ -100,7 +100,7 @@ namespace Oracle.Util.Collections.Generic
 			List<TResult> result = new List<TResult>();
 			foreach (TSource item in items)
 			{
-				result.Add((TResult) (Object)item);
+				result.Add(item);
 			}
 			return result;
 		}
@@ -119,7 +119,7 @@ namespace Oracle.Util.Collections.Generic
 		{
 			foreach (TSource item in items)
 			{
-				target.Add((TResult) (Object)item);
+				target.Add(item);
 			}
 		}
 		public static IList<T> AsList<T>(IList items)
