@@ -36,9 +36,9 @@ namespace Oracle.Determinations.Masquerade.IO {
 				this.filename = f.filename;
 			}
 			else {
-				String pn = s.Length == 0 ? NormalisePath(GetUserPath()) : NormalisePath(s);
-				String fp = f.filename;
-				this.filename = Resolve(pn, fp);
+				String parentPath = s.Length == 0 ? NormalisePath(GetUserPath()) : NormalisePath(s);
+				String childPath = f.filename;
+				this.filename = Resolve(parentPath, childPath);
 			}
 		}
 
@@ -66,9 +66,9 @@ namespace Oracle.Determinations.Masquerade.IO {
 				this.filename = NormalisePath(s2);
 			}
 			else {
-				String pp = s1.Length == 0 ? NormalisePath(GetUserPath()) : NormalisePath(s1);
-				String pf = NormalisePath(s2);
-				this.filename = Resolve(pp, pf);
+				String parentPath = s1.Length == 0 ? NormalisePath(GetUserPath()) : NormalisePath(s1);
+				String childPath = NormalisePath(s2);
+				this.filename = Resolve(parentPath, childPath);
 			}
 		}
 
@@ -78,8 +78,8 @@ namespace Oracle.Determinations.Masquerade.IO {
 			}
 			else {
 				String p = f.filename;
-				String sf = NormalisePath(s);
-				this.filename = Resolve(p, sf);
+				String childPath = NormalisePath(s);
+				this.filename = Resolve(p, childPath);
 			}
 		}
 		#endregion

@@ -151,14 +151,14 @@ namespace Oracle.Determinations.Masquerade.IO
             {
                 // Each call decodes its slice on its own. A multi-byte UTF-8 sequence must not be
                 // split across two calls, or it will not decode correctly.
-                var tmp = new byte[len];
+                var bytes = new byte[len];
                 for (int i = 0; i < len; i++)
                 {
-                    tmp[i] = (byte)(buff[i + offset]);
+                    bytes[i] = (byte)(buff[i + offset]);
                 }
-                var tmptmp = System.Text.Encoding.UTF8.GetChars(tmp);
+                var chars = System.Text.Encoding.UTF8.GetChars(bytes);
 
-                textWriter.Write(tmptmp);
+                textWriter.Write(chars);
             }
             catch(System.Exception ex)
             {

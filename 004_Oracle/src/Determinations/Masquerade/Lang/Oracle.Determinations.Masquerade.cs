@@ -255,11 +255,11 @@ namespace Oracle.Determinations.Masquerade.Lang
 
             // Equality is by value, which agrees with GetHashCode. A Double holding the same
             // number is never equal.
-            Long tmp = obj as Long;
-            if (tmp == null)
+            Long other = obj as Long;
+            if (other == null)
                 return false;
             else
-                return value == tmp.value;
+                return value == other.value;
         }
 
         /// <summary>
@@ -281,8 +281,8 @@ namespace Oracle.Determinations.Masquerade.Lang
             if (!(obj is Long))
                 throw new ArgumentException(string.Format("Cannot compare Oracle.Determinations.Masquerade.Lang.Long with {0}", obj.GetType().FullName));
 
-            Long tmp = (Long)obj;
-            return value.CompareTo(tmp.value);
+            Long other = (Long)obj;
+            return value.CompareTo(other.value);
         }
 
 

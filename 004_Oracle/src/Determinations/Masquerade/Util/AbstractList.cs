@@ -181,19 +181,19 @@ namespace Oracle.Determinations.Masquerade.Util
 
                 while(it1.HasNext())
                 {
-                    Object itit1 = it1.Next();
-                    Object itit2 = it2.Next();
+                    Object o1 = it1.Next();
+                    Object o2 = it2.Next();
                     // A null element matches only a null element.
-                    if(itit1 == null)
+                    if(o1 == null)
                     {
-                        if(itit1 != itit2)
+                        if(o1 != o2)
                         {
                             return false;
                         }
                     }
                     else
                     {
-                        if(! itit1.Equals(itit2) )
+                        if(! o1.Equals(o2) )
                         {
                             return false;
                         }

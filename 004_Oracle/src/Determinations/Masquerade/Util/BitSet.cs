@@ -73,11 +73,11 @@ namespace Oracle.Determinations.Masquerade.Util
 
                 // Rounds up to whole 32-bit ints. 201 bits need (200 / 32) + 1 = 7 ints, 224 bits,
                 // so Size then reports 224.
-                int[] newits = new int[((newLength - 1)/32) + 1];
+                int[] newWords = new int[((newLength - 1)/32) + 1];
                 // CopyTo packs 32 bits per int, keeping every existing bit at its index in the
                 // rebuilt array. The int array always has room because newLength exceeds Count.
-                bitArray.CopyTo(newits, 0);
-                bitArray = new BitArray(newits);
+                bitArray.CopyTo(newWords, 0);
+                bitArray = new BitArray(newWords);
             }
             bitArray[index] = true;
         }

@@ -8,17 +8,17 @@ namespace Oracle.Determinations.Masquerade.Util
     /// </summary>
     internal class HashSetIterator : Iterator
     {
-        private readonly HashSet map;
+        private readonly HashSet hashSet;
         private System.Collections.Hashtable cloneTable;
         private readonly IEnumerator enumerator;
         private bool hasMoved;
         private bool hasNext;
         private object currentValue;
 
-        internal HashSetIterator(HashSet map)
+        internal HashSetIterator(HashSet hashSet)
         {
-            this.map = map;
-            enumerator = map.GetEnumerator();
+            this.hashSet = hashSet;
+            enumerator = hashSet.GetEnumerator();
             cloneTable = null;
         }
 
@@ -61,12 +61,12 @@ namespace Oracle.Determinations.Masquerade.Util
             // the original table, so removals from the copy do not disturb it.
             if (cloneTable == null)
             {
-                cloneTable = new System.Collections.Hashtable(map.UnderlyingMap);
-                map.UnderlyingMap = cloneTable;
+                cloneTable = new System.Collections.Hashtable(hashSet.UnderlyingMap);
+                hashSet.UnderlyingMap = cloneTable;
             }
             if (currentValue == null)
             {
-                map.Remove(null);
+                hashSet.Remove(null);
                 return;
             }
 

@@ -129,50 +129,50 @@ namespace Oracle.Determinations.Masquerade.Util.Zip
         {
             // The end-of-central-directory record (PK\x05\x06) is searched for from the end
             // backwards, because only a comment can follow it.
-            for (int i_p = data.Length; i_p >= 4; i_p--) // find end-of-dir header
+            for (int end = data.Length; end >= 4; end--) // find end-of-dir header
             {
-                if (data[i_p - 4] == 'P' && data[i_p - 3] == 'K' &&
-                    data[i_p - 2] == 5 && data[i_p - 1] == 6)
+                if (data[end - 4] == 'P' && data[end - 3] == 'K' &&
+                    data[end - 2] == 5 && data[end - 1] == 6)
                 {
-                    int i = i_p - 4;
+                    int i = end - 4;
                     // Keeps the 4-byte directory offset at +16 inside the array.
                     if (i + 20 > data.Length)
                         continue;
                     int dirOffset = BitConverter.ToInt32(data, i + 16);
-                    int i_off = dirOffset;
+                    int recordOffset = dirOffset;
                     // Walks the records up to the end record. A bad signature or an out-of-range
                     // record stops the walk, and entries already found are kept.
-                    while (i_off < i)
+                    while (recordOffset < i)
                     {
                         //
                         // make sure we have an central directory header
                         //
-                        if (i_off < 0 || i_off + 46 > data.Length)
+                        if (recordOffset < 0 || recordOffset + 46 > data.Length)
                             break;
-                        if (data[i_off] != 'P' || data[i_off + 1] != 'K' || data[i_off + 2] != 1 || data[i_off + 3] != 2)
+                        if (data[recordOffset] != 'P' || data[recordOffset + 1] != 'K' || data[recordOffset + 2] != 1 || data[recordOffset + 3] != 2)
                             break;
 
-                        int flags = data[i_off + 8] + data[i_off + 9] * 256;
-                        int compressedSize = BitConverter.ToInt32(data, i_off + 20);
-                        int size = BitConverter.ToInt32(data, i_off + 24);
+                        int flags = data[recordOffset + 8] + data[recordOffset + 9] * 256;
+                        int compressedSize = BitConverter.ToInt32(data, recordOffset + 20);
+                        int size = BitConverter.ToInt32(data, recordOffset + 24);
                         // The lengths are read as signed 16-bit values, so a length above 32767
                         // comes out negative and ends the walk.
-                        int nameLen = BitConverter.ToInt16(data, i_off + 28);
-                        int extraLen = BitConverter.ToInt16(data, i_off + 30);
-                        int offset = BitConverter.ToInt32(data, i_off + 42);
-                        if (nameLen < 0 || extraLen < 0 || i_off + 46 + nameLen > data.Length)
+                        int nameLen = BitConverter.ToInt16(data, recordOffset + 28);
+                        int extraLen = BitConverter.ToInt16(data, recordOffset + 30);
+                        int offset = BitConverter.ToInt32(data, recordOffset + 42);
+                        if (nameLen < 0 || extraLen < 0 || recordOffset + 46 + nameLen > data.Length)
                             break;
                         string name;
                         // Bit 11 of the general-purpose flags marks a UTF-8 name; otherwise the
                         // name is decoded with code page 850.
                         if ((flags & (1 << 11)) != 0)
-                            name = Encoding.UTF8.GetString(data, i_off + 46, nameLen);
+                            name = Encoding.UTF8.GetString(data, recordOffset + 46, nameLen);
                         else
-                            name = CodePagesEncodingProvider.Instance.GetEncoding(850 /*MS-DOS Latin-1*/).GetString(data, i_off + 46, nameLen);
+                            name = CodePagesEncodingProvider.Instance.GetEncoding(850 /*MS-DOS Latin-1*/).GetString(data, recordOffset + 46, nameLen);
 
                         entries.Add(new ZipEntry(name, size, compressedSize, offset));
-                        int commentLen = data[i_off + 32] + data[i_off + 33] * 256;
-                        i_off += 46 + nameLen + extraLen + commentLen;
+                        int commentLen = data[recordOffset + 32] + data[recordOffset + 33] * 256;
+                        recordOffset += 46 + nameLen + extraLen + commentLen;
                     }
                     // True once the end record is found, even if no entries were read. The
                     // constructor ignores the result, so an archive without the record simply has

@@ -115,7 +115,7 @@ namespace Oracle.Determinations.Masqueradex.Xml.Stream.Impl {
 		/// "1.0"; the encoding and the standalone flag are optional.
 		/// </summary>
 		private void ReadXmlDeclaration() {
-			XmlReaderStartDocument vsd;
+			XmlReaderStartDocument startDocument;
 
 			// On an XmlDeclaration node the version, encoding and standalone values are read as
 			// attributes. Each is null when absent.
@@ -134,20 +134,20 @@ namespace Oracle.Determinations.Masqueradex.Xml.Stream.Impl {
 				bool isStandAlone = standAlone.Equals("yes");
 			    
 				if (encoding == null) {
-					vsd = new XmlReaderStartDocument(version, isStandAlone);
+					startDocument = new XmlReaderStartDocument(version, isStandAlone);
 				} else {
-					vsd =  new XmlReaderStartDocument(version, encoding, isStandAlone);
+					startDocument =  new XmlReaderStartDocument(version, encoding, isStandAlone);
 				}
 			} else {
 				// The document is not stand alone, character encoding is optional.
 				if (encoding != null) {
-					vsd = new XmlReaderStartDocument(version, encoding);
+					startDocument = new XmlReaderStartDocument(version, encoding);
 				} else {
-					vsd = new XmlReaderStartDocument(version);
+					startDocument = new XmlReaderStartDocument(version);
 				}
 			}
             
-			peekBuffer = vsd;
+			peekBuffer = startDocument;
 		}
 
 		
@@ -179,11 +179,11 @@ namespace Oracle.Determinations.Masqueradex.Xml.Stream.Impl {
 				// ordinary attributes.
 				attributes = new RBAttr[xmlReader.AttributeCount];
 				
-				bool isFirst = xmlReader.MoveToFirstAttribute();
+				bool onAttribute = xmlReader.MoveToFirstAttribute();
 				int index = 0;
                 
 				// The reader must be on an attribute to read it and go to the next attribute.
-				while (isFirst) {
+				while (onAttribute) {
 					name = xmlReader.LocalName;
 					namespaceUri = xmlReader.NamespaceURI;
 					
@@ -200,7 +200,7 @@ namespace Oracle.Determinations.Masqueradex.Xml.Stream.Impl {
 					XmlReaderAttribute xmlAttr = new XmlReaderAttribute(attrQname, value);
 					attributes[index++] = xmlAttr;
 					
-					isFirst = xmlReader.MoveToNextAttribute();
+					onAttribute = xmlReader.MoveToNextAttribute();
 				}
 				
 				// This must come before the IsEmptyElement test. IsEmptyElement is false while the
