@@ -52,16 +52,16 @@ namespace Oracle.Determinations.Util
         }
 
         public void AddLibrary(FilesContainer container, String name) {
-            byte[] omb = container.GetFile(name).ReadAll();
+            byte[] assemblyBytes = container.GetFile(name).ReadAll();
             string pdb = Path.ChangeExtension(name, ".pdb");
             Assembly asm;
             // Debug symbols are loaded only when a .pdb with the same base name sits in the same
             // container.
             if (container.HasFile(pdb)) {
-                byte[] opdb = container.GetFile(pdb).ReadAll();
-                asm = Assembly.Load(omb, opdb);
+                byte[] symbolBytes = container.GetFile(pdb).ReadAll();
+                asm = Assembly.Load(assemblyBytes, symbolBytes);
             } else {
-                asm = Assembly.Load(omb);
+                asm = Assembly.Load(assemblyBytes);
             }
             // Keyed by full name, which is what AssemblyResolve receives in args.Name. A later
             // library with the same identity replaces the earlier entry.
@@ -71,13 +71,13 @@ namespace Oracle.Determinations.Util
         public void AddLibrary(Masquerade.IO.File file) {
             string filename = file.GetAbsolutePath();
             string pdb = Path.ChangeExtension(filename, ".pdb");
-            byte[] omb = File.ReadAllBytes(filename);
+            byte[] assemblyBytes = File.ReadAllBytes(filename);
             Assembly asm;
             if (File.Exists(pdb)) {
-                byte[] opdb = File.ReadAllBytes(pdb);
-                asm = Assembly.Load(omb, opdb);
+                byte[] symbolBytes = File.ReadAllBytes(pdb);
+                asm = Assembly.Load(assemblyBytes, symbolBytes);
             } else {
-                asm = Assembly.Load(omb);
+                asm = Assembly.Load(assemblyBytes);
             }
             m_Assemblies[asm.FullName] = asm;
         }

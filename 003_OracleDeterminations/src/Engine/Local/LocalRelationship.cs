@@ -640,8 +640,7 @@ namespace Oracle.Determinations.Engine.Local
                 instancesRICResponsibleFor = new ArrayList();
                 List targetsRICResponsibleFor = GetPossibleTargets(instance, true);
                 for (int j=targetsRICResponsibleFor.Size(), k=0; k < j; k++) {
-                    Object objec = targetsRICResponsibleFor.Get(k);
-                    RelationshipTarget target = (RelationshipTarget)objec;
+                    RelationshipTarget target = (RelationshipTarget)targetsRICResponsibleFor.Get(k);
                     instancesRICResponsibleFor.Add(target.instance);
                 }
             }
@@ -665,8 +664,7 @@ namespace Oracle.Determinations.Engine.Local
                 // because that is the direction in which the target was linked to this source.
                 m_Target.BackwardChainContainment(instance.GetLocalSession(), reporter, relevance);
                 for (int j=instancesRICResponsibleFor.Size(), k=0; k < j; k++) {
-                    Object objec = instancesRICResponsibleFor.Get(k);
-                    LocalEntityInstance containedInstance = (LocalEntityInstance)objec;
+                    LocalEntityInstance containedInstance = (LocalEntityInstance)instancesRICResponsibleFor.Get(k);
                     // If SetSymmetricRelationship was never called, a null relationship is passed
                     // to the reporter here.
                     reporter.MarkRelationshipInstance(containedInstance, symmetricRelationship, null,

@@ -371,26 +371,26 @@ namespace Oracle.Determinations.Engine.Local
             {
                 // Iterate through the proved objects.
 
-              Object provendObject = provedObjectsIterator.Next();
+              Object provedObject = provedObjectsIterator.Next();
 
-              if (provendObject is LocalAttribute)
+              if (provedObject is LocalAttribute)
               {
-                ((LocalAttribute)provendObject).SetProvingRule(rule);
+                ((LocalAttribute)provedObject).SetProvingRule(rule);
               }
-              else if (provendObject is LocalRelationship)
+              else if (provedObject is LocalRelationship)
               {
-                ((LocalRelationship)provendObject).SetProvingRule(rule);
+                ((LocalRelationship)provedObject).SetProvingRule(rule);
               }
-              else if (provendObject is LocalOrder)
+              else if (provedObject is LocalOrder)
               {
-                ((LocalOrder)provendObject).SetProvingRule(rule);
+                ((LocalOrder)provedObject).SetProvingRule(rule);
               }
-              else if (provendObject is LocalEntity)
+              else if (provedObject is LocalEntity)
               {
                 // An entity is recorded as proved only by instance rules. Other rule types that
                 // list an entity as proved are passed over without error.
                 if (rule is EntityInstanceRule)
-                    ((LocalEntity)provendObject).AddInstanceCreationRule((EntityInstanceRule)rule);
+                    ((LocalEntity)provedObject).AddInstanceCreationRule((EntityInstanceRule)rule);
               }
               else
               {
@@ -879,10 +879,10 @@ namespace Oracle.Determinations.Engine.Local
             m_OrderedRules = new AbstractRule[numEvaluableObjects];
 
             int currRuleIdx = 0;
-            // Despite its name, this index advances for markers as well as rules, because it
+            // This index advances for markers as well as rules, because it
             // tracks the position in m_OrderedRulesAndMarkers. currRuleIdx advances only for
             // rules.
-            int currEvaluableObjIdx = 0;
+            int currRuleOrMarkerIdx = 0;
 
             ruleIterator = orderedRulesAndStageMarkers.Iterator();
 
@@ -890,7 +890,7 @@ namespace Oracle.Determinations.Engine.Local
             {
                 Object ruleObj = ruleIterator.Next();
 
-                m_OrderedRulesAndMarkers[currEvaluableObjIdx++] = ruleObj;
+                m_OrderedRulesAndMarkers[currRuleOrMarkerIdx++] = ruleObj;
 
                 if (ruleObj is AbstractRule)
                 {

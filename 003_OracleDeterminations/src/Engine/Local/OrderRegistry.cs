@@ -149,16 +149,16 @@ namespace Oracle.Determinations.Engine.Local
          // compare element with its predecessor
          if (idx > 0)
          {
-            RankedEntityInstance rei2 = (RankedEntityInstance)entries.Get(idx - 1);
-            if (rei2.GetRank() == rei.GetRank())
+            RankedEntityInstance predecessor = (RankedEntityInstance)entries.Get(idx - 1);
+            if (predecessor.GetRank() == rei.GetRank())
                createNewOrder = false;
          }
 
          // compare element with its successor
          if (idx >= 0 && idx < size - 1)
          {
-            RankedEntityInstance rei3 = (RankedEntityInstance)entries.Get(idx + 1);
-            if (rei3.GetRank() == rei.GetRank())
+            RankedEntityInstance successor = (RankedEntityInstance)entries.Get(idx + 1);
+            if (successor.GetRank() == rei.GetRank())
                createNewOrder = false;
          }
 

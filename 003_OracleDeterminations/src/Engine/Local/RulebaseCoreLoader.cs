@@ -186,7 +186,7 @@ namespace Oracle.Determinations.Engine.Local
             String text = textAttr != null ? textAttr.GetValue() : null;
             RBAttr identifyingAttr = entity.GetAttributeByName(QNAME_IDENTIFYING_ATTRIBUTE_NAME);
             String identifyingAttributeName = identifyingAttr != null ? identifyingAttr.GetValue(): null;
-            Map attrTemporary = new HashMap();
+            Map genderAttrNamesByAttrName = new HashMap();
             LocalEntity localEntity;
 
             // The entity named "global" is not added; it reuses the global entity the rulebase
@@ -246,7 +246,7 @@ namespace Oracle.Determinations.Engine.Local
                         // Gender references may point at attributes declared later in the same
                         // entity, so they are recorded here and resolved only after every
                         // attribute has been read.
-                        attrTemporary.Put(attrName, genderAttributeRef.GetValue());
+                        genderAttrNamesByAttrName.Put(attrName, genderAttributeRef.GetValue());
                     }
                     Oracle.Determinations.Engine.Local.Eval.Expression attributeRef = new ExpressionAttributeRef(attr);
                     List silentList = new ArrayList(4);
@@ -392,9 +392,9 @@ namespace Oracle.Determinations.Engine.Local
             // This second pass runs after the attribute loop so that forward references resolve. A
             // reference to a name missing from the entity is ignored and the default gender
             // handler set earlier stays.
-            if (!attrTemporary.IsEmpty())
+            if (!genderAttrNamesByAttrName.IsEmpty())
             {
-                Iterator entryIterator = attrTemporary.EntrySet().Iterator();
+                Iterator entryIterator = genderAttrNamesByAttrName.EntrySet().Iterator();
                 while (entryIterator.HasNext())
                 {
                     MapEntry entry = (MapEntry) entryIterator.Next();
@@ -441,27 +441,27 @@ namespace Oracle.Determinations.Engine.Local
                 isContainmentRel = "true".Equals(containmentRel.GetValue());
             }
 
-            String reverseRelId1 = null;
+            String reverseRelIdValue = null;
             if (reverseRelId != null)
             {
-                reverseRelId1 = reverseRelId.GetValue();
+                reverseRelIdValue = reverseRelId.GetValue();
             }
             // Every relationship must declare its reverse id, because AddRelationship creates the
             // symmetric pair. VerifyRelationshipPairs relies on this after loading.
-            if (reverseRelId1 == null || reverseRelId1.Length == 0)
+            if (reverseRelIdValue == null || reverseRelIdValue.Length == 0)
             {
                 throw new IllegalArgumentException(
                   "No reverse id for relationship " + relId);
             }
 
-            LocalEntity sourcE = (LocalEntity)rulebase.GetEntity(sourceEntity);
-            LocalEntity targetE = (LocalEntity)rulebase.GetEntity(targetEntity);
-            if (sourcE == null)
+            LocalEntity sourceEnt = (LocalEntity)rulebase.GetEntity(sourceEntity);
+            LocalEntity targetEnt = (LocalEntity)rulebase.GetEntity(targetEntity);
+            if (sourceEnt == null)
             {
                 throw new IllegalArgumentException(
                   "Null Entity name in relationship " + relId);
             }
-            if (targetE == null)
+            if (targetEnt == null)
             {
                 throw new IllegalArgumentException(
                   "Null Entity name in relationship " + relId);
@@ -469,7 +469,7 @@ namespace Oracle.Determinations.Engine.Local
 
             // An entity may be the target of at most one containment relationship, since that
             // relationship defines its single parent in the hierarchy.
-            if (isContainmentRel && targetE.GetContainingRelationship() != null)
+            if (isContainmentRel && targetEnt.GetContainingRelationship() != null)
             {
                 throw new IllegalArgumentException(
                   "Multiple containment relationships defined for entity "
@@ -500,15 +500,15 @@ namespace Oracle.Determinations.Engine.Local
             }
 
             LocalRelationship forwardRel = rulebase.AddRelationship(
-              sourcE, targetE, relationshipType, relIntelligentText, relId,
-              reverseIntelligentText, reverseRelId1, isContainmentRel);
+              sourceEnt, targetEnt, relationshipType, relIntelligentText, relId,
+              reverseIntelligentText, reverseRelIdValue, isContainmentRel);
 
             // Containment sets both the child's parent link and the parent's child list.
             // VerifyEntityHierarchy later requires both for every non-global entity.
             if (isContainmentRel)
             {
-                targetE.SetContainingRelationship(forwardRel);
-                sourcE.AddChildEntity(targetE);
+                targetEnt.SetContainingRelationship(forwardRel);
+                sourceEnt.AddChildEntity(targetEnt);
             }
 
             // The same silent and invisible flags are applied to the forward relationship and to

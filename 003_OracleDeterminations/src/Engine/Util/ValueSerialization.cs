@@ -356,8 +356,8 @@ namespace  Oracle.Determinations.Engine.Util
 					change_points = new ArrayList();
 				
 				ChangePointDate date = ChangePointDate.FromString(parser.GetAttribute("date"));
-				System.Object val_Renamed = ReadValueXml(parser);
-				change_points.Add(new ChangePoint(date, val_Renamed));
+				System.Object value = ReadValueXml(parser);
+				change_points.Add(new ChangePoint(date, value));
 				parser.LeaveElement();
 			}
 			
@@ -414,7 +414,6 @@ namespace  Oracle.Determinations.Engine.Util
 		/// </returns>
 		public static System.Object ParseAttributeValue(sbyte type, System.String valueStr)
 		{
-			System.Object value_Renamed;
 			// The type codes are bit-like attribute type codes; 80 and 64 take a full date and
 			// time, while 16 takes a date alone.
 			switch (type)
@@ -447,8 +446,7 @@ namespace  Oracle.Determinations.Engine.Util
 				case 4:
 				case 8:
 				case 12:
-					value_Renamed = new Double(Double.ParseDouble(valueStr, System.Globalization.CultureInfo.InvariantCulture.NumberFormat));
-					return value_Renamed;
+					return new Double(Double.ParseDouble(valueStr, System.Globalization.CultureInfo.InvariantCulture.NumberFormat));
 				
 				default: 
 					// In debug builds this asserts; in release builds control falls through to the

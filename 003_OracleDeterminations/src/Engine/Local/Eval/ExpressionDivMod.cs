@@ -63,27 +63,27 @@ namespace Oracle.Determinations.Engine.Local.Eval
 
 		public override Object EvaluateSlice(LocalEntityInstance instance, ChangePointDate startDate, ChangePointDate endDate, Object[] Params, Relevance[] relevance) 
 		{
-			Object O1 = Params[0];
-			Object O2 = Params[1];
-			bool X0 = (O1 == null);
-			bool X1 = (O1 == Uncertain.INSTANCE);
-			bool X2 = (O2 == null);
-			bool X3 = (O2 == Uncertain.INSTANCE);
+			Object leftValue = Params[0];
+			Object rightValue = Params[1];
+			bool leftUnknown = (leftValue == null);
+			bool leftUncertain = (leftValue == Uncertain.INSTANCE);
+			bool rightUnknown = (rightValue == null);
+			bool rightUncertain = (rightValue == Uncertain.INSTANCE);
 
 			// Special case if LeftExp is 0
 			bool bZero = false;
-			if (!X0 && !X1) 
+			if (!leftUnknown && !leftUncertain) 
 			{
 				if( m_Op == INTEGER_DIVIDE ) 
 				{
-					if( (long)((Number)O1).DoubleValue() == 0L ) 
+					if( (long)((Number)leftValue).DoubleValue() == 0L ) 
 					{
 						bZero = true;
 					}
 				}
 				else 
 				{
-					if( ((Number)O1).DoubleValue() == 0.0 ) 
+					if( ((Number)leftValue).DoubleValue() == 0.0 ) 
 					{
 						bZero = true;
 					}
@@ -103,13 +103,13 @@ namespace Oracle.Determinations.Engine.Local.Eval
 			}
 
 			// Unknown outranks uncertain when both appear.
-			if (X0 || X2)
+			if (leftUnknown || rightUnknown)
 				return null;
-			if (X1 || X3)
+			if (leftUncertain || rightUncertain)
 				return Uncertain.INSTANCE;
 	    
-			double dLeft = ((Number)O1).DoubleValue();
-			double dRight = ((Number)O2).DoubleValue();
+			double dLeft = ((Number)leftValue).DoubleValue();
+			double dRight = ((Number)rightValue).DoubleValue();
 			double res = 0;
 
 			switch ( m_Op ) 

@@ -39,10 +39,10 @@ namespace Oracle.Determinations.Engine.Local.Eval
 			var selectors = CombineSelectors( Params, 0, false );
 			var exprRelevance = CombineRelevance( relevance, 0 );
 			Object result = null;
-			var unknown = false;
-			var undefined = false;
+			var isUncertain = false;
+			var isUnknown = false;
 			var distinct = false;
-			for ( var i = 0; i < selectors.Length && !unknown; i += 2 )
+			for ( var i = 0; i < selectors.Length && !isUncertain; i += 2 )
 			{
 				var conditionResult = selectors[i];
 				var exprResult = selectors[i + 1];
@@ -52,12 +52,12 @@ namespace Oracle.Determinations.Engine.Local.Eval
 				}
 				if ( Uncertain.INSTANCE == conditionResult )
 				{
-					unknown = true;
+					isUncertain = true;
 					distinct = false;
 				}
 				else if ( conditionResult == null )
 				{
-					undefined = true;
+					isUnknown = true;
 					distinct = false;
 				}
 				else if ( ( (Boolean) conditionResult ).BooleanValue() )
@@ -67,20 +67,20 @@ namespace Oracle.Determinations.Engine.Local.Eval
 						exprRelevance[i + 1].SetRelevance( startDate, endDate );
 					}
 					// A second true condition makes the result ambiguous. Once that happens the
-					// loop stops because unknown is set.
+					// loop stops because isUncertain is set.
 					if ( distinct || exprResult == Uncertain.INSTANCE )
 					{
-						unknown = true;
+						isUncertain = true;
 					}
 					else if ( exprResult == null )
 					{
-						undefined = true;
+						isUnknown = true;
 					}
 					else
 					{
 						result = exprResult;
 					}
-					// An unknown or undefined condition resets this flag, but a later true
+					// An uncertain or unknown condition resets this flag, but a later true
 					// condition sets it again.
 					distinct = true;
 				}
@@ -89,13 +89,13 @@ namespace Oracle.Determinations.Engine.Local.Eval
 			{
 				ExtractSelectorRelevance( Params, 0, false, exprRelevance, relevance );
 			}
-			// Priority: uncertain first, then null for undefined, then the single value. When
+			// Priority: uncertain first, then null for unknown, then the single value. When
 			// nothing qualified, the result is uncertain.
-			if ( unknown )
+			if ( isUncertain )
 			{
 				return Uncertain.INSTANCE;
 			}
-			if ( undefined )
+			if ( isUnknown )
 			{
 				return null;
 			}

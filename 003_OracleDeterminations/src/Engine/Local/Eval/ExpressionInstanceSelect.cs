@@ -58,9 +58,9 @@ namespace Oracle.Determinations.Engine.Local.Eval
 
             bool uncertainty = false;
             bool unknown = false;
-            bool multitrue = false;
-            bool multifalse = false;
-            Object sel_val = null;
+            bool foundTrue = false;
+            bool multipleTrue = false;
+            Object selectedValue = null;
 
             // Identify the integrity of the set.
             for (int Index = 0; Index < Params.Length; Index += 2)
@@ -73,14 +73,13 @@ namespace Oracle.Determinations.Engine.Local.Eval
                 {
                     // The value of the last TRUE pair is kept; it is only returned when exactly
                     // one pair was TRUE.
-                    sel_val = Params[Index + 1];
+                    selectedValue = Params[Index + 1];
                     
-                    // A second TRUE means the selection is not single. multifalse records that
-                    // case, despite its name.
-                    if (multitrue)
-                        multifalse = true; // one value has already asserted true
+                    // A second TRUE means the selection is not single.
+                    if (foundTrue)
+                        multipleTrue = true; // one value has already asserted true
                     else
-                        multitrue = true;
+                        foundTrue = true;
                 }
             }
               
@@ -90,10 +89,10 @@ namespace Oracle.Determinations.Engine.Local.Eval
                 {
                     // When the result will be uncertain, only the conditions that caused it are
                     // marked relevant, never the selected values.
-                    if (uncertainty || multifalse)
+                    if (uncertainty || multipleTrue)
                     {
                         if (Params[Index] == Uncertain.INSTANCE ||
-                            (multifalse && Masquerade.Lang.Boolean.TRUE.Equals(Params[Index])))
+                            (multipleTrue && Masquerade.Lang.Boolean.TRUE.Equals(Params[Index])))
                             relevance[Index].SetRelevance(startDate, endDate);
                     }
                     else if (Masquerade.Lang.Boolean.TRUE.Equals(Params[Index]))
@@ -109,11 +108,11 @@ namespace Oracle.Determinations.Engine.Local.Eval
             }
 
             // Calculate the result based on the set.
-            if (uncertainty || multifalse)
+            if (uncertainty || multipleTrue)
                 return Uncertain.INSTANCE; // more than one TRUE or an uncertainty so we are uncertain.
             if (unknown)
                 return null; // an unknown value exists so the result is unknown.
-            return sel_val;
+            return selectedValue;
         }
         
         /// <summary>

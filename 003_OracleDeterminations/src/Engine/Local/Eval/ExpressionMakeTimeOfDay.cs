@@ -31,15 +31,15 @@ namespace Oracle.Determinations.Engine.Local.Eval
 
         public override object EvaluateSliceNonConditional(LocalEntityInstance instance, object[] Params)
 		{
-            object aValue = Params[0];
-            object bValue = Params[1];
-            object cValue = Params[2];
+            object hourValue = Params[0];
+            object minuteValue = Params[1];
+            object secondValue = Params[2];
 
             // IntValue is applied to every argument, so any fractional part is lost before the
             // range check. For example, a minute value of 30.9 turns into 30.
-            int h = ((Number)aValue).IntValue();
-            int m = ((Number)bValue).IntValue();
-            int s = ((Number)cValue).IntValue();
+            int h = ((Number)hourValue).IntValue();
+            int m = ((Number)minuteValue).IntValue();
+            int s = ((Number)secondValue).IntValue();
 
             // The accepted range is 0 to 23 for the hour and 0 to 59 for the minute and the
             // second. 24:00:00 and leap seconds are rejected.

@@ -47,29 +47,29 @@ namespace Oracle.Determinations.Engine.Local.Eval
                 // Avoid DST-related problems by going date-by-date instead of any larger unit.
                 int dow = GetDayOfWeek( csd.ToEngineDate() );
                 Boolean isWeekday;
-                int daysUntilClosestWeekday;
+                int daysToNextChange;
                 switch (dow)
                 {
                     case Calendar.SUNDAY:
                         isWeekday = Boolean.FALSE;
-                        daysUntilClosestWeekday = 1;
+                        daysToNextChange = 1;
                         break;
                     case Calendar.SATURDAY:
                         isWeekday = Boolean.FALSE;
-                        daysUntilClosestWeekday = 2;
+                        daysToNextChange = 2;
                         break;
                     default:
                         isWeekday = Boolean.TRUE;
                         // From a weekday, jump straight to the next Saturday, since the value
                         // cannot change before then; e.g. Monday jumps 5 days.
-                        daysUntilClosestWeekday = Calendar.SATURDAY - dow;
+                        daysToNextChange = Calendar.SATURDAY - dow;
                         break;
                 }
 
                 aList.Add( new ChangePoint( csd, isWeekday ) );
                 // Adds calendar days rather than fixed milliseconds so the step stays on a date
                 // boundary.
-                csd = csd.Add( Calendar.DATE, daysUntilClosestWeekday );
+                csd = csd.Add( Calendar.DATE, daysToNextChange );
             }while( csd.Before( ced ) );
 
             // The value is uncertain from the end date on, and also before the start date through
@@ -96,8 +96,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
         {
             Calendar cal = new GregorianCalendar( Engine.INSTANCE.GetTimeZone() );
             cal.SetTime( date );
-            int tmp = cal.Get( Calendar.DAY_OF_WEEK );
-            return (tmp);
+            return cal.Get( Calendar.DAY_OF_WEEK );
         }
     }
 }

@@ -133,10 +133,10 @@ namespace Oracle.Determinations.Engine.Local.IO
 		{
 			// Each loop step leaves the reader on the end tag of the child just handled, so
 			// NextTag() moves to the next sibling or to the parent's end tag.
-			int event_Renamed = reader.NextTag();
+			int eventType = reader.NextTag();
 			Rulebase rbase = session.GetRulebase();
 
-			while (event_Renamed != XMLStreamConstants.END_ELEMENT)
+			while (eventType != XMLStreamConstants.END_ELEMENT)
 			{
 				if (Schema.EL_ENTITY.Equals(reader.GetLocalName()))
 				{
@@ -159,14 +159,14 @@ namespace Oracle.Determinations.Engine.Local.IO
 					throw new XMLStreamException(
 						MessageFormat.Format(UNRECOGNISED_ELEMENT_MESSAGE, reader.GetLocalName()));
 				}
-				event_Renamed = reader.NextTag();
+				eventType = reader.NextTag();
 			} // end while
 		} // method ReadRootEntity
 
 		private void ReadGlobalEntityInstance(XMLStreamReader reader, Entity ent, Session session)
 		{
-			int event_Renamed = reader.NextTag();
-			while (event_Renamed != XMLStreamConstants.END_ELEMENT)
+			int eventType = reader.NextTag();
+			while (eventType != XMLStreamConstants.END_ELEMENT)
 			{
 				if (Schema.EL_INSTANCE.Equals(reader.GetLocalName()))
 				{
@@ -191,7 +191,7 @@ namespace Oracle.Determinations.Engine.Local.IO
 					throw new XMLStreamException(
 						MessageFormat.Format(UNRECOGNISED_ELEMENT_MESSAGE, reader.GetLocalName()));
 				}
-				event_Renamed = reader.NextTag();
+				eventType = reader.NextTag();
 			}
 		} // method ReadGlobalEntityInstance
 
@@ -203,8 +203,8 @@ namespace Oracle.Determinations.Engine.Local.IO
 		private void ReadChildEntityInstances(XMLStreamReader reader, Entity ent, EntityInstance parentEI)
 		{
 			Session session = parentEI.GetSession();
-			int event_Renamed = reader.NextTag();
-			while (event_Renamed != XMLStreamConstants.END_ELEMENT)
+			int eventType = reader.NextTag();
+			while (eventType != XMLStreamConstants.END_ELEMENT)
 			{
 				if (Schema.EL_INSTANCE.Equals(reader.GetLocalName()))
 				{
@@ -246,14 +246,14 @@ namespace Oracle.Determinations.Engine.Local.IO
 					throw new XMLStreamException(
 						MessageFormat.Format(UNRECOGNISED_ELEMENT_MESSAGE, reader.GetLocalName()));
 				}
-				event_Renamed = reader.NextTag();
+				eventType = reader.NextTag();
 			}
 		} // method ReadChildEntityInstances
 		
 		private void ReadInstanceData(XMLStreamReader reader, Entity ent, EntityInstance ei)
 		{
-			int event_Renamed = reader.NextTag();
-			while (event_Renamed != XMLStreamConstants.END_ELEMENT)
+			int eventType = reader.NextTag();
+			while (eventType != XMLStreamConstants.END_ELEMENT)
 			{
 				if (Schema.EL_ATTRIBUTE.Equals(reader.GetLocalName()))
 				{
@@ -347,17 +347,17 @@ namespace Oracle.Determinations.Engine.Local.IO
 					throw new XMLStreamException(
 						MessageFormat.Format(UNRECOGNISED_ELEMENT_MESSAGE, reader.GetLocalName()));
 				}
-				event_Renamed = reader.NextTag();
+				eventType = reader.NextTag();
 			} // end while
 		} // method ReadInstanceData
 
 		private static void ReadAttributeValue(XMLStreamReader reader, RBAttr attr, EntityInstance ei)
 		{
-			int event_Renamed = reader.NextTag();
+			int eventType = reader.NextTag();
 			List changePoints = null;
 			object valueObj = null;
 
-			while (event_Renamed != XMLStreamConstants.END_ELEMENT)
+			while (eventType != XMLStreamConstants.END_ELEMENT)
 			{
 				string localName = reader.GetLocalName();
 				// A plain value and change points may both appear; if several plain values occur,
@@ -386,7 +386,7 @@ namespace Oracle.Determinations.Engine.Local.IO
 					throw new XMLStreamException(MessageFormat.Format(UNRECOGNISED_ELEMENT_MESSAGE, localName));
 				}
 
-				event_Renamed = reader.NextTag();
+				eventType = reader.NextTag();
 			}
 
 			// Any change point makes the value temporal, with valueObj as the base; without one
@@ -403,8 +403,8 @@ namespace Oracle.Determinations.Engine.Local.IO
 		
 		private void ReadKnownRelationship(XMLStreamReader reader, Relationship rel, EntityInstance ei)
 		{
-			int event_Renamed = reader.NextTag();
-			while (event_Renamed != XMLStreamConstants.END_ELEMENT)
+			int eventType = reader.NextTag();
+			while (eventType != XMLStreamConstants.END_ELEMENT)
 			{
 				string localName = reader.GetLocalName();
                 if (Schema.EL_KNOWN_TARGETS.Equals(localName))
@@ -412,8 +412,8 @@ namespace Oracle.Determinations.Engine.Local.IO
 					// Don't add targets as we're still parsing data - 
 					// they may refer to instances that don't exist yet.
 					List targetIDs = new ArrayList(3);
-					event_Renamed = reader.NextTag();
-					while (event_Renamed != XMLStreamConstants.END_ELEMENT)
+					eventType = reader.NextTag();
+					while (eventType != XMLStreamConstants.END_ELEMENT)
 					{
 						if (Schema.EL_TARGET.Equals(reader.GetLocalName()))
 						{
@@ -427,7 +427,7 @@ namespace Oracle.Determinations.Engine.Local.IO
 						{
 							throw new XMLStreamException(MessageFormat.Format(UNRECOGNISED_ELEMENT_MESSAGE, reader.GetLocalName()));
 						}
-						event_Renamed = reader.NextTag();
+						eventType = reader.NextTag();
 					}
 
 					// Construct a RelationshipData object and add it to the
@@ -447,7 +447,7 @@ namespace Oracle.Determinations.Engine.Local.IO
 				{
 					throw new XMLStreamException(MessageFormat.Format(UNRECOGNISED_ELEMENT_MESSAGE, localName));
 				}
-				event_Renamed = reader.NextTag();
+				eventType = reader.NextTag();
 			} // end while
 		} // method ReadKnownRelationship
 
@@ -576,15 +576,15 @@ namespace Oracle.Determinations.Engine.Local.IO
 		/// </summary>
 		private static void SkipToEndElement(XMLStreamReader reader)
 		{
-			int event_Renamed = reader.NextTag();
-			while (event_Renamed != XMLStreamConstants.END_ELEMENT)
+			int eventType = reader.NextTag();
+			while (eventType != XMLStreamConstants.END_ELEMENT)
 			{
-				if (event_Renamed == XMLStreamConstants.START_ELEMENT)
+				if (eventType == XMLStreamConstants.START_ELEMENT)
 				{
 					throw new XMLStreamException(
 						MessageFormat.Format("Unexpectedly encountered element {0} in XML", reader.GetLocalName()));
 				}
-				event_Renamed = reader.Next();
+				eventType = reader.Next();
 			}
 		}
 		

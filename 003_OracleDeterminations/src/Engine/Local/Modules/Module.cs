@@ -118,33 +118,33 @@ namespace Oracle.Determinations.Engine.Local.Modules
 						}
 						else if (file.EndsWith(".xface"))
 						{
-							InputStream in_stream1 = container.GetFile(file);
-							XmlDocument xd1 = new XmlDocument();
-							xd1.Load(in_stream1);
-                            in_stream1.Close();
+							InputStream in_stream = container.GetFile(file);
+							XmlDocument xd = new XmlDocument();
+							xd.Load(in_stream);
+                            in_stream.Close();
 							// The key is the file name without its ".xface" suffix, e.g.
 							// "base.xface" is stored under "base".
 							string xface_prefix = JavaString.Substring(file, 0, file.Length - ".xface".Length);
-							dependantXfaces.Put(xface_prefix, xd1);
+							dependantXfaces.Put(xface_prefix, xd);
 						}
 						else if (file.Equals(new StringBuffer().Append(name).Append(".xrbd").ToString()))
 						{
-							InputStream in_stream2 = container.GetFile(file);
-							XmlDocument xd2 = new XmlDocument();
-							xd2.Load(in_stream2);
-							in_stream2.Close();
-							moduleDefinition = xd2;
+							InputStream in_stream = container.GetFile(file);
+							XmlDocument xd = new XmlDocument();
+							xd.Load(in_stream);
+							in_stream.Close();
+							moduleDefinition = xd;
 						}
 						else if (file.StartsWith(name) && file.EndsWith(".exs"))
 						{
-							InputStream in_stream3 = container.GetFile(file);
-							XmlDocument xd3 = new XmlDocument();
-							xd3.Load(in_stream3);
-							in_stream3.Close();
+							InputStream in_stream = container.GetFile(file);
+							XmlDocument xd = new XmlDocument();
+							xd.Load(in_stream);
+							in_stream.Close();
 
-							XmlElement xcomElem = xd3.SelectSingleElement("/interactive-components");
+							XmlElement xcomElem = xd.SelectSingleElement("/interactive-components");
 							string locale = xcomElem.GetAttribute("xml:lang");
-							exsXmlFiles.Put(locale, xd3);
+							exsXmlFiles.Put(locale, xd);
 						}
 					}
 				}

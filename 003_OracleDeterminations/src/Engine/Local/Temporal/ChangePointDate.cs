@@ -148,35 +148,35 @@ namespace Oracle.Determinations.Engine.Local.Temporal {
 
         public override String ToString()
         {
-            int[] greGorian = new int[3];
-            JulianDayToGregorian(m_Date, greGorian);
+            int[] gregorian = new int[3];
+            JulianDayToGregorian(m_Date, gregorian);
             StringBuffer buff = new StringBuffer();
             // The year is zero-padded to four digits, so year 1 is written as "0001".
-            if (greGorian[0] < 10)
+            if (gregorian[0] < 10)
             {
                 buff.Append("000");
             }
-            else if (greGorian[0] < 100)
+            else if (gregorian[0] < 100)
             {
                 buff.Append("00");
             }
-            else if (greGorian[0] < 1000)
+            else if (gregorian[0] < 1000)
             {
                 buff.Append('0');
             }
-            buff.Append(greGorian[0]);
+            buff.Append(gregorian[0]);
             buff.Append('-');
-            if (greGorian[1] < 10)
+            if (gregorian[1] < 10)
             {
                 buff.Append('0');
             }
-            buff.Append(greGorian[1]);
+            buff.Append(gregorian[1]);
             buff.Append('-');
-            if (greGorian[2] < 10)
+            if (gregorian[2] < 10)
             {
                 buff.Append('0');
             }
-            buff.Append(greGorian[2]);
+            buff.Append(gregorian[2]);
             return buff.ToString();
         }
 
@@ -222,12 +222,12 @@ namespace Oracle.Determinations.Engine.Local.Temporal {
 
         public Date ToDate(TimeZone tz)
         {
-            int[] greGorian = new int[3];
-            JulianDayToGregorian(m_Date, greGorian);
+            int[] gregorian = new int[3];
+            JulianDayToGregorian(m_Date, gregorian);
             Calendar c = new GregorianCalendar(tz);
             // Midnight at the start of the day in the given zone, with milliseconds cleared so the
             // result is an exact day boundary.
-            c.Set(greGorian[0], greGorian[1] - 1, greGorian[2], 0, 0, 0);
+            c.Set(gregorian[0], gregorian[1] - 1, gregorian[2], 0, 0, 0);
             c.Clear(Calendar.MILLISECOND);
             return c.GetTime();
         }
@@ -249,41 +249,41 @@ namespace Oracle.Determinations.Engine.Local.Temporal {
             }
             else if (step == Calendar.YEAR)
             {
-                int[] greGorian = new int[3];
-                JulianDayToGregorian(m_Date, greGorian);
-                greGorian[0] += amount;
+                int[] gregorian = new int[3];
+                JulianDayToGregorian(m_Date, gregorian);
+                gregorian[0] += amount;
                 // Moving by years can only make 29 February invalid, so one step back is enough.
                 // For example, 2020-02-29 plus 1 year gives 2021-02-28.
-                if (!DateUtils.ValidateGregorian(greGorian))
+                if (!DateUtils.ValidateGregorian(gregorian))
                 {
-                    greGorian[2]--;
+                    gregorian[2]--;
                 }
-                return new ChangePointDate(greGorian);
+                return new ChangePointDate(gregorian);
             }
             else if (step == Calendar.MONTH)
             {
-                int[] greGorian = new int[3];
-                JulianDayToGregorian(m_Date, greGorian);
-                greGorian[1] += amount;
+                int[] gregorian = new int[3];
+                JulianDayToGregorian(m_Date, gregorian);
+                gregorian[1] += amount;
                 // Month overflow in either direction is carried into the year. For example, month
                 // 0 becomes month 12 of the previous year.
-                while (greGorian[1] < 1)
+                while (gregorian[1] < 1)
                 {
-                    greGorian[1] += 12;
-                    greGorian[0]--;
+                    gregorian[1] += 12;
+                    gregorian[0]--;
                 }
-                while (greGorian[1] > 12)
+                while (gregorian[1] > 12)
                 {
-                    greGorian[1] -= 12;
-                    greGorian[0]++;
+                    gregorian[1] -= 12;
+                    gregorian[0]++;
                 }
                 // Steps back until the day exists in that month. For example, 2021-01-31 plus 1
                 // month gives 2021-02-28.
-                while (!DateUtils.ValidateGregorian(greGorian))
+                while (!DateUtils.ValidateGregorian(gregorian))
                 {
-                    greGorian[2]--;
+                    gregorian[2]--;
                 }
-                return new ChangePointDate(greGorian);
+                return new ChangePointDate(gregorian);
             }
             else if (step == Calendar.DATE)
             {

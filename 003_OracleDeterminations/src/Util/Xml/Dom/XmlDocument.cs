@@ -112,21 +112,20 @@ namespace Oracle.Determinations.Util.Xml.Dom {
         /// <returns>Returns the first element found that satisfies the xpath, or null.</returns>
         public XmlElement SelectSingleElement(string expr, XmlNamespaceManager mgr) {
             try {
-                System.Xml.XmlNode byteArrayToItem;
+                System.Xml.XmlNode selected;
                 if (mgr != null) {
-                    byteArrayToItem = document.SelectSingleNode(expr, mgr.NativeNSMgr);
+                    selected = document.SelectSingleNode(expr, mgr.NativeNSMgr);
                 } else {
-                    byteArrayToItem = document.SelectSingleNode(expr);
+                    selected = document.SelectSingleNode(expr);
                 }
 
                 // Matches that are not elements, such as attributes or text, are reported as null
                 // rather than wrapped.
-                if (byteArrayToItem == null || !(byteArrayToItem is System.Xml.XmlElement)) {
+                if (selected == null || !(selected is System.Xml.XmlElement)) {
                     return null;
                 }
 
-                XmlElement properties = new XmlElement(this, (System.Xml.XmlElement)byteArrayToItem);
-                return properties;
+                return new XmlElement(this, (System.Xml.XmlElement)selected);
             } catch (Exception e) {
                 throw new RuntimeException(e);
             }

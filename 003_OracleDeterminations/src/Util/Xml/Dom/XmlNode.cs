@@ -198,21 +198,20 @@ namespace Oracle.Determinations.Util.Xml.Dom {
         /// <seealso cref="SelectNodes(string, XmlNamespaceManager)"/>
         public XmlNode SelectSingleNode(string expr, XmlNamespaceManager mgr) {
             try {
-                System.Xml.XmlNode byteArrayToItem;
+                System.Xml.XmlNode selected;
                 if (mgr != null) {
                     // The namespace manager is needed whenever the expression uses prefixes;
                     // without it a prefixed query fails.
-                    byteArrayToItem = this.node.SelectSingleNode(expr, mgr.NativeNSMgr);
+                    selected = this.node.SelectSingleNode(expr, mgr.NativeNSMgr);
                 } else {
-                    byteArrayToItem = this.node.SelectSingleNode(expr);
+                    selected = this.node.SelectSingleNode(expr);
                 }
 
-                if (byteArrayToItem == null) {
+                if (selected == null) {
                     return null;
                 }
 
-                XmlNode properties = CreateFromUnderlyingNode(this.ownerDocument, byteArrayToItem);
-                return properties;
+                return CreateFromUnderlyingNode(this.ownerDocument, selected);
             } catch (Exception e) {
                 // Every failure, including an invalid XPath, is rethrown wrapped in a
                 // RuntimeException, so callers see one exception type.

@@ -15,19 +15,19 @@ namespace Oracle.Determinations.Engine.Local.Language.Tr_TR
 		/// </summary>
 		public AttributeSubstitution(System.String substitutionString)
 		{
-			int lCBIdx = substitutionString.IndexOf('{');
+			int openBraceIdx = substitutionString.IndexOf('{');
 
-			if (lCBIdx < 0)
+			if (openBraceIdx < 0)
 			{
 				name = substitutionString;
 				return ;
 			}
 
-			int unknownIdx = substitutionString.IndexOf("unknown='", lCBIdx);
+			int unknownIdx = substitutionString.IndexOf("unknown='", openBraceIdx);
 
-			int tmp = lCBIdx + 1;
+			int flagsStart = openBraceIdx + 1;
 			// The name is everything before '{'; the end index passed is exclusive.
-			name = JavaString.Substring(substitutionString, 0, lCBIdx);
+			name = JavaString.Substring(substitutionString, 0, openBraceIdx);
 
 			// 9 is the length of "unknown='", so parsing starts at the first character of the
 			// text.
@@ -77,7 +77,7 @@ namespace Oracle.Determinations.Engine.Local.Language.Tr_TR
 
 			// The flags are whatever lies between '{' and the character before "unknown='", which
 			// is taken to be a comma.
-			System.String flagsString = JavaString.Substring(substitutionString, tmp, unknownIdx - 1);
+			System.String flagsString = JavaString.Substring(substitutionString, flagsStart, unknownIdx - 1);
 			if ((flagsString != null) && (flagsString.Length > 0))
 			{
 				flags = SplitCommas(flagsString);

@@ -47,35 +47,35 @@ public class LanguageBasedSubstitution : LanguageBasedSubstitutionInterface
 			}
 			else
 			{
-				AttributeSubstitution @as = new AttributeSubstitution(split);
+				AttributeSubstitution substitution = new AttributeSubstitution(split);
 				// If the attribute is not found, the token is written back as %name% so the
 				// template stays readable rather than failing.
-				RBAttr attr = entity.GetAttribute(@as.GetName());
+				RBAttr attr = entity.GetAttribute(substitution.GetName());
 				if (attr == null)
 				{
 					buffer.Append('%');
-					buffer.Append(@as.GetName());
+					buffer.Append(substitution.GetName());
 					buffer.Append('%');
 				}
 				else if (attr.GetValue(instance) == null || attr.GetValue(instance) == (object)Uncertain.INSTANCE)
 				{
-					if (@as.GetUnknown() == null)
+					if (substitution.GetUnknown() == null)
 					{
 						buffer.Append('%');
-						buffer.Append(@as.GetName());
+						buffer.Append(substitution.GetName());
 						buffer.Append('%');
 					}
 					else
 					{
-						buffer.Append(@as.GetUnknown());
+						buffer.Append(substitution.GetUnknown());
 					}
 				}
 				else
 				{
 					buffer.Append(attr.GetFormattedValue(instance));
-					if (@as.GetFlags() != null)
+					if (substitution.GetFlags() != null)
 					{
-						AppendSuffixes(form, buffer, @as.GetFlags());
+						AppendSuffixes(form, buffer, substitution.GetFlags());
 					}
 				}
 			}
@@ -121,25 +121,25 @@ public class LanguageBasedSubstitution : LanguageBasedSubstitutionInterface
 			}
 			else
 			{
-				AttributeSubstitution @as = new AttributeSubstitution(split);
+				AttributeSubstitution substitution = new AttributeSubstitution(split);
 				// A pronoun in the substitution wins over the attribute lookup entirely, so no
 				// suffixes are added to it.
-				if (@as.GetPronoun() != null)
+				if (substitution.GetPronoun() != null)
 				{
-					buffer.Append(@as.GetPronoun());
+					buffer.Append(substitution.GetPronoun());
 				}
 				else
 				{
-					RBAttr attr = entity.GetAttribute(@as.GetName());
+					RBAttr attr = entity.GetAttribute(substitution.GetName());
 					if (attr == null)
 					{
 						buffer.Append('%');
-						buffer.Append(@as.GetName());
+						buffer.Append(substitution.GetName());
 						buffer.Append('%');
 					}
-					else if (@as.GetUnknown() != null)
+					else if (substitution.GetUnknown() != null)
 					{
-						buffer.Append(@as.GetUnknown());
+						buffer.Append(substitution.GetUnknown());
 					}
 					else
 					{
@@ -157,7 +157,7 @@ public class LanguageBasedSubstitution : LanguageBasedSubstitutionInterface
 							{
 								buffer.SetCharAt(0, Oracle.Determinations.Masquerade.Lang.Character.ToUpperCase(firstChar));
 							}
-							AppendSuffixes(form, buffer, @as.GetFlags());
+							AppendSuffixes(form, buffer, substitution.GetFlags());
 						}
 					}
 				}
