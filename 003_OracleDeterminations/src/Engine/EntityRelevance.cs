@@ -89,8 +89,7 @@ namespace Oracle.Determinations.Engine {
         internal int GetRelationshipSlot(Relationship rel) {
             // Only relationships whose source is this entity have a slot here.
             if (rel.GetSourceEntity() != entity) throw new IllegalArgumentException("Relationship '" + rel.GetName() + "' does not belong to entity '" + entity.GetName() + "'");
-            int result = ((LocalRelationship)rel).GetSlotInEntity();
-            return result;
+            return ((LocalRelationship)rel).GetSlotInEntity();
         }
     }
 }

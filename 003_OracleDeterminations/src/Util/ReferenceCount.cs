@@ -272,7 +272,7 @@ namespace Oracle.Determinations.Util
                 }
             }
             sb.Append(']');
-            return ((object)sb).ToString();
+            return sb.ToString();
         }
 
         #region Inner classes

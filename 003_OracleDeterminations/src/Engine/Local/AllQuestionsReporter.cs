@@ -196,7 +196,7 @@ namespace Oracle.Determinations.Engine.Local
 
 			if (attr.IsEverUnknown(instance) && !instance.IsHypothetical())
 			{
-				LocalQuestion question = new LocalQuestion((LocalAttribute)attr, (LocalEntityInstance)instance);
+				LocalQuestion question = new LocalQuestion(attr, instance);
 				m_QuestionList.Add(question);
 			}
 		}
@@ -229,7 +229,7 @@ namespace Oracle.Determinations.Engine.Local
 			// the instance is not hypothetical.
 			if (!relationship.IsKnown(instance) && !relationship.IsUncertain(instance) && !instance.IsHypothetical())
 			{
-				LocalQuestion question = new LocalQuestion((LocalEntityInstance)instance, (Relationship)relationship);
+				LocalQuestion question = new LocalQuestion(instance, relationship);
 				m_QuestionList.Add(question);
 			}
 		}

@@ -130,7 +130,7 @@ namespace Oracle.Determinations.Engine.Local
 								// component is created, so classes from it can be found later.
 								if (platformConfig.Get(LIBRARY_PATH_ATTRIBUTE) != null && ((System.String) platformConfig.Get(LIBRARY_PATH_ATTRIBUTE)).Length > 0)
 								{
-									System.String library = (System.String) (System.Object) platformConfig.Get(LIBRARY_PATH_ATTRIBUTE);
+									System.String library = (System.String) platformConfig.Get(LIBRARY_PATH_ATTRIBUTE);
 									if (!m_Container.HasFile(library))
 										throw new RulebaseLoadException("Library file does not exist: " + library);
 									

@@ -1126,8 +1126,7 @@ namespace Oracle.Determinations.Engine.Local
             }
             LocalSession session = (LocalSession) source.GetSession();
             RelationshipRegistry registry = session.GetRelationships();
-            Object ret = registry.IsTarget(this, (LocalEntityInstance)source, (LocalEntityInstance)target);
-            return ret;
+            return registry.IsTarget(this, (LocalEntityInstance)source, (LocalEntityInstance)target);
         }
 
 

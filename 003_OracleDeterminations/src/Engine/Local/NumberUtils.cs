@@ -50,7 +50,7 @@ namespace Oracle.Determinations.Engine.Local
             if (oldValue == null || oldValue == Uncertain.INSTANCE)
                newValue = oldValue;
             else
-               newValue = (Object)NormalizeNumber((Number)oldValue);
+               newValue = NormalizeNumber((Number)oldValue);
 
             newChanges.Add(new ChangePoint(tv.GetDate(i), newValue));
          }

@@ -288,9 +288,9 @@ public sealed class RuleTableValue : AbstractAttributeRule, SliceEvaluator {
     public override string ToString() {
         Lang.StringBuffer s = new Lang.StringBuffer(120);
         s.Append("RuleSimpleValue { Entity = ");
-        s.Append((object) m_Entity);
+        s.Append(m_Entity);
         s.Append(" ; attribute = ");
-        s.Append((object) m_Attribute);
+        s.Append(m_Attribute);
         int n = m_Conditions.Size();
         for (int i = 0; i < n; i++) {
             s.Append(" ; condition = ");
@@ -299,7 +299,7 @@ public sealed class RuleTableValue : AbstractAttributeRule, SliceEvaluator {
             s.Append(m_Values.Get(i));
         }//-- end for
         s.Append(" ; false value = ");
-        s.Append((object) m_FalseValue);
+        s.Append(m_FalseValue);
         s.Append(" }");
         return s.ToString();
     }//-- end of method toString()

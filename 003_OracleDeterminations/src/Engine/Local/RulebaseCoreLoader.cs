@@ -654,7 +654,7 @@ namespace Oracle.Determinations.Engine.Local
                     RBAttr sortAttr = thisEvt.GetAttributeByName(QNAME_SORT);
                     bool isDescending = false;
 
-                    LocalAttribute attribute = (LocalAttribute) entity.GetLocalAttribute(attributeId);
+                    LocalAttribute attribute = entity.GetLocalAttribute(attributeId);
                     if (attribute == null)
                     {
                         throw new IllegalArgumentException("Unknown attribute " + attributeId);
@@ -926,7 +926,7 @@ namespace Oracle.Determinations.Engine.Local
                 throw new IllegalArgumentException("Unknown entity " + entityId);
             }
 
-            LocalAttribute attribute = (LocalAttribute)entity.GetLocalAttribute(attrId);
+            LocalAttribute attribute = entity.GetLocalAttribute(attrId);
             if (attribute == null)
             {
                 throw new IllegalArgumentException("Unknown attribute " + attrId);
@@ -2566,7 +2566,7 @@ namespace Oracle.Determinations.Engine.Local
                         text = "";
                     }
                     StAXUtilities.NextEndTag(reader);
-                    return new ExpressionTextConstant((String)text);
+                    return new ExpressionTextConstant(text);
                 }
                 else if ("substring".Equals(localName))
                 {

@@ -77,7 +77,7 @@ namespace Oracle.Determinations.Util.Xds
 				attrValues.Add(sessionUuid);
 			}
 
-			String sessionLocale = (String)this.m_SessionData.GetLocale();
+			String sessionLocale = this.m_SessionData.GetLocale();
 			if (sessionLocale != null)
 			{
 				attrNames.Add(SessionIO.attr_session_locale);

@@ -21,8 +21,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 
 	  public override object EvaluateSliceNonConditional(LocalEntityInstance instance, object[] @params)
 	  {
-		object param0 = @params[0];
-		string Text = (string) param0;
+		string Text = (string) @params[0];
 		// The length counts UTF-16 code units, so a character outside the Basic Multilingual Plane
 		// counts as two.
 		double Length = Text.Length;

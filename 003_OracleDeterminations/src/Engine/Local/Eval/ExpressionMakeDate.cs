@@ -57,8 +57,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
       // Set does not touch milliseconds, so they are cleared to keep equal dates equal.
       cal.Clear(Calendar.MILLISECOND);
 
-      Date date = cal.GetTime();
-      return date;
+      return cal.GetTime();
     }
 
     /// <summary>See <see cref="Expression.GetValueType" /></summary>

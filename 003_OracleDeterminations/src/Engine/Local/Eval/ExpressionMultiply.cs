@@ -102,7 +102,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 			double resVal = leftVal * rightVal;
 			ExpressionEvaluation.CheckArithmeticResult(resVal);
 			
-			return new Oracle.Determinations.Masquerade.Lang.Double((double)(resVal));
+			return new Oracle.Determinations.Masquerade.Lang.Double(resVal);
 		}
 		
 		override public sbyte GetValueType()

@@ -71,8 +71,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 			}
 			
 			
-			object retVal = (cal.GetTime());
-			return retVal;
+			return cal.GetTime();
 		}
 		
 		override public sbyte GetValueType()

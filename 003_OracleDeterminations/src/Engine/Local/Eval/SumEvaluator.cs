@@ -60,7 +60,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 					else
 					{
 						Number d = (Number)val;
-						m_Sum = (double)(m_Sum + weight * d.DoubleValue());
+						m_Sum = m_Sum + weight * d.DoubleValue();
 					}
 				}
 				return continueLoop;

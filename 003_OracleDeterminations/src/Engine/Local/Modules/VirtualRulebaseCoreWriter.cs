@@ -31,7 +31,7 @@ namespace Oracle.Determinations.Engine.Local.Modules
 			XmlElement oldRootEl = module.GetRulebaseCoreRootElement();
 			System.String region = oldRootEl.GetAttribute("region");
 			XmlDocument coreDoc = new XmlDocument();
-			XmlElement rootEl = (XmlElement)coreDoc.AppendChild(coreDoc.CreateElement("rulebase"));
+			XmlElement rootEl = coreDoc.AppendChild(coreDoc.CreateElement("rulebase"));
 			rootEl.SetAttribute("product-version", module.GetCompileVersion());
 			rootEl.SetAttribute("region", region);
 			// Entities and relationships are written before rules, all as direct children of the
