@@ -42,13 +42,13 @@ namespace Oracle.Determinations.Engine
 		}
 
 		/// <summary>
-		/// Value type 1 is offset by GetValueCount. Example: 3 booleans, 4 values, slot 2 of type 1
-		/// maps to bit 6.
+		/// Boolean attributes are offset by GetValueCount. Example: 3 booleans, 4 values, boolean
+		/// slot 2 maps to bit 6.
 		/// </summary>
 		private int GetSlot(RBAttr attr)
 		{
 			LocalAttribute lAttr = (LocalAttribute)attr;
-			return lAttr.GetSlot() + (lAttr.GetValueType() == 1 ? entity.GetValueCount() : 0);
+			return lAttr.GetSlot() + (lAttr.GetValueType() == HaleyType.BOOLEAN ? entity.GetValueCount() : 0);
 		}
 	}
 }

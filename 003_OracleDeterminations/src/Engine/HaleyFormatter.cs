@@ -114,8 +114,8 @@ namespace Oracle.Determinations.Engine
 
         /// <summary>
         /// Null and Uncertain are checked before the type bits, so they win over any type. Bits are
-        /// tested in a fixed order: 2 text, 1 boolean, 16 date, 64 date-time, 128 time; anything
-        /// else is treated as a number.
+        /// tested in a fixed order: text, boolean, date, date-time, time; anything else is treated
+        /// as a number.
         /// </summary>
         public virtual String GetFormattedValue(sbyte type, object value, RBAttr attr)
         {
@@ -127,11 +127,11 @@ namespace Oracle.Determinations.Engine
             {
                 return uncertainValue;
             }
-            if ((type & 2) != 0)
+            if ((type & HaleyType.TEXT) != 0)
             {
                 return value.ToString();
             }
-            if ((type & 1) != 0)
+            if ((type & HaleyType.BOOLEAN) != 0)
             {
                 bool b = ((Oracle.Determinations.Masquerade.Lang.Boolean)value).BooleanValue();
                 if (!b)
@@ -143,18 +143,17 @@ namespace Oracle.Determinations.Engine
                     return booleanTrue;
                 }
             }
-            if ((type & 16) != 0)
+            if ((type & HaleyType.DATE) != 0)
             {
                 DateTime d = ((Oracle.Determinations.Masquerade.Util.Date)value).GetDateTime();
                 return d.ToString(dateFormatter, this.culture);
             }
-            if ((type & 64) != 0)
+            if ((type & HaleyType.DATETIME) != 0)
             {
                 DateTime d = ((Oracle.Determinations.Masquerade.Util.Date)value).GetDateTime();
                 return d.ToString(dateTimeFormatter, this.culture);
             }
-            // -128 is the sbyte with only the high bit set, so this tests bit 128.
-            if ((type & -128) != 0)
+            if ((type & HaleyType.TIME_OF_DAY) != 0)
             {
                 DeterminationsEngineTimeOfDay t = (DeterminationsEngineTimeOfDay)value;
 
@@ -166,8 +165,9 @@ namespace Oracle.Determinations.Engine
             }
             Number n = (Number)value;
             double d2 = n.DoubleValue();
-            // Bit 8 picks the currency pattern; every other numeric type uses the number pattern.
-            if ((type & 8) != 0)
+            // The currency bit picks the currency pattern; every other numeric type uses the
+            // number pattern.
+            if ((type & HaleyType.CURRENCY) != 0)
             {
                 return d2.ToString(currencyFormatter, this.culture);
             }

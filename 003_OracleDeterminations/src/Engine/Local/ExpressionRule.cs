@@ -25,9 +25,8 @@ namespace Oracle.Determinations.Engine.Local
 		/// <param name="condition"> must be an expression evaluating to boolean </param>
 		public void SetCondition(Expression condition)
 		{
-			// Bit 1 of the value type marks a boolean result; any expression whose type includes
-			// that bit is accepted.
-			if ((condition.GetValueType() & 1) != 0)
+			// Any expression whose type includes the boolean bit is accepted.
+			if ((condition.GetValueType() & HaleyType.BOOLEAN) != 0)
 			{
 			  m_Condition = condition;
 			}

@@ -320,7 +320,7 @@ namespace Oracle.Determinations.Engine.Local {
 			}
 			// Boolean and non-Boolean attributes are numbered separately, so a slot is unique only
 			// within its own kind; for example Boolean, number, Boolean give slots 0, 0 and 1.
-			int slot = (ruleburstType == 1
+			int slot = (ruleburstType == HaleyType.BOOLEAN
 					? m_BooleanCount++
 					: m_ValueCount++);
 			LocalAttribute result = new LocalAttribute(
@@ -330,11 +330,11 @@ namespace Oracle.Determinations.Engine.Local {
 					slot);
 			m_Attributes.Add(result);
 			m_AttributesByName.Put(name, result);
-			// Adding an attribute of type 64 or -128 marks the entity as having a time attribute;
-			// the flag is never cleared.
+			// Adding a datetime or time-of-day attribute marks the entity as having a time
+			// attribute; the flag is never cleared.
 			m_TimeAttribute |=
-					(ruleburstType == 64
-							|| ruleburstType == -128);
+					(ruleburstType == HaleyType.DATETIME
+							|| ruleburstType == HaleyType.TIME_OF_DAY);
 			return result;
 		}
 

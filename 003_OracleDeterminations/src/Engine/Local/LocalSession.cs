@@ -237,9 +237,8 @@ namespace Oracle.Determinations.Engine.Local
             while (it.HasNext())
             {
                 attr = (RBAttr)it.Next();
-                // Value type 2 is compared as the code has it; only attributes of that type that
-                // support second person are changed.
-                if (attr.GetValueType() == 2)
+                // Only text attributes that support second person are changed.
+                if (attr.GetValueType() == HaleyType.TEXT)
                 {
                     if (attr.SupportsSecondPerson())
                     {

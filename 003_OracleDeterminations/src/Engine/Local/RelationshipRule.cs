@@ -336,7 +336,7 @@ namespace Oracle.Determinations.Engine.Local
         /// </summary>
         public void SetCondition(Expression condition)
         {
-            if (condition.GetValueType() != 1)
+            if (condition.GetValueType() != HaleyType.BOOLEAN)
             {
                 throw new IllegalArgumentException(
                     "Relationship rule expression must return a boolean value");

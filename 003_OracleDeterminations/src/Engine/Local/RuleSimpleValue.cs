@@ -35,11 +35,11 @@ namespace Oracle.Determinations.Engine.Local
         public void SetTrueValue(Expression trueValue)
         {
             sbyte reqType = m_Attribute.GetValueType();
-            // Numeric attributes (mask 12) accept any numeric expression, even one of the other
-            // numeric type; every other type needs an overlapping type bit.
-            if ((reqType & 12) != 0)
+            // Numeric attributes accept any numeric expression, even one of the other numeric
+            // type; every other type needs an overlapping type bit.
+            if ((reqType & HaleyType.NUMBER_OR_CURRENCY) != 0)
             {
-                if ((trueValue.GetValueType() & 12) == 0)
+                if ((trueValue.GetValueType() & HaleyType.NUMBER_OR_CURRENCY) == 0)
                 {
                     throw new IllegalArgumentException("Cannot set true value to given expression, type incompatible with the attribute "
                         + m_Attribute.GetName() + ": " + HaleyType.ToString(reqType)

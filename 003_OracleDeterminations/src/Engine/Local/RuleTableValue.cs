@@ -33,18 +33,18 @@ public sealed class RuleTableValue : AbstractAttributeRule, SliceEvaluator {
     }//-- end of method setScopeId()
     
     public void AddRow(Expression condition, Expression value) {
-        // The condition's value type must include bit 1; rows that fail this are rejected here and
-        // never reach evaluation.
-        if ((condition.GetValueType() & 1) == 0) {
+        // The condition's value type must include the boolean bit; rows that fail this are
+        // rejected here and never reach evaluation.
+        if ((condition.GetValueType() & HaleyType.BOOLEAN) == 0) {
             throw new Lang.IllegalArgumentException(
                         "Condition for table rule value must be boolean");
         }//-- end if
 
         sbyte attrType = m_Attribute.GetValueType();
-        // If the attribute's type has either bit of 12, any value whose type has one of those bits
-        // is accepted, even a different one. Otherwise the two types must share at least one bit.
-        if ((attrType & 12) != 0) {
-            if ((value.GetValueType() & 12) == 0) {
+        // If the attribute's type is a number or currency, any number or currency value is
+        // accepted, even a different one. Otherwise the two types must share at least one bit.
+        if ((attrType & HaleyType.NUMBER_OR_CURRENCY) != 0) {
+            if ((value.GetValueType() & HaleyType.NUMBER_OR_CURRENCY) == 0) {
                 throw new Lang.IllegalArgumentException("" +
                         "Cannot set table row value to given expression, " +
                         "type incompatible with the attribute " +

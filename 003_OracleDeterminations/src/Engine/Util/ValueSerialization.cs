@@ -298,9 +298,9 @@ namespace  Oracle.Determinations.Engine.Util
 			}
 			else if (parser.EnterElement("number-val"))
 			{
-				// Type code 4 chooses the numeric branch of ParseAttributeValue, so the text is
-				// parsed as a double using the invariant culture.
-				result = ParseAttributeValue(4, parser.GetString());
+				// The numeric branch of ParseAttributeValue parses the text as a double using the
+				// invariant culture.
+				result = ParseAttributeValue(HaleyType.NUMBER, parser.GetString());
 				parser.LeaveElement();
 			}
 			else if (parser.EnterElement("boolean-val"))
@@ -414,15 +414,13 @@ namespace  Oracle.Determinations.Engine.Util
 		/// </returns>
 		public static System.Object ParseAttributeValue(sbyte type, System.String valueStr)
 		{
-			// The type codes are bit-like attribute type codes; 80 and 64 take a full date and
-			// time, while 16 takes a date alone.
 			switch (type)
 			{
 				
-				case 2: // text
+				case HaleyType.TEXT:
 					return valueStr;
 				
-				case 1: // boolean
+				case HaleyType.BOOLEAN:
 					// Only the exact lowercase strings are accepted; a null valueStr makes this
 					// call throw.
 					if (valueStr.Equals("true"))
@@ -431,21 +429,21 @@ namespace  Oracle.Determinations.Engine.Util
 						return Boolean.FALSE;
 					throw new IllegalArgumentException("Unrecognised value for a boolean type");
 				
-				case 16: // date
+				case HaleyType.DATE:
 					return HaleyDateFormat.ParseDate(valueStr);
 				
-				case 80: 
-				case 64: 
+				case HaleyType.DATE_OR_DATETIME: 
+				case HaleyType.DATETIME: 
 					
 					return HaleyDateFormat.Parse(valueStr); // Expects a fully-specified  
 															// date and time.
 				
-				case -128: // time of day
+				case HaleyType.TIME_OF_DAY:
 					return HaleyDateFormat.ParseTime(valueStr);
 
-				case 4:
-				case 8:
-				case 12:
+				case HaleyType.NUMBER:
+				case HaleyType.CURRENCY:
+				case HaleyType.NUMBER_OR_CURRENCY:
 					return new Double(Double.ParseDouble(valueStr, System.Globalization.CultureInfo.InvariantCulture.NumberFormat));
 				
 				default: 

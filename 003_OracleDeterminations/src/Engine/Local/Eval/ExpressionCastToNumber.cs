@@ -43,7 +43,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 
 		public override sbyte GetValueType() 
 		{
-			return 4;
+			return HaleyType.NUMBER;
 		}
 
 		public override String ToString() 

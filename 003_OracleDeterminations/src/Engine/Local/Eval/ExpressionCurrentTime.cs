@@ -73,8 +73,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
     /// </summary>
     public sbyte GetValueType()
     {
-      // This value is returned as the value type code, without a named constant.
-      return 64;
+      return HaleyType.DATETIME;
     }
 
     /// <summary>See <see cref="Expression.GetFeatures" />.</summary>

@@ -39,24 +39,24 @@ namespace Oracle.Determinations.Engine.Local.Eval
 			}
 			
 			sbyte leftType = left.GetValueType();
-			if ((leftType & 12) == 0)
+			if ((leftType & HaleyType.NUMBER_OR_CURRENCY) == 0)
 				throw new IllegalArgumentException("Cannot perform numeric expression on left expression with type "+HaleyType.ToString(leftType)+": "+left.ToString());
 
 			sbyte rightType = right.GetValueType();
-			if ((rightType & 12) == 0)
+			if ((rightType & HaleyType.NUMBER_OR_CURRENCY) == 0)
 				throw new IllegalArgumentException("Cannot perform numeric expression on right expression with type "+HaleyType.ToString(rightType));
 
-			// Same operand types keep their type except plain division, which yields type 4; mixed
-			// types yield type 8.
+			// Same operand types keep their type except plain division, which yields NUMBER; mixed
+			// types yield CURRENCY.
 			if (leftType == rightType)
 			{
 				if (op == DIVIDE)
-					m_Type = 4;
+					m_Type = HaleyType.NUMBER;
 				else
 					m_Type = leftType;
 			}
 			else
-				m_Type = 8;
+				m_Type = HaleyType.CURRENCY;
 			
 			m_Op = op;
 		}

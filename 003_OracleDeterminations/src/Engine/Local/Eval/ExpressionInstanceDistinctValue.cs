@@ -14,8 +14,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 		public ExpressionInstanceDistinctValue( RelationshipRef relationship, Expression value, Expression condition, String scopeId ) :
 			base( relationship, condition, value, scopeId )
 		{
-			// Bit 1 of the value type marks a boolean expression.
-			if ( ( condition.GetValueType() & 1 ) == 0 )
+			if ( ( condition.GetValueType() & HaleyType.BOOLEAN ) == 0 )
 			{
 				throw new IllegalArgumentException
 					( "condition for instance distinct value must be boolean" );

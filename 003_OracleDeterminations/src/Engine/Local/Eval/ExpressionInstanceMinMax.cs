@@ -55,12 +55,12 @@ namespace Oracle.Determinations.Engine.Local.Eval {
 				throw new IllegalArgumentException("Cannot decipher operator "
 						+ op);
 			}
-			// A Boolean operand has no order to take a maximum or minimum from, so type 1 is
+			// A Boolean operand has no order to take a maximum or minimum from, so it is
 			// rejected; the qualifier, on the other hand, must carry the Boolean bit.
-			if (val.GetValueType() == 1) {
+			if (val.GetValueType() == HaleyType.BOOLEAN) {
 				throw new NullPointerException(
 						"Sequence for instance minimum/maximum cannot be of type Boolean");
-			} else if ((qualifier.GetValueType() & 1) == 0) {
+			} else if ((qualifier.GetValueType() & HaleyType.BOOLEAN) == 0) {
 				throw new IllegalArgumentException(
 						"Qualifier for instance minimum/maximum must be boolean");
 			}
@@ -101,10 +101,10 @@ namespace Oracle.Determinations.Engine.Local.Eval {
 				throw new IllegalArgumentException("Cannot decipher operator "
 						+ op);
 			}
-			if (val.GetValueType() == 1) {
+			if (val.GetValueType() == HaleyType.BOOLEAN) {
 				throw new NullPointerException(
 						"Sequence for instance minimum/maximum cannot be of type Boolean");
-			} else if ((qualifier.GetValueType() & 1) == 0) {
+			} else if ((qualifier.GetValueType() & HaleyType.BOOLEAN) == 0) {
 				throw new IllegalArgumentException(
 						"Qualifier for instance minimum/maximum must be boolean");
 			}

@@ -16,17 +16,16 @@ namespace Oracle.Determinations.Engine.Local.Eval
       : base(yearExpression, monthExpression, dayExpression)
     {
 
-      // The mask 12 is the bit test that stands for the number types; each argument must set one
-      // of those bits.
-      if (((yearExpression.GetValueType()) & 12) == 0)
+      // Each argument must have a number or currency type.
+      if (((yearExpression.GetValueType()) & HaleyType.NUMBER_OR_CURRENCY) == 0)
       {
         throw new IllegalArgumentException("MakeDate expression needs a number as its year parameter, got " + HaleyType.ToString(yearExpression.GetValueType()));
       }
-      if (((monthExpression.GetValueType()) & 12) == 0)
+      if (((monthExpression.GetValueType()) & HaleyType.NUMBER_OR_CURRENCY) == 0)
       {
         throw new IllegalArgumentException("MakeDate expression needs a number as its month parameter, got " + HaleyType.ToString(monthExpression.GetValueType()));
       }
-      if (((dayExpression.GetValueType()) & 12) == 0)
+      if (((dayExpression.GetValueType()) & HaleyType.NUMBER_OR_CURRENCY) == 0)
       {
         throw new IllegalArgumentException("MakeDate expression needs a number as its day parameter, got " + HaleyType.ToString(dayExpression.GetValueType()));
       }

@@ -15,15 +15,14 @@ namespace Oracle.Determinations.Engine.Local.Eval
 		public ExpressionMakeTimeOfDay(Expression hourExpression, Expression minuteExpression, Expression secondExpression)
             : base(hourExpression, minuteExpression, secondExpression)
         {
-            // Each argument's value-type flags must share a bit with 12, the mask this class
-            // accepts as a number; otherwise construction fails.
-            if ((hourExpression.GetValueType() & 12) == 0)
+            // Each argument must have a number or currency type; otherwise construction fails.
+            if ((hourExpression.GetValueType() & HaleyType.NUMBER_OR_CURRENCY) == 0)
                 throw new IllegalArgumentException("MakeTimeOfDay expression needs a number as its hour parameter, got " + HaleyType.ToString(hourExpression.GetValueType()));
 
-            if ((minuteExpression.GetValueType() & 12) == 0)
+            if ((minuteExpression.GetValueType() & HaleyType.NUMBER_OR_CURRENCY) == 0)
                 throw new IllegalArgumentException("MakeTimeOfDay expression needs a number as its minute parameter, got " + HaleyType.ToString(minuteExpression.GetValueType()));
 
-            if ((secondExpression.GetValueType() & 12) == 0)
+            if ((secondExpression.GetValueType() & HaleyType.NUMBER_OR_CURRENCY) == 0)
                 throw new IllegalArgumentException("MakeTimeOfDay expression needs a number as its second parameter, got " + HaleyType.ToString(secondExpression.GetValueType()));
 		}
 
@@ -52,8 +51,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 
 		public override sbyte GetValueType()
 		{
-			// This is the value-type code this expression reports for its time-of-day result.
-			return -128;
+			return HaleyType.TIME_OF_DAY;
 		}
 
 		public override string ToString()

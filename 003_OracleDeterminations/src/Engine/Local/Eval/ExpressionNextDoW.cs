@@ -28,15 +28,15 @@ namespace Oracle.Determinations.Engine.Local.Eval {
 				Expression subExpression,
 				Expression dayExpression) : base(subExpression, dayExpression) {
 			sbyte vt = subExpression.GetValueType();
-			// The date operand must carry one of the type bits in mask 80, and the weekday operand
-			// must carry bit 2; the result is always type 16.
-			if ((vt & 80) == 0) {
+			// The date operand must be a date or datetime, and the weekday operand must be text;
+			// the result is always a date.
+			if ((vt & HaleyType.DATE_OR_DATETIME) == 0) {
 				throw new IllegalArgumentException(
 						"Cannot perform next day of week expression on expression with type "
 								+ HaleyType.ToString(vt));
 			}
 			vt = dayExpression.GetValueType();
-			if ((vt & 2) == 0) {
+			if ((vt & HaleyType.TEXT) == 0) {
 				throw new IllegalArgumentException(
 						"Cannot decipher day of week operator " + dayExpression);
 			}
@@ -121,7 +121,7 @@ namespace Oracle.Determinations.Engine.Local.Eval {
 		/// The value type of the result of the expression.
 		/// </returns>
 		public override sbyte GetValueType() {
-			return 16;
+			return HaleyType.DATE;
 		}
 
 		/// <summary>

@@ -68,8 +68,8 @@ namespace Oracle.Determinations.Engine.Local.Eval
 
 		 public override sbyte GetValueType()
 		 {
-			 // Type 4 is number, even when the stored value is temporal.
-			 return 4;
+			 // A number, even when the stored value is temporal.
+			 return HaleyType.NUMBER;
 		 }
 
 		 public override string ToString()

@@ -16,14 +16,14 @@ namespace Oracle.Determinations.Engine.Local.Eval
 		public ExpressionPower(Expression left, Expression right):base(left, right)
 		{
 			sbyte leftType = left.GetValueType();
-			// Mask 12 is the set of numeric type bits; either side outside it is rejected when the
-			// expression is built.
-			if ((leftType & 12) == 0)
+			// Either side that is not a number or currency is rejected when the expression is
+			// built.
+			if ((leftType & HaleyType.NUMBER_OR_CURRENCY) == 0)
 			{
 				throw new IllegalArgumentException("Cannot perform numeric expression " + "on left expression with type " + HaleyType.ToString(leftType));
 			}
 			sbyte rightType = right.GetValueType();
-			if ((rightType & 12) == 0)
+			if ((rightType & HaleyType.NUMBER_OR_CURRENCY) == 0)
 			{
 				throw new IllegalArgumentException("Cannot perform numeric expression on right expression " + "with type " + HaleyType.ToString(rightType));
 			}
@@ -101,7 +101,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 		public override sbyte GetValueType()
 		{
 			// The result keeps the left side's numeric type bits.
-			return (sbyte) (m_SubExpressions[0].GetValueType() & 12);
+			return (sbyte) (m_SubExpressions[0].GetValueType() & HaleyType.NUMBER_OR_CURRENCY);
 		}
 
 		/// <summary>Returns a string representation of this object </summary>

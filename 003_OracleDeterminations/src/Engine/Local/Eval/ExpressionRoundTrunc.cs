@@ -43,15 +43,15 @@ namespace Oracle.Determinations.Engine.Local.Eval {
 						"Cannot decipher operator " + op);
 			}
 			sbyte vt = left.GetValueType();
-			// Both operands must have at least one of the type bits in mask 12; the result type
-			// keeps the left operand's bits in that mask.
-			if ((vt & 12) == 0) {
+			// Both operands must be a number or currency; the result type keeps the left
+			// operand's number or currency bits.
+			if ((vt & HaleyType.NUMBER_OR_CURRENCY) == 0) {
 				throw new IllegalArgumentException(
 						"Cannot perform numeric expression on left expression with type "
 								+ HaleyType.ToString(vt) + ": " + left);
 			}
 			vt = right.GetValueType();
-			if ((vt & 12) == 0) {
+			if ((vt & HaleyType.NUMBER_OR_CURRENCY) == 0) {
 				throw new IllegalArgumentException(
 						"Cannot perform numeric expression on right expression with type "
 								+ HaleyType.ToString(vt));
@@ -117,7 +117,7 @@ namespace Oracle.Determinations.Engine.Local.Eval {
 		/// The value type of the result of the expression.
 		/// </returns>
 		public override sbyte GetValueType() {
-			return (sbyte)(m_SubExpressions[0].GetValueType() & 12);
+			return (sbyte)(m_SubExpressions[0].GetValueType() & HaleyType.NUMBER_OR_CURRENCY);
 		}
 
 		/// <summary>

@@ -24,14 +24,14 @@ namespace Oracle.Determinations.Engine.Local.Eval {
                     "Substring expression needs a text expression as its first parameter, got "
                     + HaleyType.ToString(textExpression.GetValueType()));
             }
-            // Offset and length accept either numeric type (mask 12) and are truncated by IntValue
-            // at evaluation.
-            if ((offsetExpression.GetValueType() & 12) == 0) {
+            // Offset and length accept either numeric type and are truncated by IntValue at
+            // evaluation.
+            if ((offsetExpression.GetValueType() & HaleyType.NUMBER_OR_CURRENCY) == 0) {
                 throw new IllegalArgumentException(
                     "Substring expression needs a number as its offset parameter, got "
                     + HaleyType.ToString(offsetExpression.GetValueType()));
             }
-            if ((lengthExpression.GetValueType() & 12) == 0) {
+            if ((lengthExpression.GetValueType() & HaleyType.NUMBER_OR_CURRENCY) == 0) {
                 throw new IllegalArgumentException(
                     "Substring expression needs a number as its length parameter, got "
                     + HaleyType.ToString(lengthExpression.GetValueType()));

@@ -86,14 +86,14 @@ namespace Oracle.Determinations.Engine.Local.Eval
                 throw new IllegalArgumentException("Cannot decipher temporal age mode: " + mode);
             }
 
-            // Both date expressions must have a value type that shares a bit with 80; this is
-            // checked at construction, not at evaluation.
-            if ((subexp.GetValueType() & 80) == 0)
+            // Both date expressions must have a date or datetime value type; this is checked at
+            // construction, not at evaluation.
+            if ((subexp.GetValueType() & HaleyType.DATE_OR_DATETIME) == 0)
             {
                 throw new IllegalArgumentException("Cannot perform temporal age with a start-date expression with type " + HaleyType.ToString(subexp.GetValueType()) + ": " + subexp.ToString());
             }
 
-            if ((endDateExpr.GetValueType() & 80) == 0)
+            if ((endDateExpr.GetValueType() & HaleyType.DATE_OR_DATETIME) == 0)
             {
                 throw new IllegalArgumentException("Cannot perform temporal age with an end-date expression with type " + HaleyType.ToString(endDateExpr.GetValueType()) + ": " + endDateExpr.ToString());
             }
@@ -150,7 +150,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
         /// <returns>type of this expression</returns>
         public override sbyte GetValueType()
         {
-            return 4;
+            return HaleyType.NUMBER;
         }
 
         /// <summary>

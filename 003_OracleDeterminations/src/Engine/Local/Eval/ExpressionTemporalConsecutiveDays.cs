@@ -19,13 +19,12 @@ namespace Oracle.Determinations.Engine.Local.Eval
 			Expression days, 
 			Expression tv) : base(tv,days,minDays)
 		{
-			// Only the value expression must be boolean; days and minDays must be numeric under
-			// the mask 12.
+			// Only the value expression must be boolean; days and minDays must be numeric.
 			if (tv.GetValueType() != HaleyType.BOOLEAN)
 				throw new IllegalArgumentException("Cannot perform temporal consecutive days with a temporal value expression with type "+HaleyType.ToString(tv.GetValueType())+": "+tv.ToString());
-			if ((days.GetValueType() & 12) == 0)
+			if ((days.GetValueType() & HaleyType.NUMBER_OR_CURRENCY) == 0)
 				throw new IllegalArgumentException("Cannot perform temporal consecutive days with a days expression with type "+HaleyType.ToString(days.GetValueType())+": "+days.ToString());
-			if ((minDays.GetValueType() & 12) == 0)
+			if ((minDays.GetValueType() & HaleyType.NUMBER_OR_CURRENCY) == 0)
 				throw new IllegalArgumentException("Cannot perform temporal consecutive days with a minDays expression with type "+HaleyType.ToString(minDays.GetValueType())+": "+minDays.ToString());
 		}
 

@@ -32,20 +32,20 @@ namespace Oracle.Determinations.Engine.Local.Eval
             :
             base(startDateExpr, endDateExpr, dayExpr)
         {
-            // Both dates accept any type sharing a bit with mask 80, and the day must have bit 4.
-            if((startDateExpr.GetValueType() & 80) == 0)
+            // Both dates must be a date or datetime, and the day must be a number.
+            if((startDateExpr.GetValueType() & HaleyType.DATE_OR_DATETIME) == 0)
             {
                 throw new IllegalArgumentException(
                     "Cannot perform temporal once per month with a start-date expression with type "
                     +HaleyType.ToString(startDateExpr.GetValueType()) +": "+ startDateExpr);
             }
-            if((endDateExpr.GetValueType() & 80) == 0)
+            if((endDateExpr.GetValueType() & HaleyType.DATE_OR_DATETIME) == 0)
             {
                 throw new IllegalArgumentException(
                     "Cannot perform temporal once per month with an end-date expression with type "
                     +HaleyType.ToString(endDateExpr.GetValueType()) + ": "+ endDateExpr);
             }
-            if((dayExpr.GetValueType() & 4) == 0)
+            if((dayExpr.GetValueType() & HaleyType.NUMBER) == 0)
             {
                 throw new IllegalArgumentException(
                     "Cannot perform temporal once per month with a day of month expression with type "

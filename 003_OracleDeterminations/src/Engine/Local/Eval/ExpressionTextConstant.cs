@@ -75,7 +75,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
         public override sbyte GetValueType()
         {
             // Reports the same value type whether the constant holds a string or a temporal value.
-            return 2;
+            return HaleyType.TEXT;
         }
 
         /// <summary>

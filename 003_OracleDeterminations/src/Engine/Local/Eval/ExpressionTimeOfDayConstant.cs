@@ -55,7 +55,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 
         public override sbyte GetValueType()
         {
-            return -128;
+            return HaleyType.TIME_OF_DAY;
         }
 
         public override String ToString()

@@ -26,8 +26,7 @@ namespace Oracle.Determinations.Engine.Local.Eval {
             }
 
             sbyte letfType = subExpression.GetValueType();
-            // The operand type must have bit 4 or bit 8 set.
-            if ((letfType & 12) == 0) { //must be a number
+            if ((letfType & HaleyType.NUMBER_OR_CURRENCY) == 0) { //must be a number
                 throw new IllegalArgumentException("Cannot perform numeric unary expression on expression with type " + HaleyType.ToString(letfType));
             }
 
@@ -90,7 +89,7 @@ namespace Oracle.Determinations.Engine.Local.Eval {
         }
 
         public override sbyte GetValueType() {
-            return 4;
+            return HaleyType.NUMBER;
         }
 
         //toString

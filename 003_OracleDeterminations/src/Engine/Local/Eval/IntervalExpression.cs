@@ -160,12 +160,12 @@ namespace Oracle.Determinations.Engine.Local.Eval
 			sbyte startType = startDate.GetValueType();
 			sbyte endType = endDate.GetValueType();
 			// allow unknown type, will be implicitly coerced
-			if ((startType & 80) == 0)
+			if ((startType & HaleyType.DATE_OR_DATETIME) == 0)
 			{
 				throw new IllegalArgumentException("Cannot perform ExpressionIntervalMinMax for startDate with type " + HaleyType.ToString(startType) + ": " + startDate);
 			}
 			// allow unknown type, will be implicitly coerced
-			if ((endType & 80) == 0)
+			if ((endType & HaleyType.DATE_OR_DATETIME) == 0)
 			{
 				throw new IllegalArgumentException("Cannot perform ExpressionIntervalMinMax for endDate with type " + HaleyType.ToString(endType) + ": " + endDate);
 			}
@@ -236,12 +236,12 @@ namespace Oracle.Determinations.Engine.Local.Eval
 			sbyte startType = startDate.GetValueType();
 			sbyte endType = endDate.GetValueType();
 			// allow unknown type, will be implicitly coerced
-			if ((startType & 80) == 0)
+			if ((startType & HaleyType.DATE_OR_DATETIME) == 0)
 			{
 				throw new IllegalArgumentException("Cannot perform ExpressionIntervalCountDistinct for startDate with type " + HaleyType.ToString(startType) + ": " + startDate);
 			}
 			// allow unknown type, will be implicitly coerced
-			if ((endType & 80) == 0)
+			if ((endType & HaleyType.DATE_OR_DATETIME) == 0)
 			{
 				throw new IllegalArgumentException("Cannot perform ExpressionIntervalCountDistinct for endDate with type " + HaleyType.ToString(endType) + ": " + endDate);
 			}

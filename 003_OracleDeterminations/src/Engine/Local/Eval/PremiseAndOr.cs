@@ -27,12 +27,12 @@ namespace Oracle.Determinations.Engine.Local.Eval
 		/// </param>
 		public PremiseAndOr(int op, Expression[] children):base(children)
 		{
-			// Each child must report a boolean value type (bit 1), else the combined result could
-			// not be read as true or false.
+			// Each child must report a boolean value type, else the combined result could not be
+			// read as true or false.
 			m_Op = op;
 			for (int i = 0; i < children.Length; i++)
 			{
-				if ((children[i].GetValueType() & 1) == 0)
+				if ((children[i].GetValueType() & HaleyType.BOOLEAN) == 0)
 				{
 					throw new IllegalArgumentException("Child premise of and/or operator must be boolean");
 				}
@@ -184,7 +184,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 		public override sbyte GetValueType()
 		{
 			// Always boolean, matching the check on each child.
-			return 1;
+			return HaleyType.BOOLEAN;
 		}
 		
 		public override System.String ToString()

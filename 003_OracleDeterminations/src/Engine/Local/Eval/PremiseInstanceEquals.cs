@@ -80,7 +80,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 		/// </summary>
 		public sbyte GetValueType()
 		{
-			return 1;
+			return HaleyType.BOOLEAN;
 		}
 
 		public short GetFeatures()

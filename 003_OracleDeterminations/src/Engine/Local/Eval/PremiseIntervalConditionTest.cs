@@ -27,15 +27,15 @@ namespace Oracle.Determinations.Engine.Local.Eval
 		sbyte endDateType = endDateExpr.GetValueType();
 		// These are bit masks over the HaleyType codes, so any type with one of the tested bits
 		// set is accepted.
-		if ((startDateType & 80) == 0)
+		if ((startDateType & HaleyType.DATE_OR_DATETIME) == 0)
 		{
 		  throw new IllegalArgumentException("Cannot perform PremiseIntervalConditionTest for startDateExpr with type " + HaleyType.ToString(startDateExpr.GetValueType()) + ": " + startDateExpr);
 		}
-		if ((endDateType & 80) == 0)
+		if ((endDateType & HaleyType.DATE_OR_DATETIME) == 0)
 		{
 		  throw new IllegalArgumentException("Cannot perform PremiseIntervalConditionTest for endDateExpr with type " + HaleyType.ToString(endDateExpr.GetValueType()) + ": " + endDateExpr);
 		}
-		if ((requiredNumberOfDaysExpr.GetValueType() & 12) == 0)
+		if ((requiredNumberOfDaysExpr.GetValueType() & HaleyType.NUMBER_OR_CURRENCY) == 0)
 		{
 		  throw new IllegalArgumentException("Cannot perform PremiseIntervalConditionTest for requiredNumberOfDaysExpr with type " + HaleyType.ToString(requiredNumberOfDaysExpr.GetValueType()) + ": " + requiredNumberOfDaysExpr);
 		}

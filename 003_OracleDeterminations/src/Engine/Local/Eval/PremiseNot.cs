@@ -11,7 +11,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 	{
 		public PremiseNot( Expression subExpression ) : base( subExpression )
 		{
-			if ( ( subExpression.GetValueType() & 1 ) == 0 )
+			if ( ( subExpression.GetValueType() & HaleyType.BOOLEAN ) == 0 )
 			{
 				throw new IllegalArgumentException
 					( "Child premise of Not operator must be boolean" );
@@ -38,7 +38,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 			return param;
 		}
 
-		public override sbyte GetValueType() { return 1; }
+		public override sbyte GetValueType() { return HaleyType.BOOLEAN; }
 
 		public override String ToString() { return "PremiseNot { value = " + m_SubExpressions[0] + " }"; }
 	}

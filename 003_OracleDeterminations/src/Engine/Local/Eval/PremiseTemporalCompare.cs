@@ -37,9 +37,8 @@ namespace Oracle.Determinations.Engine.Local.Eval
 		  {
 			throw new NullPointerException("PremiseTemporalCompare needs a non-null temporal compare type");
 		  }
-		  // Mask 80 holds the temporal value type bits; an expression carrying none of them cannot
-		  // be compared as a date.
-		  if ((compareDateExpr.GetValueType() & 80) == 0)
+		  // An expression that is neither a date nor a datetime cannot be compared as a date.
+		  if ((compareDateExpr.GetValueType() & HaleyType.DATE_OR_DATETIME) == 0)
 		  {				 
 			throw new IllegalArgumentException("Cannot perform PremiseTemporalCompare for compareDateExpr with type " + HaleyType.ToString(compareDateExpr.GetValueType()) + ": " + compareDateExpr.ToString());
 		  }
@@ -53,8 +52,8 @@ namespace Oracle.Determinations.Engine.Local.Eval
 		/// <returns> this always returns boolean type. </returns>
 		public override sbyte GetValueType()
 		{
-			   // Type 1 is boolean, which lets this expression be a rule condition.
-			   return 1;
+			   // Boolean lets this expression be a rule condition.
+			   return HaleyType.BOOLEAN;
 		}
 
 		/// <summary>

@@ -124,9 +124,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
         /// <returns>the relationship value type</returns>
         public sbyte GetValueType()
         {
-            // Relationship value type code; callers compare it with type masks, so it must stay in
-            // step with those masks.
-            return 32;
+            return HaleyType.RELATIONSHIP;
         }
 
         /// <summary>
