@@ -135,8 +135,8 @@ namespace Oracle.Determinations.Util.Xml
                     Event = reader.NextEvent();
                 }
 
-                // Event type 5 is dropped unconditionally, whatever its content.
-                if (Event.GetEventType() != 5)
+                // Comments are dropped unconditionally, whatever their content.
+                if (Event.GetEventType() != XMLStreamConstants.COMMENT)
                 {
                     // Character events that are whitespace only are skipped; any other event type
                     // is returned.

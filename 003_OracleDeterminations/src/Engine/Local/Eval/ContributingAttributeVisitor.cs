@@ -18,8 +18,8 @@ namespace Oracle.Determinations.Engine.Local.Eval
 
 		public override void VisitExpression(Expression expr, object arg)
 		{
-		  // Feature bit 8 marks an attribute reference, which makes the cast below valid.
-		  if ((expr.GetFeatures() & 8) != 0)
+		  // This feature marks an attribute reference, which makes the cast below valid.
+		  if ((expr.GetFeatures() & Features.ATTRIBUTE_REFERENCED) != 0)
 		  {
 			ExpressionAttributeRef attrRef = (ExpressionAttributeRef) expr;
 			// The argument must be a Collection; it collects each attribute once, in the order

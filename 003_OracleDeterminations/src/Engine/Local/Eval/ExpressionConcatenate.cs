@@ -55,7 +55,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 
         public override short GetFeatures()
         {
-            return 2;
+            return Features.CUSTOM_FORMATTER_CALL;
         }
 
         public override String ToString()

@@ -81,7 +81,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 
 		public short GetFeatures()
 		{
-			return 0;
+			return Features.DEFAULT;
 		}
 	}
 }

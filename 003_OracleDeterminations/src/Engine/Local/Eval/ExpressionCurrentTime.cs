@@ -79,7 +79,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
     /// <summary>See <see cref="Expression.GetFeatures" />.</summary>
     public short GetFeatures()
     {
-      return 0;
+      return Features.DEFAULT;
     }
   }
 }

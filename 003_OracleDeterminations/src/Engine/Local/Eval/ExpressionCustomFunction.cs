@@ -305,8 +305,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 
         public override short GetFeatures()
         {
-            // Feature flag 1 is always reported for custom function calls.
-            return 1;
+            return Features.CUSTOM_FUNCTION_CALL;
         }
 
         /// <returns>The name of this custom function.</returns>

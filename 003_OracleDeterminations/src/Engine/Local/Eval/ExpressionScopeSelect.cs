@@ -83,7 +83,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 
 		public short GetFeatures()
 		{
-			return 4;
+			return Features.SCOPE_REFERENCED;
 		}
 
 		public override string ToString()

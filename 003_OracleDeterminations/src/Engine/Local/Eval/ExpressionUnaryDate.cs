@@ -59,12 +59,11 @@ namespace Oracle.Determinations.Engine.Local.Eval
 			
 			switch (m_Op)
 			{
-				// MONTH is zero-based, so 11 is December and 0 below is January; both days exist
-				// in every year.
-				case YEAR_END: 	cal.Set(Oracle.Determinations.Masquerade.Util.Calendar.MONTH,11);
+				// December 31 and January 1 exist in every year.
+				case YEAR_END: 	cal.Set(Oracle.Determinations.Masquerade.Util.Calendar.MONTH,Oracle.Determinations.Masquerade.Util.Calendar.DECEMBER);
 					cal.Set(Oracle.Determinations.Masquerade.Util.Calendar.DATE, 31);
 					break;
-				case YEAR_START: 	cal.Set(Oracle.Determinations.Masquerade.Util.Calendar.MONTH, 0);
+				case YEAR_START: 	cal.Set(Oracle.Determinations.Masquerade.Util.Calendar.MONTH, Oracle.Determinations.Masquerade.Util.Calendar.JANUARY);
 					cal.Set(Oracle.Determinations.Masquerade.Util.Calendar.DATE, 1);
 					break;
 				default: throw new IllegalArgumentException("Unknown operator specified for unary date expression: " + m_Op);

@@ -133,7 +133,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
         /// <returns>the relationship feature category</returns>
         public short GetFeatures()
         {
-            return 16;
+            return Features.RELATIONSHIP_REFERENCED;
         }
 
         /// <summary>

@@ -184,7 +184,7 @@ namespace Oracle.Determinations.Engine.Local.Eval
 
         public virtual short GetFeatures()
         {
-            return 0;
+            return Features.DEFAULT;
         }
 
         /// <summary>
