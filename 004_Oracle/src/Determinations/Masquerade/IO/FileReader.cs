@@ -132,10 +132,7 @@ namespace Oracle.Determinations.Masquerade.IO
         {
             try
             {
-                // TextReader returns 0 once the stream is exhausted; that is reported as -1 when
-                // characters were requested.
-                int count = reader.Read(cbuf, offset, length);
-                return (count == 0 && length > 0) ? -1 : count;
+                return ReadChunk(cbuf, offset, length);
             }
             catch (System.IO.IOException e)
             {

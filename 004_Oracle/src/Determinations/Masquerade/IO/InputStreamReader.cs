@@ -18,8 +18,7 @@ public class InputStreamReader : Reader {
    }
 
    public override int Read(char[] cbuf, int offset, int length) {
-       int count = reader.Read(cbuf, offset, length);
-       return (count == 0 && length > 0) ? -1 : count;
+       return ReadChunk(cbuf, offset, length);
    }
 }
 

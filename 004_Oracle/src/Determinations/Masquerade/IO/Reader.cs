@@ -25,6 +25,16 @@ namespace Oracle.Determinations.Masquerade.IO
         public abstract int Read(char[] cbuf, int offset, int length);
 
         /// <summary>
+        /// Reads from the underlying TextReader, which returns 0 once the stream is exhausted;
+        /// that is reported as -1 when characters were requested.
+        /// </summary>
+        protected int ReadChunk(char[] cbuf, int offset, int length)
+        {
+            int count = reader.Read(cbuf, offset, length);
+            return (count == 0 && length > 0) ? -1 : count;
+        }
+
+        /// <summary>
         /// Closes the underlying reader
         /// </summary>
         public virtual void Close()

@@ -24,8 +24,7 @@ namespace Oracle.Determinations.Masquerade.IO
         {
             if (length == 0)
                 return 0;
-            int n = reader.Read(cbuf, offset, length);
-            return n == 0 ? -1 : n;
+            return ReadChunk(cbuf, offset, length);
         }
     }
 }

@@ -871,8 +871,7 @@ namespace Oracle.Determinations.Masquerade.IO {
         /// <returns>The number of chars read or -1 if no more chars are available.</returns>
         public override int Read(char[] cbuf, int offset, int length) {
             try {
-                int count = this.reader.Read(cbuf, offset, length);
-                return (count == 0 && length > 0) ? -1 : count;
+                return ReadChunk(cbuf, offset, length);
             }
             catch (System.IO.IOException e) {
                 throw new IOException(e.Message, e);
