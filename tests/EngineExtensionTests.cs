@@ -89,6 +89,12 @@ namespace Tests
             var rb = Load("legacy", new Dictionary<string, byte[]> { ["ext/TestFunctions.dll"] = Library.Value });
             var doubled = (MDouble)Infer(rb, Engine.INSTANCE.CreateSession(rb), "price", 21, "doubled");
             Assert.Equal(42.0, doubled.DoubleValue(), 9);
+
+            // The handler throws for a function it does not know, and Think reports that.
+            var unknown = System.IO.File.ReadAllText(Path.Combine(Data, "legacy", "Legacy.xml")).Replace("Twice", "Thrice");
+            rb = Load("legacy", new Dictionary<string, byte[]> { ["ext/TestFunctions.dll"] = Library.Value, ["Legacy.xml"] = Encoding.UTF8.GetBytes(unknown) });
+            var e = Assert.Throws<CustomComponentException>(() => Infer(rb, Engine.INSTANCE.CreateSession(rb), "price", 21, "doubled"));
+            Assert.Contains("unknown function Thrice", e.InnerException.Message);
         }
 
         [Fact]

@@ -176,7 +176,14 @@ namespace Tests
         [Fact]
         public void RulesOverContainedInstances()
         {
-            var rb = Household();
+            // young_age: the age of the one young child; uncertain when more than one is young.
+            var files = Files("household");
+            files["Household.xml"] = files["Household.xml"]
+                .Replace("<attribute name=\"eligible\" type=\"boolean\"/>", "<attribute name=\"eligible\" type=\"boolean\"/><attribute name=\"young_age\" type=\"number\"/>")
+                .Replace("</rules>", "<conclude entity-id=\"global\" attr-id=\"young_age\"><value><instance-value-if>" +
+                    "<relationship relationship-id=\"children\" target-entity-id=\"child\"/><attribute attr-id=\"child_age\"/>" +
+                    "<attribute attr-id=\"is_young\"/></instance-value-if></value></conclude></rules>");
+            var rb = Load(files);
             var s = Engine.INSTANCE.CreateSession(rb);
             var g = s.GetGlobalEntityInstance();
             var child = rb.GetEntity("child");
@@ -200,6 +207,14 @@ namespace Tests
             // young_children is inferred by a conclude-rel rule over the contained instances.
             Assert.Equal(1.0, ((MDouble)Value(rb, s, "young_child_count")).DoubleValue());
             Assert.Same(first, rb.GetRelationship("young_children", "global").GetKnownTargets(g).Get(0));
+            Assert.Equal(3.0, ((MDouble)Value(rb, s, "young_age")).DoubleValue());
+
+            // A child of unknown age between two young ones still leaves two young children.
+            s.CreateEntityInstance(child, g);
+            age.SetValue(s.CreateEntityInstance(child, g), new MDouble(4));
+            g.MarkContainmentComplete(true, child);
+            s.Think();
+            Assert.True(rb.GetAttribute("young_age", "global").IsUncertain(g));
         }
 
         [Fact]
@@ -275,6 +290,15 @@ namespace Tests
             // The region en-US of the sentence text formats values through the locale formatter.
             Assert.Equal("$55,000.50", rb.GetAttribute("income", "global").GetFormattedValue(g));
             Assert.Equal("the applicant's income is $55,000.50", rb.GetAttribute("income", "global").GetSubstitutedText(g, SentenceForm.POSITIVE));
+
+            // Turkish suffixes: a capitalised name takes an apostrophe and still its first flag;
+            // the negative future of the second person ends in "sınız".
+            var turkish = new Oracle.Determinations.Engine.Local.Language.Tr_TR.LanguageBasedSubstitution();
+            var name = rb.GetAttribute("applicant_name", "global");
+            name.SetValue(g, "Ali");
+            Assert.Equal("Ali'ler", turkish.GetSubstitutedText(SentenceForm.POSITIVE, "%applicant_name{plural,unknown=''}%", g));
+            name.SetValue(g, "gel");
+            Assert.Equal("gel olmayacaksınız", turkish.GetSubstitutedText(SentenceForm.NEGATIVE, "%applicant_name{second,form,future,unknown=''}%", g));
         }
     }
 }

@@ -642,6 +642,8 @@ namespace Oracle.Determinations.Engine.Local
 
             FireBeginInferencingEvent();
 
+            // The first exception thrown by a rule; the pass goes on, and it is thrown at the end.
+            System.Exception ruleFailure = null;
             try
             {
                 this.m_Thinking = true;
@@ -844,7 +846,8 @@ namespace Oracle.Determinations.Engine.Local
                                 // without running.
                                 if (instances != null)
                                 {
-                                    // Keep going even if we hit some exceptions
+                                    // Keep going even if we hit some exceptions, but keep the
+                                    // first one for the caller.
                                     try
                                     {
                                         rule.Think(this, instances);
@@ -852,6 +855,10 @@ namespace Oracle.Determinations.Engine.Local
                                     catch (System.Exception t)
                                     {
                                         JavaSystem.Err.Println(t.Message + " Trying to infer " + rule.GetProvedObjects());
+                                        if (ruleFailure == null)
+                                        {
+                                            ruleFailure = t;
+                                        }
                                     }
                                 }
                             }
@@ -868,8 +875,15 @@ namespace Oracle.Determinations.Engine.Local
                 this.m_ThinkRequired = false;
             }
 
-            // Only fired after a normal completion; an exception from the loop skips the end event
-            // but the begin event has already been sent.
+            // A rule that failed is thrown once the pass is over, so the caller learns that
+            // conclusions may be missing.
+            if (ruleFailure != null)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ruleFailure).Throw();
+            }
+
+            // Only fired after a normal completion; an exception from the loop or a failed rule
+            // skips the end event but the begin event has already been sent.
             FireEndInferencingEvent();
         }
 

@@ -57,7 +57,6 @@ namespace Oracle.Determinations.Engine.Local.Eval
 				else if ( conditionResult == null )
 				{
 					isUnknown = true;
-					distinct = false;
 				}
 				else if ( ( (Boolean) conditionResult ).BooleanValue() )
 				{
@@ -79,8 +78,8 @@ namespace Oracle.Determinations.Engine.Local.Eval
 					{
 						result = exprResult;
 					}
-					// An uncertain or unknown condition resets this flag, but a later true
-					// condition sets it again.
+					// An unknown condition leaves this flag set, so a later true condition
+					// still makes the result ambiguous.
 					distinct = true;
 				}
 			}

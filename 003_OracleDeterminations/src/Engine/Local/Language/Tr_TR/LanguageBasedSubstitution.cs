@@ -188,10 +188,14 @@ public class LanguageBasedSubstitution : LanguageBasedSubstitutionInterface
 		// character use LastNonQuoteCharacter to skip it. A capitalised last word gets an
 		// apostrophe even without "proper", but "proper" is consumed only when it is present in
 		// this position.
-		if (index < flags.Length && "proper".Equals(flags[index]) || LastWordStartsWithCapitalLetter(buffer))
+		bool proper = index < flags.Length && "proper".Equals(flags[index]);
+		if (proper || LastWordStartsWithCapitalLetter(buffer))
 		{
 			buffer.Append('\'');
-			index++;
+			if (proper)
+			{
+				index++;
+			}
 		}
 		// "form" marks a verb-like predicate. The tense and plural flags are pulled out here and
 		// applied after the other flags, because the tense endings depend on the sentence form and
@@ -288,11 +292,11 @@ public class LanguageBasedSubstitution : LanguageBasedSubstitutionInterface
 				{
 					if (secondPerson)
 					{
-						buffer.Append(" " + "olmayacak");
+						buffer.Append(" " + "olmayacak" + "sı" + "nız");
 					}
 					else if (pluralFlag)
 					{
-						buffer.Append(" " + "olmayacak" + "sı" + "nız");
+						buffer.Append(" " + "olmayacak");
 					}
 					else
 					{
