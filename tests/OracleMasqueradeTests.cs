@@ -161,6 +161,8 @@ namespace Tests
             Assert.Equal(XMLStreamConstants.START_ELEMENT, reader.Next());
             Assert.Equal("session", reader.GetLocalName());
             Assert.Equal("s1", reader.GetAttributeValue(null, "id"));
+            Assert.True(reader.IsAttributeSpecified(0));
+            Assert.False(reader.IsAttributeSpecified(1));
 
             Assert.Equal(XMLStreamConstants.START_ELEMENT, reader.NextTag());
             Assert.Equal("entity", reader.GetLocalName());
@@ -228,6 +230,73 @@ namespace Tests
             Assert.True(monitor.IsWatchGroupActive("config-a"));
             Assert.False(monitor.IsWatchGroupActive("config-b"));
             Assert.Contains("config-counter", monitor.GetUnimplementedConditions());
+        }
+
+        [Fact]
+        public void MonitoringParentScopeClosesOnceItsChildAndEventsHaveEnded()
+        {
+            var monitor = Oracle.Util.Monitoring.Reporting.INSTANCE;
+            object parent = new object(), child = new object();
+            monitor.RegisterScopeObject("scopes", parent);
+            monitor.RegisterScopeObject("scopes", child, parent);
+            long work = monitor.RegisterStartEvent("scopes", parent, "work", null);
+            monitor.EndScopeObject("scopes", child);
+            monitor.RegisterEndEvent(work, null);
+
+            // The parent has closed, so its next event registers it again under an id of its own.
+            long next = monitor.RegisterStartEvent("scopes", parent, "work", null);
+            Assert.Equal(next + 2, monitor.RegisterStartEvent("scopes", parent, "work", null));
+        }
+
+        [Fact]
+        public void JavaStyleNumbersMessagesAndWeeksDoNotDependOnTheMachine()
+        {
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            try
+            {
+                System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                Assert.Equal(1.5f, new Oracle.Determinations.Masquerade.Lang.Float("1.5").FloatValue());
+                Assert.Equal(1.5f, new Oracle.Determinations.Masquerade.Lang.Float("1,5").FloatValue());
+
+                System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+                Assert.Equal("it's", Oracle.Determinations.Masquerade.Text.MessageFormat.Format("it''s"));
+                // 1 January 2026 is a Thursday; the next week starts on Sunday 4 January.
+                var calendar = new Oracle.Determinations.Masquerade.Util.GregorianCalendar(2026, 0, 3, 0, 0, 0);
+                Assert.Equal(1, calendar.Get(Oracle.Determinations.Masquerade.Util.Calendar.WEEK_OF_YEAR));
+                calendar.Set(2026, 0, 4);
+                Assert.Equal(2, calendar.Get(Oracle.Determinations.Masquerade.Util.Calendar.WEEK_OF_YEAR));
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void PreparedStatementRunsParameterisedBatches()
+        {
+            using (var sqlite = new Microsoft.Data.Sqlite.SqliteConnection("Data Source=:memory:"))
+            {
+                sqlite.Open();
+                using (var create = sqlite.CreateCommand())
+                {
+                    create.CommandText = "CREATE TABLE t (id INTEGER, name TEXT)";
+                    create.ExecuteNonQuery();
+                }
+                var insert = new Oracle.Determinations.Masquerade.Sql.Connection(sqlite).PrepareStatement("INSERT INTO t VALUES (?, ?)");
+                insert.SetObject(1, 1);
+                insert.SetObject(2, "one");
+                insert.AddBatch();
+                insert.SetObject(1, 2);
+                insert.SetObject(2, "two");
+                insert.AddBatch();
+                insert.ExecuteBatch();
+                using (var select = sqlite.CreateCommand())
+                {
+                    select.CommandText = "SELECT group_concat(id || name, ' ') FROM t";
+                    Assert.Equal("1one 2two", select.ExecuteScalar());
+                }
+            }
         }
     }
 }

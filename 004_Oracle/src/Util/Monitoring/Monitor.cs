@@ -348,9 +348,9 @@ namespace Oracle.Util.Monitoring {
         /// </summary>
         public virtual String[] GetUnimplementedConditions() {
             lock(this) {
-                // KeySet is a view of the conditions map, so RemoveAll on it here also removes
-                // entries from conditions.
-                Set missingCounters = conditions.KeySet();
+                // KeySet is a view of the conditions map, so RemoveAll works on a copy of it and
+                // the conditions stay in place.
+                Set missingCounters = new HashSet(conditions.KeySet());
                 missingCounters.RemoveAll(counters.KeySet());
                 String[] missingcounterNames = new String[missingCounters.Size()];
                 Object[] mcorig = missingCounters.ToArray();
@@ -426,6 +426,15 @@ namespace Oracle.Util.Monitoring {
         /// </summary>
         private long EndScopeObject(Object scopeObject) {
             EndAllEventsScopedByObject(scopeObject);
+            // The object also leaves its parent's child set, so the parent does not end it again
+            // and, with no children left, can close when its last event ends.
+            Iterator parents = parentScopingObjectToScopeObject.Values().Iterator();
+            while(parents.HasNext()) {
+                Set children = (Set)parents.Next();
+                if(children.Remove(scopeObject) && children.Size() == 0) {
+                    parents.Remove();
+                }
+            }
             if(!scopeObjectToId.ContainsKey(scopeObject)) {
                 // Weird we are ending a scope object we may not have started,
                 // and in fact we don't have any information about it

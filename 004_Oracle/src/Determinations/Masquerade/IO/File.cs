@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Security.AccessControl;
 using System.Security.Principal;
@@ -147,33 +148,39 @@ namespace Oracle.Determinations.Masquerade.IO {
             if (!isFile && !isDir)
                 return false;
 
-            // Returns true as soon as any access rule includes ReadData. This holds for any
-            // account, and for deny rules as well as allow rules.
+            // Only rules for this process's user or one of its groups count. The rules come in ACL
+            // order, so the first of them that includes ReadData decides: a deny rule gives false.
+            WindowsIdentity current = WindowsIdentity.GetCurrent();
+            var identities = new List<IdentityReference>(current.Groups) { current.User };
             if (isFile) {
                 FileSecurity fs = new System.IO.FileInfo(filename).GetAccessControl();
                 // Both explicit and inherited rules are included, with identities given as
-                // NTAccount names.
-                var rules = fs.GetAccessRules(true, true, typeof(NTAccount));
+                // security identifiers.
+                var rules = fs.GetAccessRules(true, true, typeof(SecurityIdentifier));
                 foreach (FileSystemAccessRule rule in rules) {
+                    if (!identities.Contains(rule.IdentityReference))
+                        continue;
 
                     FileSystemRights rights = rule.FileSystemRights;
                     if ((rights & FileSystemRights.ReadData) != 0) {
-                        return true;
+                        return rule.AccessControlType == AccessControlType.Allow;
                     }
                 }
             } else {
                 // If it is a directory, check the read and execute permissions.
                 DirectorySecurity ds = new System.IO.DirectoryInfo(filename).GetAccessControl();
-                var rules = ds.GetAccessRules(true, true, typeof(NTAccount));
+                var rules = ds.GetAccessRules(true, true, typeof(SecurityIdentifier));
                 foreach (FileSystemAccessRule rule in rules) {
+                    if (!identities.Contains(rule.IdentityReference))
+                        continue;
 
                     FileSystemRights rights = rule.FileSystemRights;
                     if ((rights & FileSystemRights.ReadData) != 0) {
-                        return true;
+                        return rule.AccessControlType == AccessControlType.Allow;
                     }
                     // For directories, the traverse right (ExecuteFile) also counts as readable.
                     if ((rights & FileSystemRights.ExecuteFile) != 0) {
-                        return true;
+                        return rule.AccessControlType == AccessControlType.Allow;
                     }
                 }
             }
@@ -200,27 +207,35 @@ namespace Oracle.Determinations.Masquerade.IO {
             if ((attr & FileAttributes.ReadOnly) != 0)
                 return false;
 
+            // As in CanRead, the first rule for this process's user or groups that names a write
+            // right decides.
+            WindowsIdentity current = WindowsIdentity.GetCurrent();
+            var identities = new List<IdentityReference>(current.Groups) { current.User };
             if (isFile) {
                 FileSecurity fs = new System.IO.FileInfo(filename).GetAccessControl();
-                var rules = fs.GetAccessRules(true, true, typeof(NTAccount));
+                var rules = fs.GetAccessRules(true, true, typeof(SecurityIdentifier));
                 foreach (FileSystemAccessRule rule in rules) {
+                    if (!identities.Contains(rule.IdentityReference))
+                        continue;
 
                     FileSystemRights rights = rule.FileSystemRights;
                     // FileSystemRights.Write combines several bits, so a rule holding any one of
                     // them counts.
                     if ((rights & FileSystemRights.Write) != 0) {
-                        return true;
+                        return rule.AccessControlType == AccessControlType.Allow;
                     }
                 }
             } else {
                 // If it is a directory, check the write permission.
                 DirectorySecurity ds = new System.IO.DirectoryInfo(filename).GetAccessControl();
-                var rules = ds.GetAccessRules(true, true, typeof(NTAccount));
+                var rules = ds.GetAccessRules(true, true, typeof(SecurityIdentifier));
                 foreach (FileSystemAccessRule rule in rules) {
+                    if (!identities.Contains(rule.IdentityReference))
+                        continue;
 
                     FileSystemRights rights = rule.FileSystemRights;
                     if ((rights & FileSystemRights.Write) != 0) {
-                        return true;
+                        return rule.AccessControlType == AccessControlType.Allow;
                     }
                 }
             }

@@ -21,8 +21,8 @@ namespace Oracle.Determinations.Masquerade.Lang
         public Float() { value = 0; }
         public Float(float value) { this.value = value; }
         /// <summary>
-        /// Tries the current culture first and falls back to the invariant one only when that
-        /// throws FormatException.
+        /// Reads the invariant form first, with no group separators, so "1.5" is 1.5 in every
+        /// culture; only when that throws FormatException is the current culture tried.
         /// </summary>
         public Float(String val)
         {
@@ -30,11 +30,11 @@ namespace Oracle.Determinations.Masquerade.Lang
             {
                 try
                 {
-                    value = float.Parse(val);
+                    value = float.Parse(val, NumberStyles.Float, CultureInfo.InvariantCulture.NumberFormat);
                 }
                 catch (FormatException)
                 {
-                    value = float.Parse(val, CultureInfo.InvariantCulture.NumberFormat);
+                    value = float.Parse(val);
                 }
             }
             catch (ArgumentNullException e)

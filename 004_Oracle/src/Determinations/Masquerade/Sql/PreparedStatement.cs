@@ -17,13 +17,16 @@ namespace Oracle.Determinations.Masquerade.Sql
 		private IList<object> allParamValues;
 		private readonly string sql;
 
-		private static readonly bool NAMED_PARAMS_REQUIRED = false;
+		/// <summary>
+		/// The default provider, SqlClient, binds parameters by name and takes no '?' markers.
+		/// </summary>
+		private static readonly bool NAMED_PARAMS_REQUIRED = true;
 
 		public PreparedStatement(IDbConnection connection, string sql)
 		{
 			this.connection = connection;
-			// Every '?' becomes a positional marker, including one inside a string literal. With
-			// NAMED_PARAMS_REQUIRED, the third would become @param3.
+			// Every '?' becomes a marker, including one inside a string literal. With
+			// NAMED_PARAMS_REQUIRED, the third becomes @param3; without it, it stays a positional '?'.
 			for (int i = 0; i < sql.Length; i++)
 			{
 				if (sql[i] == '?')

@@ -68,13 +68,14 @@ namespace Oracle.Determinations.Masquerade.Text
 		}
 	
 		/// <summary>
-		/// With no arguments, the pattern comes back exactly as given, not converted.
+		/// With no arguments, the converted pattern is returned without being passed to
+		/// String.Format, as in the instance method.
 		/// </summary>
 		public static String Format(String pattern, params Object[] args) 
 		{
 			if (args == null || args.Length < 1) 
 			{
-				return pattern;
+				return ParsePattern(pattern);
 			}
 			return String.Format(ParsePattern(pattern), args);
 		}

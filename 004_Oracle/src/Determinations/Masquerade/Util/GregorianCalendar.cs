@@ -105,9 +105,10 @@ namespace Oracle.Determinations.Masquerade.Util
                     // March returns 2.
                     return date.Month - 1;
                 case Calendar.WEEK_OF_YEAR:
-                    // Whole weeks since 1 January: DayOfYear 1 to 6 gives 0 and DayOfYear 7 gives
-                    // 1. It does not depend on the weekday.
-                    return date.DayOfYear / 7;
+                    // Weeks are counted from 1 and start on the default locale's first day of the
+                    // week; the locale's rule also says which week is the first of the year.
+                    System.Globalization.DateTimeFormatInfo weeks = System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat;
+                    return System.Globalization.CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(date, weeks.CalendarWeekRule, weeks.FirstDayOfWeek);
                 case Calendar.DAY_OF_WEEK:
                     System.DayOfWeek weekDay = date.DayOfWeek;
                     switch (weekDay) {

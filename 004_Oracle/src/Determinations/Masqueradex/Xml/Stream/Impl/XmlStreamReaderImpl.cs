@@ -238,7 +238,7 @@ namespace Oracle.Determinations.Masqueradex.Xml.Stream.Impl
 
         public bool IsAttributeSpecified(int index)
         {
-            return reader.AttributeCount <= index;
+            return index < reader.AttributeCount;
         }
 
         public int GetEventType()
